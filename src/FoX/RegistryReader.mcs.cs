@@ -1,0 +1,8 @@
+using Microsoft.Win32;
+
+namespace FoX
+{
+	public class RegistryReader
+	{
+	}
+}

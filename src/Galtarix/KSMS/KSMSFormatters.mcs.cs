@@ -1,0 +1,6 @@
+namespace Galtarix.KSMS
+{
+	public class mFormatters
+	{
+	}
+}
