@@ -42,6 +42,7 @@ namespace FoX.KSMS
             Host pHost;
 
             List<Thread> aThreads = new List<Thread>();
+            List<Host> aPingedHosts = new List<Host>();
 
             // Send out asynchronous calls to poll the servers
             for (i = 0; i < m_plHosts.Count; i++)
@@ -60,6 +61,7 @@ namespace FoX.KSMS
                         Thread thrPing = new Thread(PingThread);
                         thrPing.Name = string.Format("Ping - {0}:{1}", pHost.GetHostname(), pHost.GetPort());
                         aThreads.Add(thrPing);
+                        aPingedHosts.Add(pHost);
                         mPingThreadParameter pParam = new mPingThreadParameter(pHost, this._loggingSettings);
                         thrPing.Start(pParam);
                     }
@@ -88,19 +90,62 @@ namespace FoX.KSMS
                     mLoggingSettings loggingSettingsLocal = this._loggingSettings;
                     if (loggingSettingsLocal != null && loggingSettingsLocal.LogKsmsConnectionError)
                     {
-                        // aThreads and m_plHosts are indexed differently because only some hosts
-                        // got a thread, so index i here may name another host than the one that
-                        // timed out. The value logged is in milliseconds although the text says
-                        // seconds.
+                        // aPingedHosts[i] is the host that thread i pinged.
                         mLogging.LogToFile(
                                            String.Format(
                                                          "Failed to reach the KSMS server '{0}' within the limit of:{1} seconds.",
-                                                         this.m_plHosts[i].ToString(), this.m_PingTimeOut),
+                                                         aPingedHosts[i].GetAddress(), this.m_PingTimeOut / 1000),
                                            this._loggingSettings.LogFilePath,
                                            mLogLevel.Error,
                                            System.Reflection.MethodBase.GetCurrentMethod().Name);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Times a round trip to the host through its proxy; a host that can't be reached is
+        /// marked dead with the reason.
+        /// </summary>
+        private static void PingThread(object pParameter)
+        {
+            mPingThreadParameter pParam = (mPingThreadParameter)pParameter;
+            Host pHost = pParam.KsmsHost;
+            try
+            {
+                Stopwatch pStopwatch = Stopwatch.StartNew();
+                pHost.GetProxy().GetServerClientInterfaceVersion();
+                pHost.SetPing((int)pStopwatch.ElapsedMilliseconds);
+            }
+            catch (Exception ex)
+            {
+                pHost.SetIsDead(true);
+                pHost.SetErrorMessage(ex.Message);
+                mLoggingSettings loggingSettingsLocal = pParam.LoggingSettings;
+                if (loggingSettingsLocal != null && loggingSettingsLocal.LogKsmsConnectionError)
+                {
+                    mLogging.LogToFile(
+                                       String.Format("Failed to reach the KSMS server '{0}': {1}", pHost.GetAddress(), ex.Message),
+                                       loggingSettingsLocal.LogFilePath,
+                                       mLogLevel.Error,
+                                       System.Reflection.MethodBase.GetCurrentMethod().Name);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stores the role the host's server reports; on failure the role stays as it was.
+        /// </summary>
+        private static void GetServerRoleThread(object pParameter)
+        {
+            Host pHost = (Host)pParameter;
+            try
+            {
+                pHost.SetServerRole(pHost.GetProxy().GetServerRole());
+            }
+            catch (Exception ex)
+            {
+                pHost.SetErrorMessage(ex.Message);
             }
         }
 
@@ -550,6 +595,21 @@ namespace FoX.KSMS
                 throw new Exception(String.Format(
                                         mCysaLixResourceManager.GetString("KsmsVersionNotCompatible"),
                                         GetAddress()));
+            }
+        }
+
+        /// <summary>
+        /// Closes the cached proxy (a faulted one can only be aborted) and forgets it.
+        /// </summary>
+        private void CloseProxy()
+        {
+            if (m_pCachedProxy != null)
+            {
+                if (m_pCachedProxy.State == CommunicationState.Faulted)
+                    m_pCachedProxy.Abort();
+                else
+                    m_pCachedProxy.Close();
+                m_pCachedProxy = null;
             }
         }
 

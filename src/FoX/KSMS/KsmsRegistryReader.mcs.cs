@@ -42,8 +42,8 @@ namespace FoX.KSMS
 				"4.0",
 				"RemoteFuzzyDatabaseServer"
 			};
-			// Path.Combine joins the parts with backslashes, giving a registry key path rather
-			// than a file path.
+			// Path.Combine joins the parts with the platform's separator ('/' under Mono), giving
+			// a registry key path rather than a file path; RegistryReader takes either.
 			_remoteFuzzyRegistryPath = Path.Combine(obj);
 		}
 	}

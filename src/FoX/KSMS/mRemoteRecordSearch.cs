@@ -251,13 +251,13 @@ namespace FoX.KSMS
 		//--------------------------------------------------------------------------
 		public mRemoteRecordSearch()
 		{
-			this.m_pHosts = new Hosts();
+			this.m_pHosts = new Hosts(_loggingSettings);
 			this.m_eScriptExecutionMode = eScriptExecutionMode.IGN;
 			this.m_pLastUsedHost = null;
 			this.m_nCacheSize = 0;
 			// The cache calls back into this instance, so the cache must be disposed together with
 			// it (see Dispose).
-			this.m_oCache = new Galtarix.mLRUCache<UInt64, String>(this, this.m_nCacheSize);
+			this.m_oCache = new Galtarix.mLRUCache<UInt64, String>((uint)this.m_nCacheSize, this);
 			this.m_nPiggyBackRecords = 0;
 			this.m_bFallBeakCacheNeedsUpdate = false;
 			this._databaseProperties = new DatabaseProperties();
