@@ -205,7 +205,7 @@ namespace FoX.KSMS
 						// Asking for the revision may itself call the server when properties for
 						// another database are held, and that call goes through its own retry
 						// loop.
-						sRet = m_pHosts.GetProxy().GetRecordLine(RecordID, databaseName, this.GetDatabaseProperties(databaseName).RevisionNumber);
+						sRet = pAccess.GetProxy().GetRecordLine(RecordID, databaseName, this.GetDatabaseProperties(databaseName).RevisionNumber);
 						return sRet;
 					}
 					catch (FaultException ex)
@@ -222,7 +222,7 @@ namespace FoX.KSMS
 						// Reset drops the faulted channel so that GetProxy builds a new one before
 						// the single retry.
 						pAccess.Reset();
-						sRet = m_pHosts.GetProxy().GetRecordLine(RecordID, databaseName, this.GetDatabaseProperties(databaseName).RevisionNumber);
+						sRet = pAccess.GetProxy().GetRecordLine(RecordID, databaseName, this.GetDatabaseProperties(databaseName).RevisionNumber);
 						return sRet;
 					}
 				}
