@@ -436,7 +436,7 @@ partial class Module1
         return self;
     }
 
-    internal static unsafe void Release(FullResultItemVector* self)
+    internal static unsafe void ans(FullResultItemVector* self)
     {
         Tidy(self);
     }
@@ -519,7 +519,7 @@ partial class Module1
     {
         // Elements are destroyed first and then last is reset to first. The capacity and buffer
         // are kept, so the vector becomes empty without freeing anything.
-        DestroyRange((ResItem64*)(*(int*)self), (ResItem64*)(*(int*)((nuint)self + 4)), (ResItem64Allocator*)self);
+        awx((ResItem64*)(*(int*)self), (ResItem64*)(*(int*)((nuint)self + 4)), (ResItem64Allocator*)self);
         *(int*)((nuint)self + 4) = *(int*)self;
     }
 
@@ -951,7 +951,7 @@ partial class Module1
     {
         // Only the block at offset 0 is freed. The word is not cleared afterwards, so calling
         // Release twice would free the same block twice.
-        DeallocateBlockPointer((BlockAllocator*)self, (ds*)(*(int*)self));
+        DeallocateBlockPointer((BlockAllocator*)self, (BlockPointer*)(*(int*)self));
     }
 
     internal static unsafe FullResAllocator* CopyAllocator(FullResAllocator* self, FullResAllocator* _Al)

@@ -157,8 +157,8 @@ internal partial class Module1 {
     }
 
     internal static unsafe FoX.Care2.TextStore* CopyTextStore(FoX.Care2.TextStore* r, FoX.Care2.TextStore* A_0) {
-        aln((Std.TextItemPointerVector*)r, (Std.TextItemPointerVector*)A_0);
-        ale((Std.IntVector*)((nint)r + 12), (Std.IntVector*)((nint)A_0 + 12));
+        Assign((Std.TextItemPointerVector*)r, (Std.TextItemPointerVector*)A_0);
+        Assign((Std.IntVector*)((nint)r + 12), (Std.IntVector*)((nint)A_0 + 12));
         *(int*)((nint)r + 24) = *(int*)((nint)A_0 + 24);
         return r;
     }
@@ -480,17 +480,17 @@ internal partial class Module1 {
     }
 
     internal static unsafe FoX.Care2.MaestroSearchResult* CopyMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
-        cmy((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
+        Assign((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
     internal static unsafe FoX.Care2.MaestroSearchResult* MoveMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
-        aki((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
+        MoveConstruct((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
     internal static unsafe FoX.Care2.MaestroSearchResult* CloneMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
-        cmx((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
+        MoveAssign((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
@@ -507,7 +507,7 @@ internal partial class Module1 {
         *(int*)((nint)s + 4) = *(int*)s;
         // The sorted flags at offsets 40 and 41 come from the source here rather than being
         // cleared, because the items are an exact copy.
-        akr((Std.ResItem64Vector*)ss, (Std.ResItem64Vector*)((nint)rs + 4));
+        Assign((Std.ResItem64Vector*)ss, (Std.ResItem64Vector*)((nint)rs + 4));
         *(byte*)((nint)r + 40) = *(byte*)((nint)rs + 40);
         *(byte*)((nint)r + 41) = *(byte*)((nint)rs + 41);
     }
@@ -541,7 +541,7 @@ internal partial class Module1 {
     internal static unsafe uint AddResultsStoreItem(FoX.Care2.ResultsStore* r, FoX.Care2.ResItem64* ri) {
         FoX.Care2.ResultsStore* ss = (FoX.Care2.ResultsStore*)((nint)r + 4);
         // Appending can break any existing order, so both sorted flags are cleared after the push.
-        akt((Std.ResItem64Vector*)ss, ri);
+        PushBack((Std.ResItem64Vector*)ss, ri);
         *(sbyte*)((nint)r + 40) = 0;
         *(sbyte*)((nint)r + 41) = 0;
         Std.ResItem64Vector* vResults = (Std.ResItem64Vector*)ss;
@@ -565,14 +565,14 @@ internal partial class Module1 {
         // sorted flags end up cleared, because the incoming vector carries no order guarantee.
         awx(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
         *(int*)((nint)s + 4) = *(int*)s;
-        akr((Std.ResItem64Vector*)ss, vResults);
+        Assign((Std.ResItem64Vector*)ss, vResults);
         *(sbyte*)((nint)r + 40) = 0;
         *(sbyte*)((nint)r + 41) = 0;
     }
 
     internal static unsafe void CopyResultsStoreItems(FoX.Care2.ResultsStore* r, FoX.Care2.ResultsStore* rs) {
-        // Only the item vector of rs is passed to afi. Whatever flags afi sets are up to afi.
-        afi(r, (Std.ResItem64Vector*)((nint)rs + 4));
+        // Only the item vector of rs is passed to SetResultsStoreItems, which clears both sorted flags.
+        SetResultsStoreItems(r, (Std.ResItem64Vector*)((nint)rs + 4));
     }
 
     internal static unsafe Std.MaestroResultVector* GetResultsStoreIndex(FoX.Care2.ResultsStore* r) {

@@ -79,5 +79,7 @@ namespace Galtarix.KSMS.ClientInterface
 		public string IgnoreCharacters;
 		public bool IgnoreCase;
 		public List<SubstitutionPair> SubstitutionPairs = new List<SubstitutionPair>();
+		/// <summary>Every record number given out, the removed records included.</summary>
+		public int RecordTotal;
 	}
 }

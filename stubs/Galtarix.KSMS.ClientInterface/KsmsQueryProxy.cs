@@ -111,6 +111,11 @@ namespace Galtarix.KSMS.ClientInterface
 			return database.Split(database.GetRecord(nRecordId));
 		}
 
+		public void RemoveRecord(ulong nRecordId, string sRecord, string sDatabaseName)
+		{
+			Server().RemoveRecord(sDatabaseName, nRecordId, sRecord);
+		}
+
 		public List<List<string>> GetFirstRecordLines(string sDatabaseName, int nNumberOfLines)
 		{
 			Database database = Server().Open(sDatabaseName);

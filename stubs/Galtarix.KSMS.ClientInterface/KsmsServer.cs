@@ -5,6 +5,8 @@
 //   Columns (captions joined by the field delimiter), Masks (true/false joined likewise) and
 //   Substitution (search=replace, one line a pair); lines starting with '#' are comments; every
 //   other non-empty line is a record, numbered from 1.
+//   A removed record is kept as "@Removed=" and its line: no longer a record, it still counts in
+//   the database's RecordTotal.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -120,6 +122,30 @@ namespace Galtarix.KSMS.ClientInterface
 			return new Database(sDatabaseName, File.ReadAllBytes(sPath));
 		}
 
+		/// <summary>
+		/// The record's line must still be the one given.
+		/// </summary>
+		internal void RemoveRecord(string sDatabaseName, ulong nRecordId, string sRecord)
+		{
+			lock (this)
+			{
+				if (Open(sDatabaseName).GetRecord(nRecordId) != sRecord)
+					throw new FaultException(string.Format("Record {0} of database '{1}' is not the line given.", nRecordId, sDatabaseName));
+				string sPath = Path.Combine(m_sDatabaseFolder, sDatabaseName + ".txt");
+				string[] lines = Encoding.UTF8.GetString(File.ReadAllBytes(sPath)).Split('\n');
+				ulong nRecord = 0;
+				for (int i = 0; i < lines.Length; i++)
+				{
+					string sLine = lines[i].TrimEnd('\r');
+					if (sLine.Length == 0 || sLine.StartsWith("#") || sLine.StartsWith("@") || ++nRecord != nRecordId)
+						continue;
+					lines[i] = "@Removed=" + lines[i];
+					break;
+				}
+				File.WriteAllText(sPath, string.Join("\n", lines), new UTF8Encoding(false));
+			}
+		}
+
 		internal void LogMessage(string sMessage)
 		{
 			lock (this)
@@ -152,6 +178,7 @@ namespace Galtarix.KSMS.ClientInterface
 			Properties.IgnoreCharacters = "";
 
 			string sColumns = null, sMasks = null;
+			int nRemoved = 0;
 			foreach (string sLine in Encoding.UTF8.GetString(content).Split('\n').Select(l => l.TrimEnd('\r')))
 			{
 				if (sLine.Length == 0 || sLine.StartsWith("#"))
@@ -171,6 +198,7 @@ namespace Galtarix.KSMS.ClientInterface
 					case "IgnoreCase": Properties.IgnoreCase = bool.Parse(sValue); break;
 					case "Columns": sColumns = sValue; break;
 					case "Masks": sMasks = sValue; break;
+					case "Removed": nRemoved++; break;
 					case "Substitution":
 						string[] pair = sValue.Split(new[] { '=' }, 2);
 						Properties.SubstitutionPairs.Add(new SubstitutionPair { SearchText = pair[0], ReplaceText = pair[1] });
@@ -181,6 +209,7 @@ namespace Galtarix.KSMS.ClientInterface
 				Properties.ColumnInformation.ColumnCaptions = Split(sColumns);
 			if (sMasks != null)
 				Properties.ColumnInformation.ColumnMasks = Split(sMasks).Select(bool.Parse).ToList();
+			Properties.RecordTotal = Records.Count + nRemoved;
 		}
 
 		public List<string> Split(string sLine)

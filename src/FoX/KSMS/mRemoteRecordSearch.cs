@@ -910,6 +910,71 @@ namespace FoX.KSMS
 			throw exThrow;
 		}
 
+		//--------------------------------------------------------------------------
+		// RemoveRecord
+		//--------------------------------------------------------------------------
+		public void RemoveRecord(String databaseName, String sRecord, UInt64 RecordID)
+		{
+			Exception exThrow = null;
+			Host pAccess = null;
+
+			eDBExecutionMode taskMode;
+
+			switch (m_eScriptExecutionMode)
+			{
+				case eScriptExecutionMode.SILENT:
+					taskMode = eDBExecutionMode.ANY;
+					break;
+				case eScriptExecutionMode.SEARCH_SERVER:
+				case eScriptExecutionMode.SEARCH_SERVER_FAILOVER:
+					taskMode = eDBExecutionMode.MASTER;
+					break;
+				case eScriptExecutionMode.FAILOVER:
+				case eScriptExecutionMode.LOCALONLY:
+				case eScriptExecutionMode.SLAVE_PREFERRED:
+				case eScriptExecutionMode.SLAVE_ONLY:
+				case eScriptExecutionMode.FAILOVER_AND_SLAVE:
+				case eScriptExecutionMode.FAILOVER_AND_MASTER:
+					taskMode = eDBExecutionMode.SLAVE;
+					break;
+				default:
+					throw new Exception("Unexpected Exception: Unknown ScriptExecutionMode in KSMS");
+			}
+
+			while (m_pHosts.CanTry(taskMode, ref exThrow))
+			{
+				try
+				{
+					pAccess = m_pHosts.GetHost(GetDBExecutionMode());
+					try
+					{
+						pAccess.GetProxy().RemoveRecord(RecordID, sRecord, databaseName);
+					}
+					catch (FaultException)
+					{
+						throw;
+					}
+					catch (CommunicationException)
+					{
+						pAccess.Reset();
+						pAccess.GetProxy().RemoveRecord(RecordID, sRecord, databaseName);
+					}
+					// The database has a new revision, so the held properties and the cached lines
+					// are stale.
+					_databaseProperties = null;
+					this.m_oCache.Clear(pAccess.GetContext(databaseName));
+					return;
+				}
+				catch (Exception ex)
+				{
+					m_pHosts.TryFailed(pAccess, ex);
+					exThrow = ex;
+				}
+			}
+
+			throw exThrow;
+		}
+
 		/// <summary>
 		/// The index is not range checked here; an index outside SubstitutionPairs throws
 		/// ArgumentOutOfRangeException.
@@ -1115,6 +1180,14 @@ namespace FoX.KSMS
 		public void MoveHost(Int32 nHostIndex, Int32 nNewIndex)
 		{
 			this.m_pHosts.MoveHost(nHostIndex, nNewIndex);
+		}
+
+		//--------------------------------------------------------------------------
+		// GetHost
+		//--------------------------------------------------------------------------
+		public Host GetHost(Int32 nIndex)
+		{
+			return (this.m_pHosts.GetHost(nIndex));
 		}
 
 		//--------------------------------------------------------------------------

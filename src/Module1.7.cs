@@ -1,0 +1,447 @@
+using System;
+using FoX.Care2;
+using Std;
+
+internal partial class Module1
+{
+	/// <summary>
+	/// Blocks of 4096 bytes or more: 35 bytes more are taken so that the block can start on a
+	/// 32-byte boundary with the address @new returned in the word just below it (see Deallocate).
+	/// </summary>
+	internal unsafe static void* bqa(uint _Bytes)
+	{
+		uint size = _Bytes + 35u;
+		if (size <= _Bytes)
+		{
+			throw new OutOfMemoryException();
+		}
+		uint container = (uint)@new(size);
+		uint ptr = (container + 35u) & ~31u;
+		*(int*)(ptr - 4) = (int)container;
+		return (void*)ptr;
+	}
+
+	internal unsafe static void* Allocate(uint _Bytes)
+	{
+		return _Bytes >= 4096u ? bqa(_Bytes) : _Bytes != 0u ? @new(_Bytes) : null;
+	}
+
+	internal unsafe static void Deallocate(void* ptr, uint _Bytes)
+	{
+		if (_Bytes >= 4096u)
+		{
+			ptr = (void*)*((int*)ptr - 1);
+			_Bytes += 35u;
+		}
+		delete(ptr, _Bytes);
+	}
+
+	internal unsafe static void XlengthMaestro()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void XlengthFullRes()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void ayu()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void bce()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void bcj()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void bco()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void bcs()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static void cbm()
+	{
+		throw new InvalidOperationException("vector too long");
+	}
+
+	internal unsafe static MaestroSearchResult* AllocateMaestroResults(MaestroAllocator* allocator, uint _Count)
+	{
+		return (MaestroSearchResult*)Allocate(GetFloatAllocationSize(_Count));
+	}
+
+	internal unsafe static FullResItem* AllocateFullResItems(FullResAllocator* allocator, uint _Count)
+	{
+		return (FullResItem*)Allocate(GetFloatAllocationSize(_Count));
+	}
+
+	/// <summary>
+	/// Frees the storage of a vector whose elements need no destruction and zeroes its three words.
+	/// </summary>
+	internal unsafe static void Tidy(void* self)
+	{
+		bxc((NativeVector*)self);
+	}
+
+	internal unsafe static void Tidy(MaestroResultVector* self)
+	{
+		DestroySearchResultRange((MaestroSearchResult*)*(int*)self, (MaestroSearchResult*)*(int*)((byte*)self + 4), (MaestroAllocator*)self);
+		Tidy((void*)self);
+	}
+
+	internal unsafe static void Tidy(ResItem64Vector* self)
+	{
+		awx(*(int*)self, *(int*)((byte*)self + 4), (ResItem64Allocator*)self);
+		Tidy((void*)self);
+	}
+
+	internal unsafe static void bib(CdItem* self)
+	{
+		Tidy((void*)self);
+	}
+
+	internal unsafe static void apm(BcRange* self)
+	{
+		DestroyRange((BcItem*)*(int*)self, (BcItem*)*(int*)((byte*)self + 4), (BcAllocator*)self);
+		Tidy((void*)self);
+	}
+
+	internal unsafe static void DestroyRange(BcItem* _First, BcItem* _Last, BcAllocator* _Al)
+	{
+		for (; _First != _Last; _First = (BcItem*)((byte*)_First + 24))
+		{
+			ReleaseString(_First);
+		}
+	}
+
+	/// <summary>
+	/// Assigns [_First, _Last) to a vector whose elements of the given size copy as plain bytes.
+	/// When the range does not fit, the storage is replaced by one half again as large as the old,
+	/// or as large as the range if that is more.
+	/// </summary>
+	internal unsafe static void AssignTrivialRange(void* self, int _First, int _Last, uint size)
+	{
+		uint bytes = (uint)(_Last - _First);
+		uint capacity = (uint)(*(int*)((byte*)self + 8) - *(int*)self) / size;
+		if (bytes > capacity * size)
+		{
+			uint grown = (capacity + (capacity >> 1)) * size;
+			if (grown < bytes)
+			{
+				grown = bytes;
+			}
+			Tidy(self);
+			int buffer = (int)Allocate(grown);
+			*(int*)self = buffer;
+			*(int*)((byte*)self + 8) = buffer + (int)grown;
+		}
+		memmove((void*)*(int*)self, (void*)_First, bytes);
+		*(int*)((byte*)self + 4) = *(int*)self + (int)bytes;
+	}
+
+	internal unsafe static void AssignRange(FloatVector* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		AssignTrivialRange(self, _First, _Last, 4u);
+	}
+
+	internal unsafe static void AssignRange(EStrRange* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		AssignTrivialRange(self, _First, _Last, 4u);
+	}
+
+	internal unsafe static void AssignRange(UShortVector* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		AssignTrivialRange(self, _First, _Last, 2u);
+	}
+
+	internal unsafe static void AssignRange(FullResultItemVector* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		AssignTrivialRange(self, _First, _Last, 12u);
+	}
+
+	internal unsafe static void AssignRange(IntVector* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		AssignTrivialRange(self, _First, _Last, 4u);
+	}
+
+	internal unsafe static void AssignRange(TextItemPointerVector* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		AssignTrivialRange(self, _First, _Last, 4u);
+	}
+
+	/// <summary>
+	/// The old items are destroyed first and the range is then built anew, in the same storage when
+	/// it is large enough. The range must not lie in self.
+	/// </summary>
+	internal unsafe static void AssignRange(ResItem64Vector* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		uint newSize = (uint)((_Last - _First) / 40);
+		Clear(self);
+		if (newSize > (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 40))
+		{
+			uint newCapacity = GetResItem64GrowCapacity(self, newSize);
+			Tidy((void*)self);
+			int buffer = (int)Allocate(GetEdgeAllocationSize(newCapacity));
+			*(int*)self = buffer;
+			*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 40;
+		}
+		*(int*)((byte*)self + 4) = (int)bap((ResItem64*)_First, (ResItem64*)_Last, (ResItem64*)*(int*)self, (ResItem64Allocator*)self);
+	}
+
+	internal unsafe static void AssignRange(CdRange* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		uint newSize = (uint)((_Last - _First) / 12);
+		DestroyCdRange((CdItem*)*(int*)self, (CdItem*)*(int*)((byte*)self + 4), (CdAllocator*)self);
+		*(int*)((byte*)self + 4) = *(int*)self;
+		if (newSize > (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 12))
+		{
+			uint newCapacity = GetCdVectorGrowCapacity(self, newSize);
+			Tidy((void*)self);
+			ReserveCdVector(self, newCapacity);
+		}
+		*(int*)((byte*)self + 4) = (int)CopyCd(self, (CdItem*)_First, (CdItem*)_Last, (CdItem*)*(int*)self);
+	}
+
+	internal unsafe static void AssignRange(BcRange* self, int _First, int _Last, forward_iterator_tag tag)
+	{
+		uint newSize = (uint)((_Last - _First) / 24);
+		DestroyRange((BcItem*)*(int*)self, (BcItem*)*(int*)((byte*)self + 4), (BcAllocator*)self);
+		*(int*)((byte*)self + 4) = *(int*)self;
+		if (newSize > (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 24))
+		{
+			uint newCapacity = GetSizedItemGrowCapacity(self, newSize);
+			Tidy((void*)self);
+			ReserveSizedItemVector(self, newCapacity);
+		}
+		*(int*)((byte*)self + 4) = (int)CopyBc(self, (BcItem*)_First, (BcItem*)_Last, (BcItem*)*(int*)self);
+	}
+
+	/// <summary>
+	/// Range construction: the vector must be empty, as after InitEmptyIntVectorCore.
+	/// </summary>
+	internal unsafe static void bat(IntVector* vector, int* first, int* last, forward_iterator_tag tag)
+	{
+		AssignRange(vector, (int)first, (int)last, tag);
+	}
+
+	internal unsafe static void bba(TextItemPointerVector* vector, TextItem** first, TextItem** last, forward_iterator_tag tag)
+	{
+		AssignRange(vector, (int)first, (int)last, tag);
+	}
+
+	internal unsafe static void bbh(BcRange* vector, BcItem* first, BcItem* last, forward_iterator_tag tag)
+	{
+		AssignRange(vector, (int)first, (int)last, tag);
+	}
+
+	/// <summary>
+	/// Builds a copy of value in raw storage: both edge vectors start empty and are then assigned.
+	/// _Where is a long because callers pass the slot as a uint or as an int.
+	/// </summary>
+	internal unsafe static void ConstructAt(long _Where, ResItem64* value)
+	{
+		for (int offset = 8; offset < 32; offset += 4)
+		{
+			*(int*)((byte*)_Where + offset) = 0;
+		}
+		CopyResItem64((ResItem64*)_Where, value);
+	}
+
+	internal unsafe static void ConstructAt(long _Where, BcItem* value)
+	{
+		cqk((BcItem*)_Where, value);
+	}
+
+	/// <summary>
+	/// The target is raw storage: it is made an empty string (capacity 7) before bpm assigns to it.
+	/// </summary>
+	internal unsafe static void cqk(BcItem* target, BcItem* source)
+	{
+		*(int*)((byte*)target + 20) = 7;
+		SetStringLength(target, 0u);
+		bpm(target, source);
+	}
+
+	internal unsafe static ResItem64* bap(ResItem64* first, ResItem64* last, ResItem64* dest, ResItem64Allocator* allocator)
+	{
+		for (; first != last; first = (ResItem64*)((byte*)first + 40))
+		{
+			ConstructAt((long)dest, first);
+			dest = (ResItem64*)((byte*)dest + 40);
+		}
+		return dest;
+	}
+
+	/// <summary>
+	/// Moves each item into raw storage; the source keeps its id and score but its two edge vectors
+	/// (words 8 to 28) are left empty.
+	/// </summary>
+	internal unsafe static ResItem64* bby(ResItem64* first, ResItem64* last, ResItem64* dest, ResItem64Allocator* allocator)
+	{
+		for (; first != last; first = (ResItem64*)((byte*)first + 40))
+		{
+			memmove(dest, first, 40u);
+			for (int offset = 8; offset < 32; offset += 4)
+			{
+				*(int*)((byte*)first + offset) = 0;
+			}
+			dest = (ResItem64*)((byte*)dest + 40);
+		}
+		return dest;
+	}
+
+	/// <summary>
+	/// Moves each string into raw storage, heap buffer and all, and leaves the source empty.
+	/// </summary>
+	internal unsafe static BcItem* bca(BcItem* first, BcItem* last, BcItem* dest, BcAllocator* allocator)
+	{
+		for (; first != last; first = (BcItem*)((byte*)first + 24))
+		{
+			memmove(dest, first, 24u);
+			*(int*)((byte*)first + 20) = 7;
+			SetStringLength(first, 0u);
+			dest = (BcItem*)((byte*)dest + 24);
+		}
+		return dest;
+	}
+
+	/// <summary>
+	/// The new item is built in the new storage before the old items move there, as value may point
+	/// into the old storage.
+	/// </summary>
+	internal unsafe static void EmplaceReallocate(ResItem64Vector* self, uint _Where, ResItem64* value)
+	{
+		int offset = (int)_Where - *(int*)self;
+		uint newSize = Size(self) + 1;
+		uint newCapacity = GetResItem64GrowCapacity(self, newSize);
+		int buffer = (int)Allocate(GetEdgeAllocationSize(newCapacity));
+		ConstructAt(buffer + offset, value);
+		MoveResItem64Range(self, (ResItem64*)*(int*)self, (ResItem64*)_Where, (ResItem64*)buffer);
+		MoveResItem64Range(self, (ResItem64*)_Where, (ResItem64*)*(int*)((byte*)self + 4), (ResItem64*)(buffer + offset + 40));
+		Tidy(self);
+		*(int*)self = buffer;
+		*(int*)((byte*)self + 4) = buffer + (int)newSize * 40;
+		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 40;
+	}
+
+	internal unsafe static void EmplaceReallocate(BcRange* self, uint _Where, BcItem* value)
+	{
+		int offset = (int)_Where - *(int*)self;
+		uint newSize = Size(self) + 1;
+		uint newCapacity = GetSizedItemGrowCapacity(self, newSize);
+		int buffer = (int)AllocateSizedItems((BcAllocator*)self, newCapacity);
+		cqk((BcItem*)(buffer + offset), value);
+		MoveSizedItemRange(self, (BcItem*)*(int*)self, (BcItem*)_Where, (BcItem*)buffer);
+		MoveSizedItemRange(self, (BcItem*)_Where, (BcItem*)*(int*)((byte*)self + 4), (BcItem*)(buffer + offset + 24));
+		apm(self);
+		*(int*)self = buffer;
+		*(int*)((byte*)self + 4) = buffer + (int)newSize * 24;
+		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 24;
+	}
+
+	internal unsafe static void EmplaceBack(TextItemPointerVector* self, TextItem** value)
+	{
+		uint last = (uint)*(int*)((byte*)self + 4);
+		if (*(int*)((byte*)self + 8) != (int)last)
+		{
+			AssignTextItemPtr((TextItemAllocator*)self, (TextItem**)last, value);
+			*(int*)((byte*)self + 4) += 4;
+		}
+		else
+		{
+			EmplaceReallocate(self, last, value);
+		}
+	}
+
+	internal unsafe static void EmplaceReallocate(TextItemPointerVector* self, uint _Where, TextItem** value)
+	{
+		int offset = (int)_Where - *(int*)self;
+		uint newSize = Size(self) + 1;
+		uint newCapacity = GetTextItemGrowCapacity(self, newSize);
+		int buffer = (int)Allocate(newCapacity * 4);
+		AssignTextItemPtr((TextItemAllocator*)self, (TextItem**)(buffer + offset), value);
+		MoveTextItemRange(self, (TextItem**)*(int*)self, (TextItem**)_Where, (TextItem**)buffer);
+		MoveTextItemRange(self, (TextItem**)_Where, (TextItem**)*(int*)((byte*)self + 4), (TextItem**)(buffer + offset + 4));
+		Tidy((void*)self);
+		*(int*)self = buffer;
+		*(int*)((byte*)self + 4) = buffer + (int)newSize * 4;
+		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 4;
+	}
+
+	internal unsafe static void ccf(EdgeItemVector* self, EdgeItem* _Where, EdgeItem* value)
+	{
+		int offset = (int)_Where - *(int*)self;
+		uint newSize = EdgeCount2(self) + 1;
+		uint newCapacity = GrowEdgeCapacity(self, newSize);
+		int buffer = (int)AllocateEdgeBlock((EdgeAllocator*)self, newCapacity);
+		adn((EdgeItem*)(buffer + offset), value);
+		MoveEdgeRange(self, (EdgeItem*)*(int*)self, _Where, (EdgeItem*)buffer);
+		MoveEdgeRange(self, _Where, (EdgeItem*)*(int*)((byte*)self + 4), (EdgeItem*)(buffer + offset + 28));
+		Tidy((void*)self);
+		*(int*)self = buffer;
+		*(int*)((byte*)self + 4) = buffer + (int)newSize * 28;
+		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 28;
+	}
+
+	internal unsafe static void adn(EdgeItem* _Ptr, EdgeItem* source)
+	{
+		memmove(_Ptr, source, 28u);
+	}
+
+	internal unsafe static EdgeItem* ceg(EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, EdgeAllocator* _Al)
+	{
+		uint byteCount = (uint)((byte*)_Last - (byte*)_First);
+		memmove(_Dest, _First, byteCount);
+		return (EdgeItem*)((byte*)_Dest + byteCount);
+	}
+
+	internal unsafe static void cek(EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, EdgeAllocator* _Al)
+	{
+		ceg(_First, _Last, _Dest, _Al);
+	}
+
+	internal unsafe static BcRange* cec(BcRange* _First, BcRange* _Last, BcRange* _Dest, qj* _Al)
+	{
+		for (; _First != _Last; _First = (BcRange*)((byte*)_First + 12))
+		{
+			MoveRecordFromRight(_Dest, _First);
+			_Dest = (BcRange*)((byte*)_Dest + 12);
+		}
+		return _Dest;
+	}
+
+	/// <summary>
+	/// Copy construction of a record (a vector of wide strings) in raw storage.
+	/// </summary>
+	internal unsafe static void can(BcRange* _Ptr, BcRange* source)
+	{
+		ZeroVectorHeader(_Ptr);
+		ConstructSizedItemRange(_Ptr, (BcItem*)*(int*)source, (BcItem*)*(int*)((byte*)source + 4));
+	}
+
+	/// <summary>
+	/// Allocates the 32-byte head node. Its three links point at itself, and it is marked black and
+	/// nil (bytes 12 and 13), as the head of an empty tree is.
+	/// </summary>
+	internal unsafe static BlockPointer* bdm(BufferHolder* holder)
+	{
+		BlockPointer* node = AllocateDsBuffer((BlockAllocator*)holder, 1u);
+		*(int*)node = (int)node;
+		*(int*)((byte*)node + 4) = (int)node;
+		*(int*)((byte*)node + 8) = (int)node;
+		*(byte*)((byte*)node + 12) = 1;
+		*(byte*)((byte*)node + 13) = 1;
+		return node;
+	}
+}
