@@ -6,6 +6,7 @@ using FoX;
 using FoX.Care2;
 using FoX.KSMS;
 using Galtarix.KSMS.ClientInterface;
+using Galtarix.KSMS.Global;
 using Std;
 
 /// <summary>

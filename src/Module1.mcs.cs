@@ -9,6 +9,7 @@ using AppDomainSupport;
 using FoX;
 using FoX.Care2;
 using FoX.KSMS;
+using Galtarix.KSMS.Global;
 using Std;
 
 internal partial class Module1

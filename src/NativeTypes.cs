@@ -1,6 +1,3 @@
-// Module1.mcs.cs names the KSMS modes bare, without importing Galtarix.KSMS.Global.
-global using eDBExecutionMode = Galtarix.KSMS.Global.eDBExecutionMode;
-global using eScriptExecutionMode = Galtarix.KSMS.Global.eScriptExecutionMode;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
