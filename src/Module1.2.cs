@@ -436,7 +436,7 @@ partial class Module1
         return self;
     }
 
-    internal static unsafe void ans(FullResultItemVector* self)
+    internal static unsafe void Release(FullResultItemVector* self)
     {
         Tidy(self);
     }

@@ -223,7 +223,7 @@ internal partial class Module1
 		{
 			do
 			{
-				ans((FullResultItemVector*)current);
+				Release((FullResultItemVector*)current);
 				current = (MaestroSearchResult*)((byte*)current + 12);
 			}
 			while (current != last);
@@ -849,7 +849,7 @@ internal partial class Module1
 		{
 			do
 			{
-				ans((FullResultItemVector*)first);
+				Release((FullResultItemVector*)first);
 				first = (MaestroSearchResult*)((byte*)first + 12);
 			}
 			while (first != last);

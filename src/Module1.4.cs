@@ -691,7 +691,7 @@ internal partial class Module1
       Std.MaestroAllocator* __unnamed000,
       MaestroSearchResult* _Ptr)
     {
-      ans((Std.FullResultItemVector*)_Ptr);
+      Release((Std.FullResultItemVector*)_Ptr);
     }
 
     internal unsafe static void DestroyFullResItem(
@@ -808,7 +808,7 @@ internal partial class Module1
       MaestroSearchResult* r,
       uint A_0)
     {
-      ans((Std.FullResultItemVector*)r);
+      Release((Std.FullResultItemVector*)r);
       if ((1u & A_0) != 0)
       {
         delete(r, 12u);
@@ -934,7 +934,7 @@ internal partial class Module1
       {
         do
         {
-          ans((Std.FullResultItemVector*)_UFirst);
+          Release((Std.FullResultItemVector*)_UFirst);
           _UFirst = (MaestroSearchResult*)((byte*)_UFirst + 12);
         }
         while (_UFirst != _Last);

@@ -470,7 +470,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ReleaseMaestroSearchResult(FoX.Care2.MaestroSearchResult* r) {
-        ans((Std.FullResultItemVector*)r);
+        Release((Std.FullResultItemVector*)r);
     }
 
     [SpecialName]
