@@ -6,25 +6,11 @@ using Galtarix.KSMS.Global;
 using Std;
 using Xunit;
 using static Module1;
+using static NativeTests;
 
 // A native RemoteRecordSearch as the program joins it, driven through its wrappers against a stand-in server.
 public unsafe class BridgeTests
 {
-	static BcItem* Str(string s)
-	{
-		var r = (BcItem*)@new(24u);
-		uint n = (uint)s.Length;
-		*(int*)((byte*)r + 20) = n < 8 ? 7 : (int)n;
-		if (n >= 8)
-			*(int*)r = (int)AllocateWideCharBuffer((UShortAllocator*)r, n + 1);
-		fixed (char* p = s)
-			memmove(GetStringData(r), p, n * 2);
-		SetStringLength(r, n);
-		return r;
-	}
-
-	static string Read(BcItem* s) => new string(GetStringData(s), 0, *(int*)((byte*)s + 16));
-
 	[Fact]
 	public void AddHost_Search_Release_RunTheManagedClientAndFillTheQuerysStore()
 	{

@@ -26,7 +26,7 @@ public unsafe class NativeTests
 	}
 
 	// A wide string in the library's layout (heap buffer from 8 chars up), to copy from.
-	static BcItem* Str(string s)
+	internal static BcItem* Str(string s)
 	{
 		var r = (BcItem*)@new(24u);
 		uint n = (uint)s.Length;
@@ -39,7 +39,7 @@ public unsafe class NativeTests
 		return r;
 	}
 
-	static string Read(BcItem* r) => new string(GetStringData(r), 0, W(r, 16));
+	internal static string Read(BcItem* r) => new string(GetStringData(r), 0, W(r, 16));
 
 	[Fact]
 	public void CopyVectorFrom_CopiesIdsIntoNewStorage_DestroyVectorZeroesWords()
