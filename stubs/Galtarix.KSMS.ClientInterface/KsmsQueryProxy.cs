@@ -119,7 +119,7 @@ namespace Galtarix.KSMS.ClientInterface
 		public List<List<string>> GetFirstRecordLines(string sDatabaseName, int nNumberOfLines)
 		{
 			Database database = Server().Open(sDatabaseName);
-			return database.Records.Take(nNumberOfLines).Select(database.Split).ToList();
+			return database.Records.Where(r => r != null).Take(nNumberOfLines).Select(database.Split).ToList();
 		}
 	}
 }

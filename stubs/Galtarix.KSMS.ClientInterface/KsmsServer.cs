@@ -5,8 +5,8 @@
 //   Columns (captions joined by the field delimiter), Masks (true/false joined likewise) and
 //   Substitution (search=replace, one line a pair); lines starting with '#' are comments; every
 //   other non-empty line is a record, numbered from 1.
-//   A removed record is kept as "@Removed=" and its line: no longer a record, it still counts in
-//   the database's RecordTotal.
+//   A removed record is kept as "@Removed=" and its line: no longer a record, it keeps its place in
+//   the numbering and still counts in the database's RecordTotal.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -137,7 +137,7 @@ namespace Galtarix.KSMS.ClientInterface
 				for (int i = 0; i < lines.Length; i++)
 				{
 					string sLine = lines[i].TrimEnd('\r');
-					if (sLine.Length == 0 || sLine.StartsWith("#") || sLine.StartsWith("@") || ++nRecord != nRecordId)
+					if (sLine.Length == 0 || sLine.StartsWith("#") || (sLine.StartsWith("@") && !sLine.StartsWith("@Removed=")) || ++nRecord != nRecordId)
 						continue;
 					lines[i] = "@Removed=" + lines[i];
 					break;
@@ -161,6 +161,7 @@ namespace Galtarix.KSMS.ClientInterface
 	internal class Database
 	{
 		public readonly DatabaseProperties Properties = new DatabaseProperties();
+		/// <summary>The records by number less one; a removed record is null.</summary>
 		public readonly List<string> Records = new List<string>();
 		public readonly string Hash;
 
@@ -178,7 +179,6 @@ namespace Galtarix.KSMS.ClientInterface
 			Properties.IgnoreCharacters = "";
 
 			string sColumns = null, sMasks = null;
-			int nRemoved = 0;
 			foreach (string sLine in Encoding.UTF8.GetString(content).Split('\n').Select(l => l.TrimEnd('\r')))
 			{
 				if (sLine.Length == 0 || sLine.StartsWith("#"))
@@ -198,7 +198,7 @@ namespace Galtarix.KSMS.ClientInterface
 					case "IgnoreCase": Properties.IgnoreCase = bool.Parse(sValue); break;
 					case "Columns": sColumns = sValue; break;
 					case "Masks": sMasks = sValue; break;
-					case "Removed": nRemoved++; break;
+					case "Removed": Records.Add(null); break;
 					case "Substitution":
 						string[] pair = sValue.Split(new[] { '=' }, 2);
 						Properties.SubstitutionPairs.Add(new SubstitutionPair { SearchText = pair[0], ReplaceText = pair[1] });
@@ -209,7 +209,7 @@ namespace Galtarix.KSMS.ClientInterface
 				Properties.ColumnInformation.ColumnCaptions = Split(sColumns);
 			if (sMasks != null)
 				Properties.ColumnInformation.ColumnMasks = Split(sMasks).Select(bool.Parse).ToList();
-			Properties.RecordTotal = Records.Count + nRemoved;
+			Properties.RecordTotal = Records.Count;
 		}
 
 		public List<string> Split(string sLine)
@@ -219,7 +219,7 @@ namespace Galtarix.KSMS.ClientInterface
 
 		public string GetRecord(ulong nRecordId)
 		{
-			if (nRecordId < 1 || nRecordId > (ulong)Records.Count)
+			if (nRecordId < 1 || nRecordId > (ulong)Records.Count || Records[(int)nRecordId - 1] == null)
 				throw new FaultException(string.Format("Record {0} is not in database '{1}'.", nRecordId, Properties.DatabaseName));
 			return Records[(int)nRecordId - 1];
 		}
@@ -252,6 +252,8 @@ namespace Galtarix.KSMS.ClientInterface
 				return result;
 			for (int i = 0; i < Records.Count; i++)
 			{
+				if (Records[i] == null)
+					continue;
 				int nMatched = queryWords.Count(Words(Records[i]).Contains);
 				if (nMatched > 0)
 					result.Results.Add(new SearchResultItem { RecordId = (ulong)i + 1, Score = (float)nMatched / queryWords.Count });

@@ -112,6 +112,17 @@ public class SearchTests
 		Assert.Equal("localhost", ex.Data["KSMS_hostname"]);
 	}
 
+	[Fact]
+	public void RemoveRecord_KeepsTheNumbersOfTheOthers()
+	{
+		using var site = new Site();
+		using var search = Client(eScriptExecutionMode.SILENT, site.Start());
+		search.RemoveRecord(Db, "Bernd Meyer|Lindenallee 2|Hamburg|040-765", 2);
+		Assert.Empty(search.SearchForRecord(Db, Query("hamburg")).Results);
+		Assert.Equal(Line3, search.GetRecordData(Db, 3));
+		Assert.Equal("Record 2 is not in database 'sample'.", Assert.Throws<FaultException>(() => search.GetRecordData(Db, 2)).Message);
+	}
+
 	// ---- database information
 
 	[Fact]
