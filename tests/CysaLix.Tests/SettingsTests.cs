@@ -19,25 +19,36 @@ public class SettingsTests
 		Assert.False(mKsmsConfigFile.GetLogKsmsConnectionErrorOrSetDefault(true));
 	}
 
-	[Fact]
-	public void ConfigFile_ABadPingTimeOut_ThrowsFormatException()
+	// A domain of its own, with an app config that holds only the appSettings given.
+	static AppDomain WithAppSettings(string appSettings, out string config)
 	{
-		string config = Path.GetTempFileName();
-		File.WriteAllText(config, "<configuration><appSettings><add key=\"PingTimeOutInSec\" value=\"five\" /></appSettings></configuration>");
-		AppDomain domain = AppDomain.CreateDomain("bad config", null,
+		config = Path.GetTempFileName();
+		File.WriteAllText(config, "<configuration><appSettings>" + appSettings + "</appSettings></configuration>");
+		return AppDomain.CreateDomain("config", null,
 			new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+	}
+
+	[Fact]
+	public void ConfigFile_ABadPingTimeOut_ThrowsFormatException_AnAbsentOneGivesTheDefault()
+	{
+		AppDomain bad = WithAppSettings("<add key=\"PingTimeOutInSec\" value=\"five\" />", out string badConfig);
+		AppDomain none = WithAppSettings("", out string noConfig);
 		try
 		{
-			Assert.Throws<FormatException>(() => domain.DoCallBack(ReadPingTimeOut));
+			Assert.Throws<FormatException>(() => bad.DoCallBack(ReadPingTimeOut));
+			none.DoCallBack(ReadPingTimeOut);
+			Assert.Equal(3, none.GetData("PingTimeOutInSec"));
 		}
 		finally
 		{
-			AppDomain.Unload(domain);
-			File.Delete(config);
+			AppDomain.Unload(bad);
+			AppDomain.Unload(none);
+			File.Delete(badConfig);
+			File.Delete(noConfig);
 		}
 	}
 
-	static void ReadPingTimeOut() => mKsmsConfigFile.GetPingTimeOutInSecOrSetDefault(3);
+	static void ReadPingTimeOut() => AppDomain.CurrentDomain.SetData("PingTimeOutInSec", mKsmsConfigFile.GetPingTimeOutInSecOrSetDefault(3));
 
 	[Fact]
 	public void LogToFile_AppendsDatePidLevelFunctionAndMessage()

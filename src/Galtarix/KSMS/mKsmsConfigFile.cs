@@ -6,7 +6,7 @@ namespace Galtarix.KSMS
 
 	/// <summary>
 	/// Each getter reads one appSettings key, returns the trimmed value when present, and otherwise
-	/// stores the default in the in-memory settings collection and returns it.
+	/// returns the default, stored in the in-memory settings collection where that is writable.
 	/// </summary>
 	public class mKsmsConfigFile
 	{
@@ -36,9 +36,16 @@ namespace Galtarix.KSMS
 				// a value like "1" or "yes" throws FormatException instead of falling back.
 				return bool.Parse(text2.Trim());
 			}
-			// This writes to the in-memory settings collection, not the configuration file. If the
-			// collection is read-only, this throws after a successful read.
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			// This writes to the in-memory settings collection, not the configuration file. At run time
+			// the collection is read-only (NotSupportedException under Mono, ConfigurationErrorsException
+			// under the .NET Framework), and the default is then returned without being stored.
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -59,7 +66,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -80,7 +93,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -101,7 +120,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -125,9 +150,15 @@ namespace Galtarix.KSMS
 			{
 				return text2.Trim();
 			}
-			// A null default is stored and returned as is, so callers get null back when the key
+			// A null default is returned as is, so callers get null back when the key
 			// is absent.
-			ConfigurationManager.AppSettings[text] = defaultValue;
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue;
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -148,7 +179,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -169,7 +206,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -194,7 +237,13 @@ namespace Galtarix.KSMS
 				// outside the Int32 range, for example "3000000000".
 				return int.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -215,7 +264,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 		
@@ -236,7 +291,13 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			try
+			{
+				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
 			return defaultValue;
 		}
 	}
