@@ -16,6 +16,7 @@ namespace Galtarix
         private List<TKey> m_plPrefetchHints;
         private List<TKey> m_plPrefetchingKeys;
         private string m_sContext;
+        private string m_sPrefetchContext;
         private Mutex m_pCacheMutex;
         private Semaphore m_pPrefetchGateSemaphore;
         private int m_nPrefetchWaitCount;
@@ -289,7 +290,7 @@ namespace Galtarix
 	        {
 	  	        Clear(sContext);
 	        }
-	        else
+	        else if (InternalExists(nKey))
 	        {
 		        InternalTouch(nKey);
 	        }
@@ -300,6 +301,7 @@ namespace Galtarix
         public void StartPrefetch()
         {
             m_bCancelThread = false;
+            m_pPrefetechThreadException = null;
             var nThread = new Thread(PrefetchThread);
             m_pThread = nThread;
             nThread.Start(this);
@@ -334,6 +336,7 @@ namespace Galtarix
 
             m_pCacheMutex.WaitOne();
             m_plPrefetchHints.Clear();
+            m_sPrefetchContext = sContext;
 
             // At most m_nCacheSize + 1 keys are examined (indices 0 through nCount), e.g. a size
             // of 1000 with 5000 keys looks at 1001 of them; keys already cached are skipped but
@@ -376,6 +379,7 @@ namespace Galtarix
                     }
 
                     var nPrefetchCount = Math.Min(m_nPrefetchBlockSize, m_plPrefetchHints.Count);
+                    var sContext = m_sPrefetchContext;
 
                     m_plPrefetchingKeys.Clear();
                     m_plPrefetchingKeys.AddRange(m_plPrefetchHints.GetRange(0, nPrefetchCount));
@@ -387,18 +391,20 @@ namespace Galtarix
                     // The fetch is done without holding the mutex so callers can keep hitting the
                     // cache; waiters on these keys are parked on the gate semaphore until the
                     // block is inserted.
-                    plValues = m_pFetchCallback.FetchBulk(m_sContext, m_plPrefetchingKeys);
+                    plValues = m_pFetchCallback.FetchBulk(sContext, m_plPrefetchingKeys);
                     m_nCachePrefetches += (uint)plValues.Count;
 
-                    for (var i = 0; i < plValues.Count; ++i)
+                    // The block is inserted under the mutex, and only while the cache still holds
+                    // the context its keys were assigned in.
+                    m_pCacheMutex.WaitOne();
+
+                    for (var i = 0; i < plValues.Count && sContext == m_sContext; ++i)
                     {
                         // Values are matched to keys by position, so FetchBulk must return them in
                         // key order; if it returns fewer, the trailing keys are simply not
                         // inserted.
-                        Insert(m_sContext, m_plPrefetchingKeys[i], plValues[i]);
+                        Insert(sContext, m_plPrefetchingKeys[i], plValues[i]);
                     }
-
-                    m_pCacheMutex.WaitOne();
 
                     m_plPrefetchingKeys.Clear();
 
@@ -417,8 +423,12 @@ namespace Galtarix
             catch (Exception ex)
             {
                 // Stored so that a caller blocked on a prefetch can rethrow it instead of waiting
-                // forever.
+                // forever. The keys of the failed block are no longer in flight, so later gets
+                // fetch them themselves.
+                m_pCacheMutex.WaitOne();
+                m_plPrefetchingKeys.Clear();
                 m_pPrefetechThreadException = ex;
+                m_pCacheMutex.ReleaseMutex();
             }
         }
 
@@ -428,6 +438,7 @@ namespace Galtarix
             if (disposing)
             {
                 Cleanup();
+                StopPrefetchAndWait();
             }
         }
 
