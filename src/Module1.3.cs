@@ -1157,7 +1157,7 @@ internal partial class Module1
 
 	internal static unsafe uint GetResItem64VectorSize(ResItem64Vector* vector)
 	{
-		return (uint)((((int*)vector)[2] - ((int*)vector)[1]) / 40);
+		return (uint)((((int*)vector)[1] - ((int*)vector)[0]) / 40);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

@@ -824,7 +824,7 @@ internal partial class Module1
 						{
 							// If the larger block cannot be had, grows by just 4 slots (16 bytes)
 							// instead.
-							IntPtr intPtr = new IntPtr((int)(*__pexit_list_size * 4u + 8u));
+							IntPtr intPtr = new IntPtr((int)(*__pexit_list_size * 4u + 16u));
 							IntPtr intPtr2 = new IntPtr((void*)ptr);
 							IntPtr intPtr4 = Marshal.ReAllocHGlobal(intPtr2, intPtr);
 							ptr2 = (delegate*<void>*)((byte*)intPtr4.ToPointer() + ((byte*)ptr2 - (byte*)ptr));

@@ -127,6 +127,7 @@ public unsafe class NativeTests
 			Assert.Equal(i, AddResultsStoreItem(&s, &it));
 		}
 		Assert.Equal(10u, GetResultsStoreCount(&s));
+		Assert.Equal(10u, GetResItem64VectorSize(GetResultsStoreItems(&s)));
 		Assert.False(IsResultsStoreSorted(&s));
 		for (int i = 0; i < 10; i++)
 		{
