@@ -290,10 +290,9 @@ namespace FoX.KSMS
                 // If no host is available for the request type, report the error
                 if (pHostCandidates.Count == 0)
                 {
-                    // This throws ArgumentOutOfRangeException when the list is empty. Otherwise
-                    // only the first host's stored error is reported, even if that host does not
+                    // Only the first host's stored error is reported, even if that host does not
                     // serve the requested mode.
-                    string gcErrorMessage = m_plHosts[0].GetErrorMessage();
+                    string gcErrorMessage = m_plHosts.Count > 0 ? m_plHosts[0].GetErrorMessage() : null;
                     if (gcErrorMessage != null)
                     {
                         throw new Exception(gcErrorMessage);
@@ -393,14 +392,13 @@ namespace FoX.KSMS
             for (int i = 0; i < m_plHosts.Count; ++i)
             {
                 pHost = m_plHosts[i];
-                // Only live hosts whose role is still INACTIVE are queried. GetProxy runs here on
-                // the calling thread, so a connection or version failure surfaces here before any
-                // thread starts.
+                // Only live hosts whose role is still INACTIVE are queried. Each thread connects
+                // itself, so the connects run side by side and a failure stays in its thread.
                 if (!pHost.IsDead() &&
                     (ServerRole)pHost.GetServerRole() == ServerRole.SERVERROLE_INACTIVE)
                 {
                     DateTime dtProxyStart = System.DateTime.Now;
-                    System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - GetHostServerRoles(), {2}", dtProxyStart, NativeMethods.GetCurrentThreadId(), pHost.GetProxy().ProxyGuid));
+                    System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - GetHostServerRoles(), {2}", dtProxyStart, NativeMethods.GetCurrentThreadId(), pHost.GetAddress()));
                     Thread thr = new Thread(GetServerRoleThread);
                     thr.Name = "GetServerRole: " + pHost.GetHostname() + ":" + pHost.GetPort();
                     aThreads.Add(thr);
@@ -587,11 +585,12 @@ namespace FoX.KSMS
             System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - Created proxy: {2}", dtProxyCreated, NativeMethods.GetCurrentThreadId(), m_pCachedProxy.ProxyGuid));
 
             // The server's interface major version must match the client's, and it must be at
-            // least 1.2. Otherwise the new proxy stays cached but the call throws.
+            // least 1.2. Otherwise the new proxy is closed and the call throws.
             Version version = m_pCachedProxy.GetServerClientInterfaceVersion();
             if (Galtarix.KSMS.ClientInterface.ClientInterfaceVersion.Value.Major != version.Major
                 || version < new Version(1, 2))
             {
+                CloseProxy();
                 throw new Exception(String.Format(
                                         mCysaLixResourceManager.GetString("KsmsVersionNotCompatible"),
                                         GetAddress()));
@@ -988,13 +987,14 @@ namespace FoX.KSMS
             if (m_pCachedProxy != null)
             {
                 CommunicationState tmpState = m_pCachedProxy.State;
-                // Created, Closed or Faulted proxies are replaced. Opening or Closing ones are
-                // returned unchanged.
+                // Created, Closed or Faulted proxies are closed (a faulted one aborted) and
+                // replaced. Opening or Closing ones are returned unchanged.
                 if (tmpState == CommunicationState.Created
                     || tmpState == CommunicationState.Closed
                     || tmpState == CommunicationState.Faulted)
                 {
                     Debug.WriteLine(string.Format("{0} - {1} - GetProxy() - InitProxy() {2} because it is in state: {3}", System.DateTime.Now, NativeMethods.GetCurrentThreadId(), m_pCachedProxy.ProxyGuid, m_pCachedProxy.State));
+                    CloseProxy();
                     InitProxy();
                 }
             }
