@@ -11,6 +11,21 @@ namespace Galtarix.KSMS
 	public class mKsmsConfigFile
 	{
 		/// <summary>
+		/// At run time the collection is read-only (NotSupportedException under Mono,
+		/// ConfigurationErrorsException under the .NET Framework); the default is then not stored.
+		/// </summary>
+		private static void StoreDefault(string key, string value)
+		{
+			try
+			{
+				ConfigurationManager.AppSettings[key] = value;
+			}
+			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
+			{
+			}
+		}
+
+		/// <summary>
 		/// The U1 marshalling makes the bool cross to native callers as a single byte.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -36,16 +51,8 @@ namespace Galtarix.KSMS
 				// a value like "1" or "yes" throws FormatException instead of falling back.
 				return bool.Parse(text2.Trim());
 			}
-			// This writes to the in-memory settings collection, not the configuration file. At run time
-			// the collection is read-only (NotSupportedException under Mono, ConfigurationErrorsException
-			// under the .NET Framework), and the default is then returned without being stored.
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			// This writes to the in-memory settings collection, not the configuration file.
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -66,13 +73,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -93,13 +94,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -120,13 +115,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -152,13 +141,7 @@ namespace Galtarix.KSMS
 			}
 			// A null default is returned as is, so callers get null back when the key
 			// is absent.
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue;
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue);
 			return defaultValue;
 		}
 		
@@ -179,13 +162,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -206,13 +183,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -237,13 +208,7 @@ namespace Galtarix.KSMS
 				// outside the Int32 range, for example "3000000000".
 				return int.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -264,13 +229,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -291,13 +250,7 @@ namespace Galtarix.KSMS
 			{
 				return bool.Parse(text2.Trim());
 			}
-			try
-			{
-				ConfigurationManager.AppSettings[text] = defaultValue.ToString();
-			}
-			catch (Exception ex) when (ex is NotSupportedException || ex is ConfigurationErrorsException)
-			{
-			}
+			StoreDefault(text, defaultValue.ToString());
 			return defaultValue;
 		}
 	}
