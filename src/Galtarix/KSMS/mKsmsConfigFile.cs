@@ -31,91 +31,91 @@ namespace Galtarix.KSMS
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetTraceFunctionsGettingServerAndDatabaseInfoOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "TraceFunctionsGettingServerAndDatabaseInfo";
-			string text2 = null;
+			string key = "TraceFunctionsGettingServerAndDatabaseInfo";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
 				// The read failure is rethrown as a plain Exception carrying only the key and the
 				// inner message, so the original exception type and stack are lost to callers.
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
 			// A missing key and an empty value both take the default path, but a whitespace-only
 			// value gets here and then fails to parse.
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
 				// bool.Parse accepts only "True" or "False" in any letter case after trimming, so
 				// a value like "1" or "yes" throws FormatException instead of falling back.
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
 			// This writes to the in-memory settings collection, not the configuration file.
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetTraceFunctionsGettingRecordsOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "TraceFunctionsGettingRecords";
-			string text2 = null;
+			string key = "TraceFunctionsGettingRecords";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetTraceFunctionSearchingForQueryOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "TraceFunctionSearchingForQuery";
-			string text2 = null;
+			string key = "TraceFunctionSearchingForQuery";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetTraceFuzzySearchOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "TraceFuzzySearch";
-			string text2 = null;
+			string key = "TraceFuzzySearch";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -125,65 +125,65 @@ namespace Galtarix.KSMS
 		/// </summary>
 		public static string GetLogFolderPathOrSetDefault(string defaultValue)
 		{
-			string text = "LogKsmsConnectionFolderPath";
-			string text2 = null;
+			string key = "LogKsmsConnectionFolderPath";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return text2.Trim();
+				return value.Trim();
 			}
 			// A null default is returned as is, so callers get null back when the key
 			// is absent.
-			StoreDefault(text, defaultValue);
+			StoreDefault(key, defaultValue);
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetLogKsmsConnectionErrorOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "LogKsmsConnectionError";
-			string text2 = null;
+			string key = "LogKsmsConnectionError";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetLogKsmsConnectionSearchTimeOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "LogKsmsConnectionSearchTime";
-			string text2 = null;
+			string key = "LogKsmsConnectionSearchTime";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
@@ -192,65 +192,65 @@ namespace Galtarix.KSMS
 		/// </summary>
 		public static int GetPingTimeOutInSecOrSetDefault(int defaultValue)
 		{
-			string text = "PingTimeOutInSec";
-			string text2 = null;
+			string key = "PingTimeOutInSec";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
 				// int.Parse throws FormatException on non-numeric text and OverflowException
 				// outside the Int32 range, for example "3000000000".
-				return int.Parse(text2.Trim());
+				return int.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetEnableTracingOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "KsmsEnableTracing";
-			string text2 = null;
+			string key = "KsmsEnableTracing";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 		
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetAddStackTraceOrSetDefault([MarshalAs(UnmanagedType.U1)] bool defaultValue)
 		{
-			string text = "KsmsAddStackTrace";
-			string text2 = null;
+			string key = "KsmsAddStackTrace";
+			string value = null;
 			try
 			{
-				text2 = ConfigurationManager.AppSettings[text];
+				value = ConfigurationManager.AppSettings[key];
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", text, ex.Message));
+				throw new Exception(string.Format("An error occurred while trying to read the '{0}' value from the configuration file: '{1}'.", key, ex.Message));
 			}
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(value))
 			{
-				return bool.Parse(text2.Trim());
+				return bool.Parse(value.Trim());
 			}
-			StoreDefault(text, defaultValue.ToString());
+			StoreDefault(key, defaultValue.ToString());
 			return defaultValue;
 		}
 	}
