@@ -69,14 +69,14 @@ namespace FoX.KSMS
             }
 
             //Start the stopwatch for the ping measurement:
-            Stopwatch pPingTtopwatch = new Stopwatch();
-            pPingTtopwatch.Start();
+            Stopwatch pPingStopwatch = new Stopwatch();
+            pPingStopwatch.Start();
 
             // Now wait for completion
             for (i = 0; i < aThreads.Count; i++)
             {
                 //Calculate the remaining time:
-                long lSwTimePassed = pPingTtopwatch.ElapsedMilliseconds;
+                long lSwTimePassed = pPingStopwatch.ElapsedMilliseconds;
                 // The budget is shared by all threads: each Join gets only what remains of
                 // m_PingTimeOut since the first Join began, so the total wait stays near one
                 // timeout. Example: timeout 10000 ms, 7000 ms already spent, the next Join waits
@@ -157,15 +157,15 @@ namespace FoX.KSMS
             // 5000 ms for every later ping and role wait.
             int nTimeOutInSeconds = mKsmsConfigFile.GetPingTimeOutInSecOrSetDefault(10);
 
-            int nMiliSeconds;
+            int nMilliSeconds;
 
             if (nTimeOutInSeconds > 0)
-                nMiliSeconds = nTimeOutInSeconds * 1000;
+                nMilliSeconds = nTimeOutInSeconds * 1000;
             else
-                nMiliSeconds = 10 * 1000;
+                nMilliSeconds = 10 * 1000;
 
             m_plHosts = new List<Host>();
-            m_PingTimeOut = nMiliSeconds;
+            m_PingTimeOut = nMilliSeconds;
             this._loggingSettings = loggingSettings;
         }
 
@@ -397,8 +397,7 @@ namespace FoX.KSMS
                 if (!pHost.IsDead() &&
                     (ServerRole)pHost.GetServerRole() == ServerRole.SERVERROLE_INACTIVE)
                 {
-                    DateTime dtProxyStart = System.DateTime.Now;
-                    System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - GetHostServerRoles(), {2}", dtProxyStart, NativeMethods.GetCurrentThreadId(), pHost.GetAddress()));
+                    System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - GetHostServerRoles(), {2}", System.DateTime.Now, NativeMethods.GetCurrentThreadId(), pHost.GetAddress()));
                     Thread thr = new Thread(GetServerRoleThread);
                     thr.Name = "GetServerRole: " + pHost.GetHostname() + ":" + pHost.GetPort();
                     aThreads.Add(thr);
@@ -410,8 +409,8 @@ namespace FoX.KSMS
             long lSwTimePassed = 0;
 
             int nRemainingTime = m_PingTimeOut;
-            Stopwatch pPingTtopwatch = new Stopwatch();
-            pPingTtopwatch.Start();
+            Stopwatch pPingStopwatch = new Stopwatch();
+            pPingStopwatch.Start();
 
             // Now wait for completion
             for (int i = 0; i < aThreads.Count; i++)
@@ -424,17 +423,16 @@ namespace FoX.KSMS
                 }
 
                 //Calculate the remaining time:
-                lSwTimePassed = pPingTtopwatch.ElapsedMilliseconds;
+                lSwTimePassed = pPingStopwatch.ElapsedMilliseconds;
                 nRemainingTime = Math.Max((int)(m_PingTimeOut - lSwTimePassed), 0);
             }
 
             // Code for debugging time used:
             for (int i = 0; i < this.m_plHosts.Count; i++)
             {
-                DateTime dtServerRoleResults = DateTime.Now;
                 System.Diagnostics.Debug.WriteLine(
                     string.Format("{0} - Host: {1} - Server role: {2}",
-                        dtServerRoleResults,
+                        DateTime.Now,
                         this.m_plHosts[i].GetHostname(),
                         this.m_plHosts[i].GetServerRole().ToString()
                         ));
@@ -553,7 +551,7 @@ namespace FoX.KSMS
         private NetworkCredential mCredentials;
         private Enum m_serverRole;
         private KsmsQueryProxy m_pCachedProxy;
-        private System.ValueType m_guid;
+        private Guid m_guid;
 
         private string _gcErrorMessage;
 
@@ -573,16 +571,14 @@ namespace FoX.KSMS
             {
                 throw new Exception("No instance defined.");
             }
-            int iPort = m_nPort;
-            if (iPort < 1)
+            if (m_nPort < 1)
             {
                 throw new Exception("No port defined.");
             }
 
-            m_pCachedProxy = ConnectionHelper.Connect(m_sHostname, m_sInstanceName, iPort, mCredentials);
+            m_pCachedProxy = ConnectionHelper.Connect(m_sHostname, m_sInstanceName, m_nPort, mCredentials);
 
-            DateTime dtProxyCreated = System.DateTime.Now;
-            System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - Created proxy: {2}", dtProxyCreated, NativeMethods.GetCurrentThreadId(), m_pCachedProxy.ProxyGuid));
+            System.Diagnostics.Debug.WriteLine(string.Format("{0} - {1} - Created proxy: {2}", System.DateTime.Now, NativeMethods.GetCurrentThreadId(), m_pCachedProxy.ProxyGuid));
 
             // The server's interface major version must match the client's, and it must be at
             // least 1.2. Otherwise the new proxy is closed and the call throws.
@@ -959,7 +955,7 @@ namespace FoX.KSMS
                 }
                 else
                 {
-                    message = String.Format("The client host is on being reset.");
+                    message = "The client host is on being reset.";
                 }
 
                 mLogging.LogToFile(message, this._loggingSettings.LogFilePath, mLogLevel.Tracing, MethodBase.GetCurrentMethod().Name);
@@ -1038,7 +1034,7 @@ namespace FoX.KSMS
                 }
                 else
                 {
-                    message = String.Format("The client host is on being demoted.");
+                    message = "The client host is on being demoted.";
                 }
 
                 mLogging.LogToFile(message, this._loggingSettings.LogFilePath, mLogLevel.Tracing, MethodBase.GetCurrentMethod().Name);

@@ -33,7 +33,7 @@ namespace FoX.KSMS
 
 		static KsmsRegistryReader()
 		{
-			string[] obj = new string[]
+			string[] keyPathParts = new string[]
 			{
 				"HKEY_LOCAL_MACHINE",
 				"SOFTWARE",
@@ -44,7 +44,7 @@ namespace FoX.KSMS
 			};
 			// Path.Combine joins the parts with the platform's separator ('/' under Mono), giving
 			// a registry key path rather than a file path; RegistryReader takes either.
-			_remoteFuzzyRegistryPath = Path.Combine(obj);
+			_remoteFuzzyRegistryPath = Path.Combine(keyPathParts);
 		}
 	}
 }

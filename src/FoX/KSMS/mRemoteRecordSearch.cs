@@ -8,9 +8,6 @@ using System.Runtime.InteropServices;
 using Galtarix.KSMS.ClientInterface;
 using Galtarix.KSMS;
 
-using UInt64 = System.UInt64;
-using UInt32 = System.UInt32;
-using Boolean = System.Boolean;
 using System.Reflection;
 using Galtarix.KSMS.Global;
 
@@ -53,7 +50,7 @@ namespace FoX.KSMS
 		/// <summary>
 		/// Returned as is by UpdateFallBackCache; this class never sets it to true.
 		/// </summary>
-		private Boolean m_bFallBeakCacheNeedsUpdate;
+		private Boolean m_bFallBackCacheNeedsUpdate;
 
 		private Host m_pLastUsedHost;
 		private int m_nCacheSize;
@@ -119,10 +116,10 @@ namespace FoX.KSMS
 				return (Assembly.LoadFrom(assemblyPath));
 			}
 
-			const string Kss = "CysaLix.{0}.resources";
+			const string ResourcesAssemblyNameFormat = "CysaLix.{0}.resources";
 			// Gives the resource assembly name with 15 filled into the placeholder.
-			string Kss0 = String.Format(Kss, 15);
-			if (name == Kss0)
+			string resourcesAssemblyName = String.Format(ResourcesAssemblyNameFormat, 15);
+			if (name == resourcesAssemblyName)
 			{
 				char[] splitChar = { '=' };
 				// Expects the third comma-separated part of the display name to be "Culture=xx". A
@@ -144,7 +141,7 @@ namespace FoX.KSMS
 		//----------------------------------------------------------------------
 		// class for internal cache prefetch
 		//----------------------------------------------------------------------
-		public virtual String Fetch(string sContext, System.UInt64 nKey)
+		public virtual String Fetch(string sContext, UInt64 nKey)
 		{
 			String sDB = Host.GetDatabasenameFromContext(sContext);
 			return (this.InternalGetRecordData(sDB, nKey));
@@ -152,11 +149,10 @@ namespace FoX.KSMS
 		//----------------------------------------------------------------------
 		// class for internal cache prefetch
 		//----------------------------------------------------------------------
-		public virtual System.Collections.Generic.List<String> FetchBulk(string sContext, System.Collections.Generic.List<System.UInt64> lnKeys)
+		public virtual List<String> FetchBulk(string sContext, List<UInt64> lnKeys)
 		{
 			String sDB = Host.GetDatabasenameFromContext(sContext);
-			System.Collections.Generic.List<String> retList = (this.GetRecordDataBulk(sDB, lnKeys));
-			return (retList);
+			return (this.GetRecordDataBulk(sDB, lnKeys));
 		}
 		//--------------------------------------------------------------------------
 		// 
@@ -242,7 +238,7 @@ namespace FoX.KSMS
 		{
 			if (m_pHosts != null)
 			{
-				((IDisposable)m_pHosts).Dispose();
+				m_pHosts.Dispose();
 			}
 		}
 
@@ -259,7 +255,7 @@ namespace FoX.KSMS
 			// it (see Dispose).
 			this.m_oCache = new Galtarix.mLRUCache<UInt64, String>((uint)this.m_nCacheSize, this);
 			this.m_nPiggyBackRecords = 0;
-			this.m_bFallBeakCacheNeedsUpdate = false;
+			this.m_bFallBackCacheNeedsUpdate = false;
 			this._databaseProperties = new DatabaseProperties();
 			this.m_bHandleCommunicationErrorAsEmptyResult = false;
 		}
@@ -268,7 +264,7 @@ namespace FoX.KSMS
 		//--------------------------------------------------------------------------
 		// IntegratedSearch
 		//--------------------------------------------------------------------------
-		public SearchResult SearchForRecord(String databaseName, SearchQuery pKSMSQUery)
+		public SearchResult SearchForRecord(String databaseName, SearchQuery pKSMSQuery)
 		{
 			Exception exThrow = null;
 			Host pAccess = null;
@@ -305,13 +301,13 @@ namespace FoX.KSMS
 				
 					// Asks the server to return that many record lines inline with the search,
 					// saving one round trip per record.
-					pKSMSQUery.NumberOfPiggybackRecords = m_nPiggyBackRecords;
+					pKSMSQuery.NumberOfPiggybackRecords = m_nPiggyBackRecords;
 
 					// stop the prefetch thread to protect the network connection
 					this.m_oCache.StopPrefetch();
 					try
 					{
-						pResult = pAccess.GetProxy().Search(pKSMSQUery, databaseName);
+						pResult = pAccess.GetProxy().Search(pKSMSQuery, databaseName);
 					}
 					catch (FaultException)
 					{
@@ -323,7 +319,7 @@ namespace FoX.KSMS
 						if (_loggingSettings != null && _loggingSettings.LogKsmsConnectionError)
 							mLogging.LogToFile($"({ex.GetType()}): {ex.Message}", _loggingSettings.LogFilePath, mLogLevel.Error, MethodBase.GetCurrentMethod().Name);
 						pAccess.Reset();
-						pResult = pAccess.GetProxy().Search(pKSMSQUery, databaseName);
+						pResult = pAccess.GetProxy().Search(pKSMSQuery, databaseName);
 
 					}
 					// A different revision means cached lines and properties are stale. Dropping
@@ -344,7 +340,7 @@ namespace FoX.KSMS
 						this.m_oCache.Insert(context, pResult.Results[i].RecordId, pResult.PiggybackRecords[i]);
 					}
 
-					List<ulong> foo = new List<ulong>();
+					List<ulong> lnPrefetchKeys = new List<ulong>();
 
 
 					//now overwrite the records below the piggy back secret, prefetch the rest
@@ -352,12 +348,12 @@ namespace FoX.KSMS
 					{
 						for (int i = pResult.PiggybackRecords.Count; i < pResult.Results.Count; i++)
 						{
-							foo.Add(pResult.Results[i].RecordId);
+							lnPrefetchKeys.Add(pResult.Results[i].RecordId);
 						}
 						// The queue can only be replaced once the prefetch thread has fully
 						// stopped, because it could otherwise still be reading the old key list.
 						this.m_oCache.StopPrefetchAndWait();
-						this.m_oCache.AssignPrefetchKeys(pAccess.GetContext(databaseName), foo);
+						this.m_oCache.AssignPrefetchKeys(pAccess.GetContext(databaseName), lnPrefetchKeys);
 
 						this.m_oCache.StartPrefetch();
 					}
@@ -365,7 +361,7 @@ namespace FoX.KSMS
 					{
 						//if no records are required, to not stop the bacground caching, just start it when all results are in cache
 						this.m_oCache.StopPrefetchAndWait();
-						this.m_oCache.AssignPrefetchKeys(pAccess.GetContext(databaseName), foo);
+						this.m_oCache.AssignPrefetchKeys(pAccess.GetContext(databaseName), lnPrefetchKeys);
 						this.m_oCache.StartPrefetch();
 					}
 					return pResult;
@@ -389,7 +385,7 @@ namespace FoX.KSMS
 
 				{
 					//return an empty result and continue scanning
-					return new Galtarix.KSMS.ClientInterface.SearchResult();
+					return new SearchResult();
 				}
 			}
 
@@ -628,8 +624,7 @@ namespace FoX.KSMS
 		{
 
 			// One flag per column, in the same order as the captions from GetFieldNames.
-			List<Boolean> pArr = this.GetDatabaseProperties(databaseName).ColumnInformation.ColumnMasks;
-			return (pArr);
+			return (this.GetDatabaseProperties(databaseName).ColumnInformation.ColumnMasks);
 		}
 
 
@@ -1016,7 +1011,7 @@ namespace FoX.KSMS
 		public Boolean UpdateFallBackCache()
 		{
 			// Stays false unless set elsewhere, because nothing in this class assigns true.
-			return (m_bFallBeakCacheNeedsUpdate);
+			return (m_bFallBackCacheNeedsUpdate);
 		}
 
 
