@@ -23,7 +23,7 @@ namespace Galtarix
         private ICachePreFetchCallback<TKey, TValue> m_pFetchCallback;
         private bool m_bCancelThread;
         private Thread m_pThread;
-        private Exception m_pPrefetechThreadException;
+        private Exception m_pPrefetchThreadException;
 
         public mLRUCache()
         {
@@ -35,7 +35,7 @@ namespace Galtarix
             m_nPrefetchWaits = 0;
             m_pThread = null;
             m_nPrefetchBlockSize = 10;
-            m_pPrefetechThreadException = null;
+            m_pPrefetchThreadException = null;
             m_pCacheMutex = new Mutex();
             m_pPrefetchGateSemaphore = new Semaphore(0, int.MaxValue);
             m_nPrefetchWaitCount = 0;
@@ -93,8 +93,8 @@ namespace Galtarix
                 do 
 	            {
 		            // remove from the end.
-		            var nKeyValuePair = m_oCacheList.Last.Value;
-		            m_oCacheMap.Remove(nKeyValuePair.Key);
+		            var oKeyValuePair = m_oCacheList.Last.Value;
+		            m_oCacheMap.Remove(oKeyValuePair.Key);
 		            m_oCacheList.RemoveLast();
                 } while (m_oCacheList.Count > m_nCacheSize);
 	        }
@@ -148,12 +148,12 @@ namespace Galtarix
                     return;
                 }
 
-                var nKeyValuePair = new KeyValuePair<TKey, TValue>(nKey, oValue);
-                var nLinkedListNode = new LinkedListNode<KeyValuePair<TKey, TValue>>(nKeyValuePair);
+                var oKeyValuePair = new KeyValuePair<TKey, TValue>(nKey, oValue);
+                var oLinkedListNode = new LinkedListNode<KeyValuePair<TKey, TValue>>(oKeyValuePair);
                 // New entries go to the front, so the last node is always the least recently used
                 // and is the one evicted.
-                m_oCacheList.AddFirst(nLinkedListNode);
-                m_oCacheMap.Add(nKey, nLinkedListNode);
+                m_oCacheList.AddFirst(oLinkedListNode);
+                m_oCacheMap.Add(nKey, oLinkedListNode);
 
                 // Make sure we are under the cache size
                 if (m_oCacheList.Count > m_nCacheSize)
@@ -161,8 +161,8 @@ namespace Galtarix
                     do
                     {
                         // remove from the end.
-                        var nKeyValuePairInner = m_oCacheList.Last.Value;
-                        m_oCacheMap.Remove(nKeyValuePairInner.Key);
+                        var oKeyValuePairInner = m_oCacheList.Last.Value;
+                        m_oCacheMap.Remove(oKeyValuePairInner.Key);
                         m_oCacheList.RemoveLast();
                     } while (m_oCacheList.Count > m_nCacheSize);
                 }
@@ -202,9 +202,9 @@ namespace Galtarix
             if (m_nCacheSize != 0)
             {
                 // Callers must hold the mutex and the key must be present, or the indexer throws.
-                var nLinkedListNode = m_oCacheMap[nKey];
-                m_oCacheList.Remove(nLinkedListNode);
-                m_oCacheList.AddFirst(nLinkedListNode);
+                var oLinkedListNode = m_oCacheMap[nKey];
+                m_oCacheList.Remove(oLinkedListNode);
+                m_oCacheList.AddFirst(oLinkedListNode);
             }
         }
 
@@ -250,8 +250,8 @@ namespace Galtarix
                         {
                             do
                             {
-                                if (m_pPrefetechThreadException != null)
-                                    throw m_pPrefetechThreadException;
+                                if (m_pPrefetchThreadException != null)
+                                    throw m_pPrefetchThreadException;
 
                             } while (!m_pPrefetchGateSemaphore.WaitOne(5000));
                         }
@@ -271,8 +271,8 @@ namespace Galtarix
                 } while (!m_oCacheMap.ContainsKey(nKey));
             }
             ++m_nCacheHits;
-            var nKeyValuePair = m_oCacheMap[nKey].Value;
-            var oValue = nKeyValuePair.Value;
+            var oKeyValuePair = m_oCacheMap[nKey].Value;
+            var oValue = oKeyValuePair.Value;
             InternalTouch(nKey);
             m_pCacheMutex.ReleaseMutex();
 
@@ -301,10 +301,10 @@ namespace Galtarix
         public void StartPrefetch()
         {
             m_bCancelThread = false;
-            m_pPrefetechThreadException = null;
-            var nThread = new Thread(PrefetchThread);
-            m_pThread = nThread;
-            nThread.Start(this);
+            m_pPrefetchThreadException = null;
+            var oThread = new Thread(PrefetchThread);
+            m_pThread = oThread;
+            oThread.Start(this);
         }
 
         public void StopPrefetch()
@@ -387,11 +387,10 @@ namespace Galtarix
 
                     m_pCacheMutex.ReleaseMutex();
 
-                    var plValues = new List<TValue>();
                     // The fetch is done without holding the mutex so callers can keep hitting the
                     // cache; waiters on these keys are parked on the gate semaphore until the
                     // block is inserted.
-                    plValues = m_pFetchCallback.FetchBulk(sContext, m_plPrefetchingKeys);
+                    var plValues = m_pFetchCallback.FetchBulk(sContext, m_plPrefetchingKeys);
                     m_nCachePrefetches += (uint)plValues.Count;
 
                     // The block is inserted under the mutex, and only while the cache still holds
@@ -427,7 +426,7 @@ namespace Galtarix
                 // fetch them themselves.
                 m_pCacheMutex.WaitOne();
                 m_plPrefetchingKeys.Clear();
-                m_pPrefetechThreadException = ex;
+                m_pPrefetchThreadException = ex;
                 m_pCacheMutex.ReleaseMutex();
             }
         }
