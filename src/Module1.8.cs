@@ -78,7 +78,7 @@ internal partial class Module1
 	/// Disposes the mRemoteRecordSearch and frees the GCHandle, so a second call finds a zero
 	/// handle and does nothing.
 	/// </summary>
-	internal unsafe static void byc(mxRemoteRecordSearch* r)
+	internal unsafe static void DestroyRecordSearchCore(mxRemoteRecordSearch* r)
 	{
 		if (*(int*)r != 0)
 		{
@@ -93,7 +93,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees the GCHandle of the LoggingSettingsHandle that a RemoteRecordSearch holds at offset 12.
 	/// </summary>
-	internal static void clo(int handle)
+	internal static void FreeLoggingSettingsHandle(int handle)
 	{
 		if (handle != 0)
 		{
@@ -109,7 +109,7 @@ internal partial class Module1
 	/// CareQuery that the files read holds a string type, so the query goes as free text. The
 	/// priority has no counterpart in SearchQuery.
 	/// </summary>
-	internal unsafe static ResultsStore* byh(mxRemoteRecordSearch* r, BcItem* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
+	internal unsafe static ResultsStore* SearchRecords(mxRemoteRecordSearch* r, BcItem* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
 	{
 		SearchQuery query = new SearchQuery();
 		query.QueryText = new string((char*)*(int*)((byte*)pQuery + 128), 0, (int)GetQueryLength(pQuery));
@@ -126,7 +126,7 @@ internal partial class Module1
 		return store;
 	}
 
-	internal unsafe static void byi(mxRemoteRecordSearch* r, BcItem* sDatabaseName, BcItem* sRecord, ulong RecordID)
+	internal unsafe static void RemoveRecord(mxRemoteRecordSearch* r, BcItem* sDatabaseName, BcItem* sRecord, ulong RecordID)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).RemoveRecord(ReadString(sDatabaseName), ReadString(sRecord), RecordID);
 	}
@@ -134,12 +134,12 @@ internal partial class Module1
 	/// <summary>
 	/// The records the database holds now, counted off its lines.
 	/// </summary>
-	internal unsafe static uint byj(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static uint GetRecordCount(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
 	{
 		return (uint)ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFirstLines(ReadString(sDatabaseName), int.MaxValue).Count;
 	}
 
-	internal unsafe static void byk(mxRemoteRecordSearch* r, BcItem* sDatabaseName, BcRange* vFieldNames)
+	internal unsafe static void GetFieldNames(mxRemoteRecordSearch* r, BcItem* sDatabaseName, BcRange* vFieldNames)
 	{
 		foreach (string name in ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFieldNames(ReadString(sDatabaseName)))
 			PushString(vFieldNames, name);
@@ -148,7 +148,7 @@ internal partial class Module1
 	/// <summary>
 	/// eDatabaseFieldType names no members; a field's type is its column mask, 1 for masked.
 	/// </summary>
-	internal unsafe static void byl(mxRemoteRecordSearch* r, BcItem* sDatabaseName, NativeTypeList* vFieldTypes)
+	internal unsafe static void GetFieldTypes(mxRemoteRecordSearch* r, BcItem* sDatabaseName, NativeTypeList* vFieldTypes)
 	{
 		List<bool> masks = ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFieldTypes(ReadString(sDatabaseName));
 		ReserveFieldTypes(vFieldTypes, (uint)masks.Count);
@@ -159,13 +159,13 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void bym(mxRemoteRecordSearch* r, BcRange* vDatabaseNames)
+	internal unsafe static void GetDatabaseNames(mxRemoteRecordSearch* r, BcRange* vDatabaseNames)
 	{
 		foreach (string name in ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseNames())
 			PushString(vDatabaseNames, name);
 	}
 
-	internal unsafe static void bym(mxRemoteRecordSearch* r, int nHostIndex, BcRange* vDatabaseNames)
+	internal unsafe static void GetDatabaseNames(mxRemoteRecordSearch* r, int nHostIndex, BcRange* vDatabaseNames)
 	{
 		foreach (string name in ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseNames(nHostIndex))
 			PushString(vDatabaseNames, name);
@@ -174,7 +174,7 @@ internal partial class Module1
 	/// <summary>
 	/// Each line is built as a vector of its field strings, then moved into the list.
 	/// </summary>
-	internal unsafe static void byo(mxRemoteRecordSearch* r, NativeLineList* vFirstLines, BcItem* sDatabaseName, int nNumberOfLines)
+	internal unsafe static void GetFirstLines(mxRemoteRecordSearch* r, NativeLineList* vFirstLines, BcItem* sDatabaseName, int nNumberOfLines)
 	{
 		List<List<string>> lines = ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFirstLines(ReadString(sDatabaseName), nNumberOfLines);
 		ReserveLines(vFirstLines, (uint)lines.Count);
@@ -190,58 +190,58 @@ internal partial class Module1
 	/// <summary>
 	/// Every record number the database has given out, the removed records included.
 	/// </summary>
-	internal unsafe static uint byq(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static uint GetRecordTotal(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
 	{
 		return (uint)ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseProperties(ReadString(sDatabaseName)).RecordTotal;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool byr(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static bool HasDatabase(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseNames().Contains(ReadString(sDatabaseName));
 	}
 
-	internal unsafe static void byy(mxRemoteRecordSearch* r, int index, BcItem* user, BcItem* password)
+	internal unsafe static void SetCredentials(mxRemoteRecordSearch* r, int index, BcItem* user, BcItem* password)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetHostCredentials(index, new NetworkCredential(ReadString(user), ReadString(password)));
 	}
 
-	internal unsafe static void byz(mxRemoteRecordSearch* r, int hostIndex, BcItem* user, BcItem* password)
+	internal unsafe static void SetHostCredentials(mxRemoteRecordSearch* r, int hostIndex, BcItem* user, BcItem* password)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetHostCredentials(hostIndex, new NetworkCredential(ReadString(user), ReadString(password)));
 	}
 
-	internal unsafe static void byx(mxRemoteRecordSearch* r, int nIndex, BcItem* sHostname)
+	internal unsafe static void SetHostname(mxRemoteRecordSearch* r, int nIndex, BcItem* sHostname)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetHostname(nIndex, ReadString(sHostname));
 	}
 
-	internal unsafe static int bza(mxRemoteRecordSearch* r, int nIndex)
+	internal unsafe static int GetHostPort(mxRemoteRecordSearch* r, int nIndex)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDBPort(nIndex);
 	}
 
-	internal unsafe static void bzb(mxRemoteRecordSearch* r, int nIndex, int nPort)
+	internal unsafe static void SetHostPort(mxRemoteRecordSearch* r, int nIndex, int nPort)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetDBPort(nIndex, nPort);
 	}
 
-	internal unsafe static int bys(mxRemoteRecordSearch* r)
+	internal unsafe static int GetHostCount(mxRemoteRecordSearch* r)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetHostCount();
 	}
 
-	internal unsafe static int byt(mxRemoteRecordSearch* r, BcItem* sHostname, int nPort, eDBExecutionMode eMode, BcItem* sInstance, BcItem* user, BcItem* password)
+	internal unsafe static int AddHost(mxRemoteRecordSearch* r, BcItem* sHostname, int nPort, eDBExecutionMode eMode, BcItem* sInstance, BcItem* user, BcItem* password)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).AddHost(ReadString(sHostname), nPort, eMode, ReadString(sInstance), new NetworkCredential(ReadString(user), ReadString(password)), ServerRole.Regular);
 	}
 
-	internal unsafe static void byu(mxRemoteRecordSearch* r, int nIndex)
+	internal unsafe static void RemoveHost(mxRemoteRecordSearch* r, int nIndex)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).RemoveHost(nIndex);
 	}
 
-	internal unsafe static void byv(mxRemoteRecordSearch* r, int nHostIndex, int nNewIndex)
+	internal unsafe static void MoveHost(mxRemoteRecordSearch* r, int nHostIndex, int nNewIndex)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).MoveHost(nHostIndex, nNewIndex);
 	}
@@ -251,12 +251,12 @@ internal partial class Module1
 	/// still awaits its probe.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool bzg(mxRemoteRecordSearch* r)
+	internal unsafe static bool IsProbing(mxRemoteRecordSearch* r)
 	{
 		mRemoteRecordSearch search = ReadRemoteSearchHandle((RemoteSearchHandle*)r);
 		for (int i = 0; i < search.GetHostCount(); i++)
 		{
-			if (bzh(r, i) == (eProbeResult)0)
+			if (GetProbeResult(r, i) == (eProbeResult)0)
 				return true;
 		}
 		return false;
@@ -265,13 +265,13 @@ internal partial class Module1
 	/// <summary>
 	/// The best result over all hosts: reached if one is, else not probed yet if one is, else failed.
 	/// </summary>
-	internal unsafe static eProbeResult bzh(mxRemoteRecordSearch* r)
+	internal unsafe static eProbeResult GetProbeResult(mxRemoteRecordSearch* r)
 	{
 		mRemoteRecordSearch search = ReadRemoteSearchHandle((RemoteSearchHandle*)r);
 		eProbeResult result = (eProbeResult)2;
 		for (int i = 0; i < search.GetHostCount(); i++)
 		{
-			eProbeResult host = bzh(r, i);
+			eProbeResult host = GetProbeResult(r, i);
 			if (host == (eProbeResult)1 || result == (eProbeResult)2)
 				result = host;
 		}
@@ -282,7 +282,7 @@ internal partial class Module1
 	/// eProbeResult names no members: 0 not probed yet, 1 reached (a ping was measured), 2 failed
 	/// (the host is dead until reset).
 	/// </summary>
-	internal unsafe static eProbeResult bzh(mxRemoteRecordSearch* r, int nHostIndex)
+	internal unsafe static eProbeResult GetProbeResult(mxRemoteRecordSearch* r, int nHostIndex)
 	{
 		Host host = ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetHost(nHostIndex);
 		if (host.IsDead())
@@ -294,11 +294,11 @@ internal partial class Module1
 	/// Asks the hosts for their databases: reached when the name is among them, failed when it is
 	/// not or no host answers.
 	/// </summary>
-	internal unsafe static eProbeResult bzi(mxRemoteRecordSearch* r, BcItem* sDBName)
+	internal unsafe static eProbeResult GetDatabaseProbeResult(mxRemoteRecordSearch* r, BcItem* sDBName)
 	{
 		try
 		{
-			return byr(r, sDBName) ? (eProbeResult)1 : (eProbeResult)2;
+			return HasDatabase(r, sDBName) ? (eProbeResult)1 : (eProbeResult)2;
 		}
 		catch (Exception)
 		{
@@ -306,39 +306,39 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void bzk(mxRemoteRecordSearch* r)
+	internal unsafe static void ClearHosts(mxRemoteRecordSearch* r)
 	{
 		mRemoteRecordSearch search = ReadRemoteSearchHandle((RemoteSearchHandle*)r);
 		for (int i = search.GetHostCount() - 1; i >= 0; i--)
 			search.RemoveHost(i);
 	}
 
-	internal unsafe static void bzl(mxRemoteRecordSearch* r, eScriptExecutionMode eMode)
+	internal unsafe static void SetScriptExecutionMode(mxRemoteRecordSearch* r, eScriptExecutionMode eMode)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetScriptExecutionMode(eMode);
 	}
 
-	internal unsafe static eScriptExecutionMode bzm(mxRemoteRecordSearch* r)
+	internal unsafe static eScriptExecutionMode GetScriptExecutionMode(mxRemoteRecordSearch* r)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetScriptExecutionMode();
 	}
 
-	internal unsafe static eDBExecutionMode bzn(mxRemoteRecordSearch* r, int nIndex)
+	internal unsafe static eDBExecutionMode GetDbExecutionMode(mxRemoteRecordSearch* r, int nIndex)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDBMode(nIndex);
 	}
 
-	internal unsafe static void bzo(mxRemoteRecordSearch* r, int nIndex, eDBExecutionMode eMode)
+	internal unsafe static void SetDbExecutionMode(mxRemoteRecordSearch* r, int nIndex, eDBExecutionMode eMode)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetDBMode(nIndex, eMode);
 	}
 
-	internal unsafe static void bzq(mxRemoteRecordSearch* r, int nIndex, BcItem* sInstanceName)
+	internal unsafe static void SetInstanceName(mxRemoteRecordSearch* r, int nIndex, BcItem* sInstanceName)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetInstanceName(nIndex, ReadString(sInstanceName));
 	}
 
-	internal unsafe static void bzr(mxRemoteRecordSearch* r)
+	internal unsafe static void ResetInstances(mxRemoteRecordSearch* r)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).ResetHosts();
 	}

@@ -107,7 +107,8 @@ internal partial class Module1
 
 	/// <summary>
 	/// The inner search object at offset 8 is destroyed and freed (24 bytes), and the slot cleared
-	/// so a second call skips it; the value at offset 12 is passed to clo on every call.
+	/// so a second call skips it; the value at offset 12 is passed to FreeLoggingSettingsHandle on
+	/// every call.
 	/// </summary>
 	internal unsafe static void DestroyRecordSearch(RemoteRecordSearch* r)
 	{
@@ -116,19 +117,19 @@ internal partial class Module1
 		if (num != 0u)
 		{
 			ptr = (mxRemoteRecordSearch*)num;
-			byc(ptr);
+			DestroyRecordSearchCore(ptr);
 			delete((void*)ptr, 24u);
 			*(int*)((byte*)r + 8) = 0;
 		}
-		clo(*(int*)((byte*)r + 12));
+		FreeLoggingSettingsHandle(*(int*)((byte*)r + 12));
 	}
 
 	/// <summary>
-	/// Bit 0 of the flag decides whether the 24-byte block is freed after byc runs.
+	/// Bit 0 of the flag decides whether the 24-byte block is freed after DestroyRecordSearchCore runs.
 	/// </summary>
 	internal unsafe static void* DeleteRecordSearchCore(mxRemoteRecordSearch* r, uint A_0)
 	{
-		byc(r);
+		DestroyRecordSearchCore(r);
 		if ((A_0 & 1u) != 0u)
 			delete((void*)r, 24u);
 		return (void*)r;
@@ -140,155 +141,155 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static ResultsStore* SearchRecords(RemoteRecordSearch* r, BcItem* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
 	{
-		ResultsStore* result = byh((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, pQuery, bHighPrioritySearch);
+		ResultsStore* result = SearchRecords((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, pQuery, bHighPrioritySearch);
 		return result;
 	}
 
 	internal unsafe static void RemoveRecord(RemoteRecordSearch* r, BcItem* sDatabaseName, BcItem* sRecord, ulong RecordID)
 	{
-		byi((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, sRecord, RecordID);
+		RemoveRecord((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, sRecord, RecordID);
 	}
 
 	internal unsafe static uint GetRecordCount(RemoteRecordSearch* r, BcItem* sDatabaseName)
 	{
-		return byj((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
+		return GetRecordCount((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
 	}
 
 	internal unsafe static void GetFieldNames(RemoteRecordSearch* r, BcItem* sDatabaseName, BcRange* vFieldNames)
 	{
-		byk((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, vFieldNames);
+		GetFieldNames((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, vFieldNames);
 	}
 
 	internal unsafe static void GetFieldTypes(RemoteRecordSearch* r, BcItem* sDatabaseName, NativeTypeList* vFieldTypes)
 	{
-		byl((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, vFieldTypes);
+		GetFieldTypes((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, vFieldTypes);
 	}
 
 	internal unsafe static void GetDatabaseNames(RemoteRecordSearch* r, BcRange* vDatabaseNames)
 	{
-		bym((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), vDatabaseNames);
+		GetDatabaseNames((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), vDatabaseNames);
 	}
 
 	internal unsafe static void GetDatabaseNames(RemoteRecordSearch* r, int nHostIndex, BcRange* vDatabaseNames)
 	{
-		bym((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex, vDatabaseNames);
+		GetDatabaseNames((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex, vDatabaseNames);
 	}
 
 	internal unsafe static void GetFirstLines(RemoteRecordSearch* r, NativeLineList* vFirstLines, BcItem* sDatabaseName, int nNumberOfLines)
 	{
-		byo((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), vFirstLines, sDatabaseName, nNumberOfLines);
+		GetFirstLines((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), vFirstLines, sDatabaseName, nNumberOfLines);
 	}
 
 	internal unsafe static uint GetRecordTotal(RemoteRecordSearch* r, BcItem* sDatabaseName)
 	{
-		return byq((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
+		return GetRecordTotal((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool HasDatabase(RemoteRecordSearch* r, BcItem* sDatabaseName)
 	{
-		return byr((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
+		return HasDatabase((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
 	}
 
 	internal unsafe static void SetCredentials(RemoteRecordSearch* r, int index, BcItem* user, BcItem* password)
 	{
-		byy((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), index, user, password);
+		SetCredentials((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), index, user, password);
 	}
 
 	internal unsafe static void SetHostCredentials(RemoteRecordSearch* r, int hostIndex, BcItem* user, BcItem* password)
 	{
-		byz((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), hostIndex, user, password);
+		SetHostCredentials((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), hostIndex, user, password);
 	}
 
 	internal unsafe static void SetHostname(RemoteRecordSearch* r, int nIndex, BcItem* sHostname)
 	{
-		byx((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, sHostname);
+		SetHostname((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, sHostname);
 	}
 
 	internal unsafe static int GetHostPort(RemoteRecordSearch* r, int nIndex)
 	{
-		return bza((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex);
+		return GetHostPort((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex);
 	}
 
 	internal unsafe static void SetHostPort(RemoteRecordSearch* r, int nIndex, int nPort)
 	{
-		bzb((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, nPort);
+		SetHostPort((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, nPort);
 	}
 
 	internal unsafe static int GetHostCount(RemoteRecordSearch* r)
 	{
-		return bys((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
+		return GetHostCount((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
 	internal unsafe static int AddHost(RemoteRecordSearch* r, BcItem* sHostname, int nPort, eDBExecutionMode eMode, BcItem* sInstance, BcItem* user, BcItem* password)
 	{
-		return byt((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sHostname, nPort, eMode, sInstance, user, password);
+		return AddHost((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sHostname, nPort, eMode, sInstance, user, password);
 	}
 
 	internal unsafe static void RemoveHost(RemoteRecordSearch* r, int nIndex)
 	{
-		byu((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex);
+		RemoveHost((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex);
 	}
 
 	internal unsafe static void MoveHost(RemoteRecordSearch* r, int nHostIndex, int nNewIndex)
 	{
-		byv((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex, nNewIndex);
+		MoveHost((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex, nNewIndex);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsProbing(RemoteRecordSearch* r)
 	{
-		return bzg((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
+		return IsProbing((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
 	internal unsafe static eProbeResult GetProbeResult(RemoteRecordSearch* r)
 	{
-		return bzh((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
+		return GetProbeResult((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
 	internal unsafe static eProbeResult GetProbeResult(RemoteRecordSearch* r, int nHostIndex)
 	{
-		return bzh((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex);
+		return GetProbeResult((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex);
 	}
 
 	internal unsafe static eProbeResult GetDatabaseProbeResult(RemoteRecordSearch* r, BcItem* sDBName)
 	{
-		return bzi((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDBName);
+		return GetDatabaseProbeResult((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDBName);
 	}
 
 	internal unsafe static void ClearHosts(RemoteRecordSearch* r)
 	{
-		bzk((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
+		ClearHosts((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
 	internal unsafe static void SetScriptExecutionMode(RemoteRecordSearch* r, eScriptExecutionMode eMode)
 	{
-		bzl((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), eMode);
+		SetScriptExecutionMode((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), eMode);
 	}
 
 	internal unsafe static eScriptExecutionMode GetScriptExecutionMode(RemoteRecordSearch* r)
 	{
-		return bzm((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
+		return GetScriptExecutionMode((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
 	internal unsafe static eDBExecutionMode GetDbExecutionMode(RemoteRecordSearch* r, int nIndex)
 	{
-		return bzn((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex);
+		return GetDbExecutionMode((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex);
 	}
 
 	internal unsafe static void SetDbExecutionMode(RemoteRecordSearch* r, int nIndex, eDBExecutionMode eMode)
 	{
-		bzo((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, eMode);
+		SetDbExecutionMode((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, eMode);
 	}
 
 	internal unsafe static void SetInstanceName(RemoteRecordSearch* r, int nIndex, BcItem* sInstanceName)
 	{
-		bzq((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, sInstanceName);
+		SetInstanceName((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, sInstanceName);
 	}
 
 	internal unsafe static void ResetInstances(RemoteRecordSearch* r)
 	{
-		bzr((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
+		ResetInstances((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

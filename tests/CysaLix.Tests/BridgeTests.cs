@@ -51,7 +51,7 @@ public unsafe class BridgeTests
 		var proxy = search.GetHost(0).GetProxy();
 		Assert.Equal(CommunicationState.Opened, proxy.State);
 		Release(r);
-		Assert.Equal(CommunicationState.Closed, proxy.State); // byc disposed the client
+		Assert.Equal(CommunicationState.Closed, proxy.State); // DestroyRecordSearchCore disposed the client
 		ReleaseResultsStore(store);
 	}
 }
