@@ -519,7 +519,7 @@ partial class Module1
     {
         // Elements are destroyed first and then last is reset to first. The capacity and buffer
         // are kept, so the vector becomes empty without freeing anything.
-        awx((ResItem64*)(*(int*)self), (ResItem64*)(*(int*)((nuint)self + 4)), (ResItem64Allocator*)self);
+        DestroyRange((ResItem64*)(*(int*)self), (ResItem64*)(*(int*)((nuint)self + 4)), (ResItem64Allocator*)self);
         *(int*)((nuint)self + 4) = *(int*)self;
     }
 

@@ -7,13 +7,13 @@ using Std;
 internal partial class Module1
 {
 	/// <summary>
-	/// Forwards with a default forward-iterator tag so that bat receives the range-construction
-	/// form.
+	/// Forwards with a default forward-iterator tag so that ConstructRange receives the
+	/// range-construction form.
 	/// </summary>
 	internal static unsafe void ConstructIntRange(IntVector* vector, int* first, int* last)
 	{
 		forward_iterator_tag tag = default(forward_iterator_tag);
-		bat(vector, first, last, tag);
+		ConstructRange(vector, first, last, tag);
 	}
 
 	/// <summary>
@@ -39,12 +39,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Forwards to bba with a default forward-iterator tag.
+	/// Forwards to ConstructRange with a default forward-iterator tag.
 	/// </summary>
 	internal static unsafe void ConstructTextItemRange(TextItemPointerVector* vector, TextItem** first, TextItem** last)
 	{
 		forward_iterator_tag tag = default(forward_iterator_tag);
-		bba(vector, first, last, tag);
+		ConstructRange(vector, first, last, tag);
 	}
 
 	internal static unsafe TextItem** IdentityTextItemArg(TextItem** arg)
@@ -81,12 +81,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Forwards to bbh with a default forward-iterator tag.
+	/// Forwards to ConstructRange with a default forward-iterator tag.
 	/// </summary>
 	internal static unsafe void ConstructSizedItemRange(BcRange* vector, BcItem* first, BcItem* last)
 	{
 		forward_iterator_tag tag = default(forward_iterator_tag);
-		bbh(vector, first, last, tag);
+		ConstructRange(vector, first, last, tag);
 	}
 
 	internal static unsafe BcItem* IdentitySizedItemArg(BcItem* arg)
@@ -100,11 +100,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The element copy is delegated to cqk, so sized items are not copied word by word here.
+	/// The element copy is delegated to CopyConstruct, so sized items are not copied word by word here.
 	/// </summary>
 	internal static unsafe void AssignSizedItemPtr(BcAllocator* allocator, BcItem* target, BcItem* source)
 	{
-		cqk(target, source);
+		CopyConstruct(target, source);
 	}
 
 	internal static unsafe void SwapFloatAllocators(FloatAllocator* left, FloatAllocator* right)
@@ -195,7 +195,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Calls bib on each 12-byte item in order. An empty range calls nothing. The range length must
+	/// Calls Release on each 12-byte item in order. An empty range calls nothing. The range length must
 	/// be a multiple of 12 for the loop to reach last.
 	/// </summary>
 	internal static unsafe void DestroyCdRange(CdItem* first, CdItem* last, CdAllocator* allocator)
@@ -205,7 +205,7 @@ internal partial class Module1
 		{
 			do
 			{
-				bib(current);
+				Release(current);
 				current = (CdItem*)((byte*)current + 12);
 			}
 			while (current != last);
@@ -213,7 +213,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Each 12-byte search result is treated as a FullResultItemVector and released with ans. The
+	/// Each 12-byte search result is treated as a FullResultItemVector and released with Release. The
 	/// range length must be a multiple of 12.
 	/// </summary>
 	internal static unsafe void DestroySearchResultRange(MaestroSearchResult* first, MaestroSearchResult* last, MaestroAllocator* allocator)
@@ -360,12 +360,12 @@ internal partial class Module1
 
 	internal static unsafe void CopyResItem64Range(ResItem64Vector* vector, ResItem64* first, ResItem64* last, ResItem64* dest)
 	{
-		bap(first, last, dest, (ResItem64Allocator*)vector);
+		UninitializedCopy(first, last, dest, (ResItem64Allocator*)vector);
 	}
 
 	internal static unsafe ResItem64* MoveResItem64Range(ResItem64Vector* vector, ResItem64* first, ResItem64* last, ResItem64* dest)
 	{
-		return bby(first, last, dest, (ResItem64Allocator*)vector);
+		return UninitializedMove(first, last, dest, (ResItem64Allocator*)vector);
 	}
 
 	internal static unsafe ItemVectorCore* InitEmptyItemVectorCore(ItemVectorCore* core)
@@ -474,12 +474,12 @@ internal partial class Module1
 
 	internal static unsafe void MoveSizedItemRange(BcRange* vector, BcItem* first, BcItem* last, BcItem* dest)
 	{
-		bca(first, last, dest, (BcAllocator*)vector);
+		UninitializedMove(first, last, dest, (BcAllocator*)vector);
 	}
 
 	internal static unsafe BcItem* MoveSizedItemRangeReturningEnd(BcRange* vector, BcItem* first, BcItem* last, BcItem* dest)
 	{
-		return bca(first, last, dest, (BcAllocator*)vector);
+		return UninitializedMove(first, last, dest, (BcAllocator*)vector);
 	}
 
 	internal static unsafe uint GetSizedItemMaxSize(BcRange* vector)
@@ -493,7 +493,7 @@ internal partial class Module1
 		// value before it is used.
 		uint size = count * 24u;
 		// A count above the element limit gets a byte size of uint.MaxValue rather than a wrapped
-		// small size, and that size goes to bqa.
+		// small size, and that size goes to AllocateLargeAligned.
 		if (178956970u < count)
 		{
 			size = uint.MaxValue;
@@ -507,7 +507,7 @@ internal partial class Module1
 			// A zero count allocates nothing and returns null.
 			return null;
 		}
-		return (BcItem*)bqa(size);
+		return (BcItem*)AllocateLargeAligned(size);
 	}
 
 	internal static unsafe uint GetSizedItemAllocatorMaxSize(BcAllocator* allocator)
@@ -522,7 +522,7 @@ internal partial class Module1
 
 	internal static unsafe void MoveResItem64RangeTagged(ResItem64Vector* vector, ResItem64* first, ResItem64* last, ResItem64* dest, CopyTag tag)
 	{
-		bap(first, last, dest, (ResItem64Allocator*)vector);
+		UninitializedCopy(first, last, dest, (ResItem64Allocator*)vector);
 	}
 
 	internal static unsafe void CopyIntRangeTagged(IntVector* vector, int* first, int* last, int* dest, AllocatorTag tag)
@@ -537,7 +537,7 @@ internal partial class Module1
 
 	internal static unsafe void MoveSizedItemRangeTagged(BcRange* vector, BcItem* first, BcItem* last, BcItem* dest, AllocatorTag tag)
 	{
-		bca(first, last, dest, (BcAllocator*)vector);
+		UninitializedMove(first, last, dest, (BcAllocator*)vector);
 	}
 
 	internal static unsafe ArgHolder* CastBufferHolderBaseToVectorBase(BufferHolderBase* holder)
@@ -620,13 +620,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Clears the first two words, then stores the result of bdm in the first word.
+	/// Clears the first two words, then stores the result of AllocateHeadNode in the first word.
 	/// </summary>
 	internal static unsafe BufferHolder* InitBufferHolder(BufferHolder* holder, ArgHolder* arg, BlockAllocator* allocator)
 	{
 		((int*)holder)[0] = 0;
 		((int*)holder)[1] = 0;
-		*(int*)holder = (int)bdm(holder);
+		*(int*)holder = (int)AllocateHeadNode(holder);
 		return holder;
 	}
 
@@ -833,7 +833,7 @@ internal partial class Module1
 		{
 			do
 			{
-				bib(first);
+				Release(first);
 				first = (CdItem*)((byte*)first + 12);
 			}
 			while (first != last);
@@ -841,7 +841,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Uses the same 12-byte stride and ans call as DestroySearchResultRange.
+	/// Uses the same 12-byte stride and Release call as DestroySearchResultRange.
 	/// </summary>
 	internal static unsafe void DestroySearchResultRangeTagged(MaestroSearchResult* first, MaestroSearchResult* last, MaestroAllocator* allocator, CopyTag tag)
 	{
@@ -1121,11 +1121,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Overwrites only the first word with bdm's result; the second word keeps its value.
+	/// Overwrites only the first word with AllocateHeadNode's result; the second word keeps its value.
 	/// </summary>
 	internal static unsafe void ResetBufferHolder(BufferHolder* holder)
 	{
-		*(int*)holder = (int)bdm(holder);
+		*(int*)holder = (int)AllocateHeadNode(holder);
 	}
 
 	internal static unsafe uint GetVectorHeaderSize(VectorHeader* header)

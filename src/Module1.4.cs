@@ -14,8 +14,8 @@ internal partial class Module1
       var _Bytes = _Count << 2;
       // Counts above 0x3FFFFFFF would overflow the 4-byte-per-element size, so they request
       // uint.MaxValue bytes instead of a wrapped small size. Zero bytes yields null rather than an
-      // allocation, and sizes of 4096 or more go through bqa instead of @new.
-      void* _AllocPtr = _Count <= (uint)0x3FFFFFFF ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : bqa(_Bytes)) : bqa(uint.MaxValue);
+      // allocation, and sizes of 4096 or more go through AllocateLargeAligned instead of @new.
+      void* _AllocPtr = _Count <= (uint)0x3FFFFFFF ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : AllocateLargeAligned(_Bytes)) : AllocateLargeAligned(uint.MaxValue);
       return (float*)_AllocPtr;
     }
 
@@ -35,8 +35,8 @@ internal partial class Module1
       // Each eStrType element takes four bytes here, so 3 elements need 12 bytes.
       var _Bytes = _Count << 2;
       // Same guard as the float buffer: over-large counts request uint.MaxValue bytes, zero yields
-      // null, and 4096 bytes or more go through bqa.
-      void* _AllocPtr = _Count <= (uint)0x3FFFFFFF ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : bqa(_Bytes)) : bqa(uint.MaxValue);
+      // null, and 4096 bytes or more go through AllocateLargeAligned.
+      void* _AllocPtr = _Count <= (uint)0x3FFFFFFF ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : AllocateLargeAligned(_Bytes)) : AllocateLargeAligned(uint.MaxValue);
       return (eStrType*)_AllocPtr;
     }
 
@@ -56,8 +56,8 @@ internal partial class Module1
       // Two bytes per wide char, so 100 chars need 200 bytes.
       var _Bytes = _Count << 1;
       // Counts above 0x7FFFFFFF would wrap the two-byte size, so they request uint.MaxValue bytes.
-      // Zero yields null, and 4096 bytes or more go through bqa.
-      void* _AllocPtr = _Count <= (uint)0x7FFFFFFF ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : bqa(_Bytes)) : bqa(uint.MaxValue);
+      // Zero yields null, and 4096 bytes or more go through AllocateLargeAligned.
+      void* _AllocPtr = _Count <= (uint)0x7FFFFFFF ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : AllocateLargeAligned(_Bytes)) : AllocateLargeAligned(uint.MaxValue);
       return (ushort*)_AllocPtr;
     }
 
@@ -77,7 +77,7 @@ internal partial class Module1
       var _Bytes = _Count * 12;
       // 0x55555555 equals 357913941, the same limit that CdMaxCount returns. Counts above it would
       // wrap the multiply, so they request uint.MaxValue bytes.
-      void* _AllocPtr = _Count <= (uint)0x55555555 ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : bqa(_Bytes)) : bqa(uint.MaxValue);
+      void* _AllocPtr = _Count <= (uint)0x55555555 ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : AllocateLargeAligned(_Bytes)) : AllocateLargeAligned(uint.MaxValue);
       return (Std.CdItem*)_AllocPtr;
     }
 
@@ -95,7 +95,7 @@ internal partial class Module1
       var _Bytes = _Count * 32;
       // 134217727 * 32 = 4294967264 is the largest multiple of 32 that fits in a uint. Larger
       // counts request uint.MaxValue bytes.
-      void* _AllocPtr = _Count <= 134217727 ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : bqa(_Bytes)) : bqa(uint.MaxValue);
+      void* _AllocPtr = _Count <= 134217727 ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : AllocateLargeAligned(_Bytes)) : AllocateLargeAligned(uint.MaxValue);
       return (Std.BlockPointer*)_AllocPtr;
     }
 
@@ -308,7 +308,7 @@ internal partial class Module1
       Std.CdItem* _Last,
       Std.CdItem* _Dest)
     {
-      return bjk(_First, _Last, _Dest, (Std.CdAllocator*)r);
+      return UninitializedCopy(_First, _Last, _Dest, (Std.CdAllocator*)r);
     }
 
     internal unsafe static Std.CdItem* OffsetCd(Std.CdItem* __unnamed000, int _Off)
@@ -317,7 +317,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Copies forward with bks in 12-byte steps and returns one past the last destination item
+    /// Copies forward with Assign in 12-byte steps and returns one past the last destination item
     /// written.
     /// </summary>
     internal unsafe static Std.CdItem* CopyForwardCd(
@@ -332,7 +332,7 @@ internal partial class Module1
       {
         do
         {
-          bks(_Cur, _Next);
+          Assign(_Cur, _Next);
           _Cur = (Std.CdItem*)((byte*)_Cur + 12);
           _Next = (Std.CdItem*)((byte*)_Next + 12);
         }
@@ -643,7 +643,7 @@ internal partial class Module1
       Std.BcItem* _Last,
       Std.BcItem* _Dest)
     {
-      return bkk(_First, _Last, _Dest, (Std.BcAllocator*)r);
+      return UninitializedCopy(_First, _Last, _Dest, (Std.BcAllocator*)r);
     }
 
     internal unsafe static Std.BcItem* OffsetBc(Std.BcItem* __unnamed000, int _Off)
@@ -652,7 +652,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Copies forward with bpm. A destination overlapping after the source is not supported.
+    /// Copies forward with Assign. A destination overlapping after the source is not supported.
     /// </summary>
     internal unsafe static Std.BcItem* CopyForwardBc(
       Std.BcItem* _First,
@@ -666,7 +666,7 @@ internal partial class Module1
       {
         do
         {
-          bpm(_Cur, _Next);
+          Assign(_Cur, _Next);
           _Cur = (Std.BcItem*)((byte*)_Cur + 24);
           _Next = (Std.BcItem*)((byte*)_Next + 24);
         }
@@ -684,7 +684,7 @@ internal partial class Module1
 
     internal unsafe static void DestroyCd(Std.CdAllocator* __unnamed000, Std.CdItem* _Ptr)
     {
-      bib(_Ptr);
+      Release(_Ptr);
     }
 
     internal unsafe static void DestroyMaestroResult(
@@ -786,12 +786,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Runs bib on the item first, then frees the 12 bytes only when bit 0 of A_0 is set. Without
+    /// Runs Release on the item first, then frees the 12 bytes only when bit 0 of A_0 is set. Without
     /// that bit the storage stays with the caller. The pointer is returned either way.
     /// </summary>
     internal unsafe static void* DeleteCd(Std.CdItem* r, uint A_0)
     {
-      bib(r);
+      Release(r);
       if ((1u & A_0) != 0)
       {
         delete(r, 12u);
@@ -801,7 +801,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Same pattern: ans releases the result's contents, and the 12-byte block itself is freed only
+    /// Same pattern: Release releases the result's contents, and the 12-byte block itself is freed only
     /// when bit 0 is set.
     /// </summary>
     internal unsafe static void* DeleteMaestroResult(
@@ -881,7 +881,7 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void ReleaseEoRange(Std.ResItem64Pair* r)
     {
-      awx(((ResItem64**)r)[0], ((ResItem64**)r)[1], ((Std.ResItem64Allocator**)r)[2]);
+      DestroyRange(((ResItem64**)r)[0], ((ResItem64**)r)[1], ((Std.ResItem64Allocator**)r)[2]);
     }
 
     internal unsafe static Std.ResItem64Pair* InitEoRange(Std.ResItem64Pair* r, ResItem64* _Dest, Std.ResItem64Allocator* _Al_)
@@ -922,7 +922,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Calls ans on each result from the start to the end in 12-byte steps. After BeginMaestroRange
+    /// Calls Release on each result from the start to the end in 12-byte steps. After BeginMaestroRange
     /// has run, start equals end and nothing is released.
     /// </summary>
     internal unsafe static void ClearMaestroRange(Std.MaestroPair* r)
@@ -954,7 +954,7 @@ internal partial class Module1
 
     internal unsafe static void ReleaseCd(Std.CdItem* r)
     {
-      bib(r);
+      Release(r);
     }
 
     /// <summary>
@@ -1265,7 +1265,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Copies item by item with bks, front to back, and returns one past the last destination item
+    /// Copies item by item with Assign, front to back, and returns one past the last destination item
     /// written.
     /// </summary>
     internal unsafe static Std.CdItem* CopyCdTrivial(
@@ -1278,7 +1278,7 @@ internal partial class Module1
       {
         do
         {
-          bks(_Dest, _First);
+          Assign(_Dest, _First);
           _Dest = (Std.CdItem*)((byte*)_Dest + 12);
           _First = (Std.CdItem*)((byte*)_First + 12);
         }
@@ -1290,13 +1290,13 @@ internal partial class Module1
 
     /// <summary>
     /// Constructs the new result at the current end from s, then advances the end by one 12-byte
-    /// element. The end moves only after akk returns, so a failed construction is not later
+    /// element. The end moves only after CopyConstruct returns, so a failed construction is not later
     /// released as if it were built.
     /// </summary>
     internal unsafe static void AppendMaestroResult(Std.MaestroPair* r, MaestroSearchResult* s)
     {
       var _Tmp = ((MaestroSearchResult**)r)[1];
-      akk((Std.FullResultItemVector*)_Tmp, (Std.FullResultItemVector*)s);
+      CopyConstruct((Std.FullResultItemVector*)_Tmp, (Std.FullResultItemVector*)s);
       ((MaestroSearchResult**)r)[1] = (MaestroSearchResult*)((byte*)((MaestroSearchResult**)r)[1] + 12);
     }
 

@@ -98,7 +98,7 @@ internal unsafe partial class Module1
 		uint end = (uint)*(int*)((byte*)self + 4);
 		int hasRoom;
 		// When the last element pointer has reached the end of storage there is no spare slot, and
-		// the append goes through ccf instead of constructing in place.
+		// the append goes through EmplaceReallocate instead of constructing in place.
 		if (*(int*)((byte*)self + 8) == (int)end)
 		{
 			hasRoom = 0;
@@ -112,12 +112,12 @@ internal unsafe partial class Module1
 		{
 			// Constructs the new item in the free slot first, then advances the end pointer by one
 			// 28-byte element, so the end never points past an unbuilt slot.
-			adn((EdgeItem*)end, value);
+			CopyConstruct((EdgeItem*)end, value);
 			*(int*)((byte*)self + 4) += 28;
 		}
 		else
 		{
-			ccf(self, (EdgeItem*)end, value);
+			EmplaceReallocate(self, (EdgeItem*)end, value);
 		}
 	}
 
@@ -126,13 +126,13 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void AppendEdgeItemUnchecked(EdgeItemVector* self, EdgeItem* value)
 	{
-		adn((EdgeItem*)*(int*)((byte*)self + 4), value);
+		CopyConstruct((EdgeItem*)*(int*)((byte*)self + 4), value);
 		*(int*)((byte*)self + 4) += 28;
 	}
 
 	internal static void DestroyRecordEntry(BcRange* self)
 	{
-		apm(self);
+		Tidy(self);
 	}
 
 	internal static BcRange* ZeroVectorHeader(BcRange* self)
@@ -359,7 +359,7 @@ internal unsafe partial class Module1
 		void* ptr;
 		if (byteCount >= 4096)
 		{
-			ptr = bqa(byteCount);
+			ptr = AllocateLargeAligned(byteCount);
 		}
 		else if (byteCount != 0)
 		{
@@ -425,7 +425,7 @@ internal unsafe partial class Module1
 
 	internal static void ConstructRecordAt(qj* allocator, BcRange* _Ptr, BcRange* source)
 	{
-		can(_Ptr, source);
+		CopyConstruct(_Ptr, source);
 	}
 
 	internal static eDatabaseFieldType* IdentityFieldType(eDatabaseFieldType* _Arg)
@@ -468,7 +468,7 @@ internal unsafe partial class Module1
 
 	internal static void ConstructEdgeItemAt(EdgeAllocator* allocator, EdgeItem* _Ptr, EdgeItem* source)
 	{
-		adn(_Ptr, source);
+		CopyConstruct(_Ptr, source);
 	}
 
 	internal static void NoOpFieldRangeDestroy(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, ql* _Al)
@@ -525,7 +525,7 @@ internal unsafe partial class Module1
 		{
 			do
 			{
-				apm(ptr);
+				Tidy(ptr);
 				ptr = (BcRange*)((byte*)ptr + 12);
 			}
 			while (ptr != _Last);
@@ -534,12 +534,12 @@ internal unsafe partial class Module1
 
 	internal static void MoveRecordRange(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest)
 	{
-		cec(_First, _Last, _Dest, (qj*)self);
+		UninitializedMove(_First, _Last, _Dest, (qj*)self);
 	}
 
 	internal static BcRange* MoveRecordRangeReturn(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest)
 	{
-		return cec(_First, _Last, _Dest, (qj*)self);
+		return UninitializedMove(_First, _Last, _Dest, (qj*)self);
 	}
 
 	/// <summary>
@@ -567,7 +567,7 @@ internal unsafe partial class Module1
 		void* ptr;
 		if (byteCount >= 4096)
 		{
-			ptr = bqa(byteCount);
+			ptr = AllocateLargeAligned(byteCount);
 		}
 		else if (byteCount != 0)
 		{
@@ -630,7 +630,7 @@ internal unsafe partial class Module1
 
 	/// <summary>
 	/// Field counts over 1073741823 saturate the byte size to uint.MaxValue. Otherwise 1024 fields
-	/// is 4096 bytes and goes through bqa.
+	/// is 4096 bytes and goes through AllocateLargeAligned.
 	/// </summary>
 	internal static eDatabaseFieldType* AllocateFieldBlock(ql* self, uint _Count)
 	{
@@ -643,7 +643,7 @@ internal unsafe partial class Module1
 		void* ptr;
 		if (byteCount >= 4096)
 		{
-			ptr = bqa(byteCount);
+			ptr = AllocateLargeAligned(byteCount);
 		}
 		else if (byteCount != 0)
 		{
@@ -694,12 +694,12 @@ internal unsafe partial class Module1
 
 	internal static void MoveEdgeRange(EdgeItemVector* self, EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest)
 	{
-		cek(_First, _Last, _Dest, (EdgeAllocator*)self);
+		MoveEdgeBlock(_First, _Last, _Dest, (EdgeAllocator*)self);
 	}
 
 	internal static EdgeItem* MoveEdgeRangeReturn(EdgeItemVector* self, EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest)
 	{
-		return ceg(_First, _Last, _Dest, (EdgeAllocator*)self);
+		return MoveEdgeBlockReturningEnd(_First, _Last, _Dest, (EdgeAllocator*)self);
 	}
 
 	internal static uint MaxEdgeCount(EdgeItemVector* self)
@@ -723,7 +723,7 @@ internal unsafe partial class Module1
 		void* ptr;
 		if (byteCount >= 4096)
 		{
-			ptr = bqa(byteCount);
+			ptr = AllocateLargeAligned(byteCount);
 		}
 		else if (byteCount != 0)
 		{
@@ -788,7 +788,7 @@ internal unsafe partial class Module1
 
 	internal static void MoveRecordRangeTagged(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest, AllocatorTag tag)
 	{
-		cec(_First, _Last, _Dest, (qj*)self);
+		UninitializedMove(_First, _Last, _Dest, (qj*)self);
 	}
 
 	/// <summary>
@@ -830,7 +830,7 @@ internal unsafe partial class Module1
 
 	internal static void MoveEdgeRangeTagged(EdgeItemVector* self, EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, CopyTag tag)
 	{
-		cek(_First, _Last, _Dest, (EdgeAllocator*)self);
+		MoveEdgeBlock(_First, _Last, _Dest, (EdgeAllocator*)self);
 	}
 
 	internal static qj* CastQnToQjAlt(qn* self)
@@ -889,7 +889,7 @@ internal unsafe partial class Module1
 		{
 			do
 			{
-				apm(ptr);
+				Tidy(ptr);
 				ptr = (BcRange*)((byte*)ptr + 12);
 			}
 			while (ptr != _Last);
@@ -986,7 +986,7 @@ internal unsafe partial class Module1
 		{
 			do
 			{
-				apm(_First);
+				Tidy(_First);
 				_First = (BcRange*)((byte*)_First + 12);
 			}
 			while (_First != _Last);
@@ -1133,7 +1133,7 @@ internal unsafe partial class Module1
 		BcRange* ptr2 = (BcRange*)*(int*)((byte*)self + 4);
 		for (ptr = (BcRange*)*(int*)self; ptr != ptr2; ptr = (BcRange*)((byte*)ptr + 12))
 		{
-			apm(ptr);
+			Tidy(ptr);
 		}
 	}
 
@@ -1167,7 +1167,7 @@ internal unsafe partial class Module1
 
 	internal static void DestroyRecordAt(qj* allocator, BcRange* _Ptr)
 	{
-		apm(_Ptr);
+		Tidy(_Ptr);
 	}
 
 	/// <summary>
@@ -1189,13 +1189,13 @@ internal unsafe partial class Module1
 
 	internal static void AppendEdgeItemFromQt(qt* self, EdgeItem* source)
 	{
-		adn((EdgeItem*)*(int*)((byte*)self + 4), source);
+		CopyConstruct((EdgeItem*)*(int*)((byte*)self + 4), source);
 		*(int*)((byte*)self + 4) += 28;
 	}
 
 	internal static void AppendEdgeItemFromQtAlt(qt* self, EdgeItem* source)
 	{
-		adn((EdgeItem*)*(int*)((byte*)self + 4), source);
+		CopyConstruct((EdgeItem*)*(int*)((byte*)self + 4), source);
 		*(int*)((byte*)self + 4) += 28;
 	}
 
@@ -1204,7 +1204,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void* ReleaseRecordBlock(BcRange* self, uint flags)
 	{
-		apm(self);
+		Tidy(self);
 		if ((flags & 1) != 0)
 		{
 			delete((void*)self, 12u);
@@ -1230,7 +1230,7 @@ internal unsafe partial class Module1
 
 	internal static void ConstructEdgeItemAtAlt(EdgeAllocator* allocator, EdgeItem* _Ptr, EdgeItem* source)
 	{
-		adn(_Ptr, source);
+		CopyConstruct(_Ptr, source);
 	}
 
 	internal static EdgeItem* IdentityEdgeValue(EdgeItem* _Arg)
@@ -1240,11 +1240,11 @@ internal unsafe partial class Module1
 
 	internal static void ConstructEdgeItemAtBeta(EdgeAllocator* allocator, EdgeItem* _Ptr, EdgeItem* source)
 	{
-		adn(_Ptr, source);
+		CopyConstruct(_Ptr, source);
 	}
 
 	/// <summary>
-	/// After the three words are taken, the source is zeroed so that a later apm on it cannot
+	/// After the three words are taken, the source is zeroed so that a later Tidy on it cannot
 	/// release what the destination now owns.
 	/// </summary>
 	internal static BcRange* MoveRecordFromRight(BcRange* self, BcRange* _Right)

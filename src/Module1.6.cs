@@ -8,7 +8,7 @@ internal partial class Module1
 	/// Assigns the wide string A_0 to r. When A_0 is longer than r's capacity, r moves to a new heap
 	/// buffer of exactly that capacity and its old heap buffer, if any, is freed.
 	/// </summary>
-	internal unsafe static void bpm(BcItem* r, BcItem* A_0)
+	internal unsafe static void Assign(BcItem* r, BcItem* A_0)
 	{
 		if (r == A_0)
 			return;
@@ -39,22 +39,22 @@ internal partial class Module1
 		SetStringLength(r, 0u);
 	}
 
-	internal unsafe static BcItem* bkk(BcItem* _First, BcItem* _Last, BcItem* _Dest, BcAllocator* _Al)
+	internal unsafe static BcItem* UninitializedCopy(BcItem* _First, BcItem* _Last, BcItem* _Dest, BcAllocator* _Al)
 	{
 		for (; _First != _Last; _First = (BcItem*)((byte*)_First + 24))
 		{
-			cqk(_Dest, _First);
+			CopyConstruct(_Dest, _First);
 			_Dest = (BcItem*)((byte*)_Dest + 24);
 		}
 		return _Dest;
 	}
 
-	internal unsafe static void ckt(StructuredException* r)
+	internal unsafe static void DestroyStructuredError(StructuredException* r)
 	{
 		ReleaseString((BcItem*)((byte*)r + 12));
 	}
 
-	internal unsafe static void cks(WinOperationException* r)
+	internal unsafe static void DestroyWinOperationError(WinOperationException* r)
 	{
 		ReleaseString((BcItem*)((byte*)r + 12));
 	}
@@ -62,14 +62,14 @@ internal partial class Module1
 	/// <summary>
 	/// Nothing is rejected here: the caller masks a WordIndex above 511.
 	/// </summary>
-	internal static void ckq(uint WordIndex, uint RecIndex)
+	internal static void NoOpRecordWordIndexCheck(uint WordIndex, uint RecIndex)
 	{
 	}
 
 	/// <summary>
 	/// Releases the index vector at offset 24, then the items at offset 4.
 	/// </summary>
-	internal unsafe static void ckp(ResultsStore* r)
+	internal unsafe static void DestroyResultsStore(ResultsStore* r)
 	{
 		Release((MaestroResultVector*)((byte*)r + 24));
 		Release((ResItem64Vector*)((byte*)r + 4));
@@ -78,7 +78,7 @@ internal partial class Module1
 	/// <summary>
 	/// Each 40-byte ResItem64 releases its vector at offset 20, then the one at offset 8.
 	/// </summary>
-	internal unsafe static void awx(int _First, int _Last, ResItem64Allocator* _Al)
+	internal unsafe static void DestroyRange(int _First, int _Last, ResItem64Allocator* _Al)
 	{
 		for (; _First != _Last; _First += 40)
 		{
@@ -87,15 +87,15 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void awx(ResItem64* _First, ResItem64* _Last, ResItem64Allocator* _Al)
+	internal unsafe static void DestroyRange(ResItem64* _First, ResItem64* _Last, ResItem64Allocator* _Al)
 	{
-		awx((int)_First, (int)_Last, _Al);
+		DestroyRange((int)_First, (int)_Last, _Al);
 	}
 
 	/// <summary>
 	/// Copies the 28-byte edge items of A_0 over r's, in a new buffer only when r's is too small.
 	/// </summary>
-	internal unsafe static void akx(EdgeItemVector* r, EdgeItemVector* A_0)
+	internal unsafe static void Assign(EdgeItemVector* r, EdgeItemVector* A_0)
 	{
 		if (r == A_0)
 			return;
@@ -113,7 +113,7 @@ internal partial class Module1
 	/// <summary>
 	/// Builds r as a copy of A_0 in new storage; r's old words are not read.
 	/// </summary>
-	internal unsafe static void akk(FullResultItemVector* r, FullResultItemVector* A_0)
+	internal unsafe static void CopyConstruct(FullResultItemVector* r, FullResultItemVector* A_0)
 	{
 		uint size = Size(A_0);
 		if (Reserve(r, size))
@@ -126,14 +126,14 @@ internal partial class Module1
 	/// <summary>
 	/// Builds A_0 as a copy of A_1 in new storage; A_0's old words are not read.
 	/// </summary>
-	internal unsafe static void bzz(NativeVector* A_0, NativeVector* A_1)
+	internal unsafe static void CopyConstruct(NativeVector* A_0, NativeVector* A_1)
 	{
 		uint size = (uint)((*(int*)((byte*)A_1 + 4) - *(int*)A_1) >> 3);
 		if (AllocateCapacityBuffer(A_0, size))
 			*(int*)((byte*)A_0 + 4) = (int)CopyUlongRangeWithAlloc(A_0, (ulong*)*(int*)A_1, (ulong*)*(int*)((byte*)A_1 + 4), (ulong*)*(int*)A_0);
 	}
 
-	internal unsafe static void bxc(NativeVector* A_0)
+	internal unsafe static void Tidy(NativeVector* A_0)
 	{
 		if (*(int*)A_0 != 0)
 		{
@@ -147,19 +147,19 @@ internal partial class Module1
 	/// <summary>
 	/// A CdItem is a vector of 8-byte ResItem, laid out as a NativeVector.
 	/// </summary>
-	internal unsafe static void bks(CdItem* r, CdItem* A_0)
+	internal unsafe static void Assign(CdItem* r, CdItem* A_0)
 	{
 		if (r == A_0)
 			return;
-		bxc((NativeVector*)r);
-		bzz((NativeVector*)r, (NativeVector*)A_0);
+		Tidy((NativeVector*)r);
+		CopyConstruct((NativeVector*)r, (NativeVector*)A_0);
 	}
 
-	internal unsafe static CdItem* bjk(CdItem* _First, CdItem* _Last, CdItem* _Dest, CdAllocator* _Al)
+	internal unsafe static CdItem* UninitializedCopy(CdItem* _First, CdItem* _Last, CdItem* _Dest, CdAllocator* _Al)
 	{
 		for (; _First != _Last; _First = (CdItem*)((byte*)_First + 12))
 		{
-			bzz((NativeVector*)_Dest, (NativeVector*)_First);
+			CopyConstruct((NativeVector*)_Dest, (NativeVector*)_First);
 			_Dest = (CdItem*)((byte*)_Dest + 12);
 		}
 		return _Dest;

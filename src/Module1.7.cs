@@ -8,7 +8,7 @@ internal partial class Module1
 	/// Blocks of 4096 bytes or more: 35 bytes more are taken so that the block can start on a
 	/// 32-byte boundary with the address @new returned in the word just below it (see Deallocate).
 	/// </summary>
-	internal unsafe static void* bqa(uint _Bytes)
+	internal unsafe static void* AllocateLargeAligned(uint _Bytes)
 	{
 		uint size = _Bytes + 35u;
 		if (size <= _Bytes)
@@ -23,7 +23,7 @@ internal partial class Module1
 
 	internal unsafe static void* Allocate(uint _Bytes)
 	{
-		return _Bytes >= 4096u ? bqa(_Bytes) : _Bytes != 0u ? @new(_Bytes) : null;
+		return _Bytes >= 4096u ? AllocateLargeAligned(_Bytes) : _Bytes != 0u ? @new(_Bytes) : null;
 	}
 
 	internal unsafe static void Deallocate(void* ptr, uint _Bytes)
@@ -91,7 +91,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void Tidy(void* self)
 	{
-		bxc((NativeVector*)self);
+		Tidy((NativeVector*)self);
 	}
 
 	internal unsafe static void Tidy(MaestroResultVector* self)
@@ -102,16 +102,16 @@ internal partial class Module1
 
 	internal unsafe static void Tidy(ResItem64Vector* self)
 	{
-		awx(*(int*)self, *(int*)((byte*)self + 4), (ResItem64Allocator*)self);
+		DestroyRange(*(int*)self, *(int*)((byte*)self + 4), (ResItem64Allocator*)self);
 		Tidy((void*)self);
 	}
 
-	internal unsafe static void bib(CdItem* self)
+	internal unsafe static void Release(CdItem* self)
 	{
 		Tidy((void*)self);
 	}
 
-	internal unsafe static void apm(BcRange* self)
+	internal unsafe static void Tidy(BcRange* self)
 	{
 		DestroyRange((BcItem*)*(int*)self, (BcItem*)*(int*)((byte*)self + 4), (BcAllocator*)self);
 		Tidy((void*)self);
@@ -196,7 +196,7 @@ internal partial class Module1
 			*(int*)self = buffer;
 			*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 40;
 		}
-		*(int*)((byte*)self + 4) = (int)bap((ResItem64*)_First, (ResItem64*)_Last, (ResItem64*)*(int*)self, (ResItem64Allocator*)self);
+		*(int*)((byte*)self + 4) = (int)UninitializedCopy((ResItem64*)_First, (ResItem64*)_Last, (ResItem64*)*(int*)self, (ResItem64Allocator*)self);
 	}
 
 	internal unsafe static void AssignRange(CdRange* self, int _First, int _Last, forward_iterator_tag tag)
@@ -230,17 +230,17 @@ internal partial class Module1
 	/// <summary>
 	/// Range construction: the vector must be empty, as after InitEmptyIntVectorCore.
 	/// </summary>
-	internal unsafe static void bat(IntVector* vector, int* first, int* last, forward_iterator_tag tag)
+	internal unsafe static void ConstructRange(IntVector* vector, int* first, int* last, forward_iterator_tag tag)
 	{
 		AssignRange(vector, (int)first, (int)last, tag);
 	}
 
-	internal unsafe static void bba(TextItemPointerVector* vector, TextItem** first, TextItem** last, forward_iterator_tag tag)
+	internal unsafe static void ConstructRange(TextItemPointerVector* vector, TextItem** first, TextItem** last, forward_iterator_tag tag)
 	{
 		AssignRange(vector, (int)first, (int)last, tag);
 	}
 
-	internal unsafe static void bbh(BcRange* vector, BcItem* first, BcItem* last, forward_iterator_tag tag)
+	internal unsafe static void ConstructRange(BcRange* vector, BcItem* first, BcItem* last, forward_iterator_tag tag)
 	{
 		AssignRange(vector, (int)first, (int)last, tag);
 	}
@@ -260,20 +260,20 @@ internal partial class Module1
 
 	internal unsafe static void ConstructAt(long _Where, BcItem* value)
 	{
-		cqk((BcItem*)_Where, value);
+		CopyConstruct((BcItem*)_Where, value);
 	}
 
 	/// <summary>
-	/// The target is raw storage: it is made an empty string (capacity 7) before bpm assigns to it.
+	/// The target is raw storage: it is made an empty string (capacity 7) before Assign assigns to it.
 	/// </summary>
-	internal unsafe static void cqk(BcItem* target, BcItem* source)
+	internal unsafe static void CopyConstruct(BcItem* target, BcItem* source)
 	{
 		*(int*)((byte*)target + 20) = 7;
 		SetStringLength(target, 0u);
-		bpm(target, source);
+		Assign(target, source);
 	}
 
-	internal unsafe static ResItem64* bap(ResItem64* first, ResItem64* last, ResItem64* dest, ResItem64Allocator* allocator)
+	internal unsafe static ResItem64* UninitializedCopy(ResItem64* first, ResItem64* last, ResItem64* dest, ResItem64Allocator* allocator)
 	{
 		for (; first != last; first = (ResItem64*)((byte*)first + 40))
 		{
@@ -287,7 +287,7 @@ internal partial class Module1
 	/// Moves each item into raw storage; the source keeps its id and score but its two edge vectors
 	/// (words 8 to 28) are left empty.
 	/// </summary>
-	internal unsafe static ResItem64* bby(ResItem64* first, ResItem64* last, ResItem64* dest, ResItem64Allocator* allocator)
+	internal unsafe static ResItem64* UninitializedMove(ResItem64* first, ResItem64* last, ResItem64* dest, ResItem64Allocator* allocator)
 	{
 		for (; first != last; first = (ResItem64*)((byte*)first + 40))
 		{
@@ -304,7 +304,7 @@ internal partial class Module1
 	/// <summary>
 	/// Moves each string into raw storage, heap buffer and all, and leaves the source empty.
 	/// </summary>
-	internal unsafe static BcItem* bca(BcItem* first, BcItem* last, BcItem* dest, BcAllocator* allocator)
+	internal unsafe static BcItem* UninitializedMove(BcItem* first, BcItem* last, BcItem* dest, BcAllocator* allocator)
 	{
 		for (; first != last; first = (BcItem*)((byte*)first + 24))
 		{
@@ -341,10 +341,10 @@ internal partial class Module1
 		uint newSize = Size(self) + 1;
 		uint newCapacity = GetSizedItemGrowCapacity(self, newSize);
 		int buffer = (int)AllocateSizedItems((BcAllocator*)self, newCapacity);
-		cqk((BcItem*)(buffer + offset), value);
+		CopyConstruct((BcItem*)(buffer + offset), value);
 		MoveSizedItemRange(self, (BcItem*)*(int*)self, (BcItem*)_Where, (BcItem*)buffer);
 		MoveSizedItemRange(self, (BcItem*)_Where, (BcItem*)*(int*)((byte*)self + 4), (BcItem*)(buffer + offset + 24));
-		apm(self);
+		Tidy(self);
 		*(int*)self = buffer;
 		*(int*)((byte*)self + 4) = buffer + (int)newSize * 24;
 		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 24;
@@ -379,13 +379,13 @@ internal partial class Module1
 		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 4;
 	}
 
-	internal unsafe static void ccf(EdgeItemVector* self, EdgeItem* _Where, EdgeItem* value)
+	internal unsafe static void EmplaceReallocate(EdgeItemVector* self, EdgeItem* _Where, EdgeItem* value)
 	{
 		int offset = (int)_Where - *(int*)self;
 		uint newSize = EdgeCount2(self) + 1;
 		uint newCapacity = GrowEdgeCapacity(self, newSize);
 		int buffer = (int)AllocateEdgeBlock((EdgeAllocator*)self, newCapacity);
-		adn((EdgeItem*)(buffer + offset), value);
+		CopyConstruct((EdgeItem*)(buffer + offset), value);
 		MoveEdgeRange(self, (EdgeItem*)*(int*)self, _Where, (EdgeItem*)buffer);
 		MoveEdgeRange(self, _Where, (EdgeItem*)*(int*)((byte*)self + 4), (EdgeItem*)(buffer + offset + 28));
 		Tidy((void*)self);
@@ -394,24 +394,24 @@ internal partial class Module1
 		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 28;
 	}
 
-	internal unsafe static void adn(EdgeItem* _Ptr, EdgeItem* source)
+	internal unsafe static void CopyConstruct(EdgeItem* _Ptr, EdgeItem* source)
 	{
 		memmove(_Ptr, source, 28u);
 	}
 
-	internal unsafe static EdgeItem* ceg(EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, EdgeAllocator* _Al)
+	internal unsafe static EdgeItem* MoveEdgeBlockReturningEnd(EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, EdgeAllocator* _Al)
 	{
 		uint byteCount = (uint)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
 		return (EdgeItem*)((byte*)_Dest + byteCount);
 	}
 
-	internal unsafe static void cek(EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, EdgeAllocator* _Al)
+	internal unsafe static void MoveEdgeBlock(EdgeItem* _First, EdgeItem* _Last, EdgeItem* _Dest, EdgeAllocator* _Al)
 	{
-		ceg(_First, _Last, _Dest, _Al);
+		MoveEdgeBlockReturningEnd(_First, _Last, _Dest, _Al);
 	}
 
-	internal unsafe static BcRange* cec(BcRange* _First, BcRange* _Last, BcRange* _Dest, qj* _Al)
+	internal unsafe static BcRange* UninitializedMove(BcRange* _First, BcRange* _Last, BcRange* _Dest, qj* _Al)
 	{
 		for (; _First != _Last; _First = (BcRange*)((byte*)_First + 12))
 		{
@@ -424,7 +424,7 @@ internal partial class Module1
 	/// <summary>
 	/// Copy construction of a record (a vector of wide strings) in raw storage.
 	/// </summary>
-	internal unsafe static void can(BcRange* _Ptr, BcRange* source)
+	internal unsafe static void CopyConstruct(BcRange* _Ptr, BcRange* source)
 	{
 		ZeroVectorHeader(_Ptr);
 		ConstructSizedItemRange(_Ptr, (BcItem*)*(int*)source, (BcItem*)*(int*)((byte*)source + 4));
@@ -434,7 +434,7 @@ internal partial class Module1
 	/// Allocates the 32-byte head node. Its three links point at itself, and it is marked black and
 	/// nil (bytes 12 and 13), as the head of an empty tree is.
 	/// </summary>
-	internal unsafe static BlockPointer* bdm(BufferHolder* holder)
+	internal unsafe static BlockPointer* AllocateHeadNode(BufferHolder* holder)
 	{
 		BlockPointer* node = AllocateDsBuffer((BlockAllocator*)holder, 1u);
 		*(int*)node = (int)node;

@@ -22,7 +22,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Appends s to the vector of wide strings: an empty string is pushed, then filled in place, in
-	/// a heap buffer of exactly its length once it passes the inline capacity of 7, as bpm does.
+	/// a heap buffer of exactly its length once it passes the inline capacity of 7, as Assign does.
 	/// </summary>
 	private unsafe static void PushString(BcRange* v, string s)
 	{

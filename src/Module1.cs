@@ -18,9 +18,9 @@ internal partial class Module1 {
     internal static unsafe FoX.BaseException* CopyErrorBase(FoX.BaseException* r, FoX.BaseException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        // The detail text at offset 12 is copied through bpm rather than bytewise, since it is a
+        // The detail text at offset 12 is copied through Assign rather than bytewise, since it is a
         // Std.BcItem and not a plain value.
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         return r;
     }
 
@@ -38,7 +38,7 @@ internal partial class Module1 {
     internal static unsafe FoX.OutOfBoundsException* CopyOutOfBoundsError(FoX.OutOfBoundsException* r, FoX.OutOfBoundsException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         *(int*)((nint)r + 40) = *(int*)((nint)A_0 + 40);
         return r;
@@ -47,9 +47,9 @@ internal partial class Module1 {
     internal static unsafe FoX.XMLFormatException* CopyXmlFormatError(FoX.XMLFormatException* r, FoX.XMLFormatException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         // The second text detail sits at offset 36, directly after the base detail.
-        bpm((Std.BcItem*)((nint)r + 36), (Std.BcItem*)((nint)A_0 + 36));
+        Assign((Std.BcItem*)((nint)r + 36), (Std.BcItem*)((nint)A_0 + 36));
         return r;
     }
 
@@ -60,10 +60,10 @@ internal partial class Module1 {
     internal static unsafe FoX.FileIOException* CopyFileIoError(FoX.FileIOException* r, FoX.FileIOException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         // The extra detail sits at offset 40, after the int at offset 36.
-        bpm((Std.BcItem*)((nint)r + 40), (Std.BcItem*)((nint)A_0 + 40));
+        Assign((Std.BcItem*)((nint)r + 40), (Std.BcItem*)((nint)A_0 + 40));
         return r;
     }
 
@@ -74,31 +74,31 @@ internal partial class Module1 {
     internal static unsafe FoX.LockException* CopyLockError(FoX.LockException* r, FoX.LockException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
-        bpm((Std.BcItem*)((nint)r + 40), (Std.BcItem*)((nint)A_0 + 40));
+        Assign((Std.BcItem*)((nint)r + 40), (Std.BcItem*)((nint)A_0 + 40));
         return r;
     }
 
     internal static unsafe FoX.UserCanceledException* CopyUserCanceledError(FoX.UserCanceledException* r, FoX.UserCanceledException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         return r;
     }
 
     internal static unsafe FoX.StructuredException* CopyStructuredError(FoX.StructuredException* r, FoX.StructuredException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         return r;
     }
 
     internal static unsafe void* ReleaseStructuredError(FoX.StructuredException* r, uint A_0) {
-        // ckt always runs. Bit 0 of A_0 decides whether the 40-byte block is also freed; with bit
-        // 0 clear, the caller keeps the storage.
-        ckt(r);
+        // DestroyStructuredError always runs. Bit 0 of A_0 decides whether the 40-byte block is
+        // also freed; with bit 0 clear, the caller keeps the storage.
+        DestroyStructuredError(r);
         if ((A_0 & 1) != 0) {
             delete((void*)r, 40u);
         }
@@ -108,14 +108,15 @@ internal partial class Module1 {
     internal static unsafe FoX.WinOperationException* CopyWinOperationError(FoX.WinOperationException* r, FoX.WinOperationException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         return r;
     }
 
     internal static unsafe void* ReleaseWinOperationError(FoX.WinOperationException* r, uint A_0) {
-        // cks always runs. Bit 0 of A_0 decides whether the 40-byte block is also freed.
-        cks(r);
+        // DestroyWinOperationError always runs. Bit 0 of A_0 decides whether the 40-byte block is
+        // also freed.
+        DestroyWinOperationError(r);
         if ((A_0 & 1) != 0) {
             delete((void*)r, 40u);
         }
@@ -125,7 +126,7 @@ internal partial class Module1 {
     internal static unsafe FoX.Care2.CareException* CopyCareError(FoX.Care2.CareException* r, FoX.Care2.CareException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        bpm((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         return r;
     }
@@ -181,7 +182,7 @@ internal partial class Module1 {
         // WordIndex keeps only its low 9 bits (0..511) and RecIndex fills the bits above it. For
         // example, WordIndex 5 and RecIndex 3 give 5 | (3 << 9) = 1541. A WordIndex above 511 is
         // masked, not rejected.
-        ckq(WordIndex, RecIndex);
+        NoOpRecordWordIndexCheck(WordIndex, RecIndex);
         *(int*)r = (int)WordIndex & 0x1FF | (int)RecIndex << 9;
     }
 
@@ -388,13 +389,13 @@ internal partial class Module1 {
 
     /// <summary>
     /// The record id is at offset 0, the 16-bit score at 32, and two edge vectors at 8 and 20. The
-    /// vectors are copied through akx, which is what makes this a full copy.
+    /// vectors are copied through Assign, which is what makes this a full copy.
     /// </summary>
     internal static unsafe FoX.Care2.ResItem64* CopyResItem64(FoX.Care2.ResItem64* r, FoX.Care2.ResItem64* other) {
         *(long*)r = *(long*)other;
         *(ushort*)((nint)r + 32) = *(ushort*)((nint)other + 32);
-        akx((Std.EdgeItemVector*)((nint)r + 8), (Std.EdgeItemVector*)((nint)other + 8));
-        akx((Std.EdgeItemVector*)((nint)r + 20), (Std.EdgeItemVector*)((nint)other + 20));
+        Assign((Std.EdgeItemVector*)((nint)r + 8), (Std.EdgeItemVector*)((nint)other + 8));
+        Assign((Std.EdgeItemVector*)((nint)r + 20), (Std.EdgeItemVector*)((nint)other + 20));
         return r;
     }
 
@@ -475,7 +476,7 @@ internal partial class Module1 {
 
     [SpecialName]
     internal static unsafe FoX.Care2.MaestroSearchResult* AssignMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
-        akk((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
+        CopyConstruct((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
@@ -500,10 +501,10 @@ internal partial class Module1 {
     internal static unsafe void CopyResultsStore(FoX.Care2.ResultsStore* r, FoX.Care2.ResultsStore* rs) {
         FoX.Care2.ResultsStore* ss = (FoX.Care2.ResultsStore*)((nint)r + 4);
         Std.ResItem64Vector* s = (Std.ResItem64Vector*)ss;
-        // awx gets the current begin..end range before end is reset to begin. Reversing these two
-        // steps would hand awx an empty range. After the reset the vector reads as empty, and the
-        // copy from rs starts from there.
-        awx(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
+        // DestroyRange gets the current begin..end range before end is reset to begin. Reversing
+        // these two steps would hand DestroyRange an empty range. After the reset the vector reads
+        // as empty, and the copy from rs starts from there.
+        DestroyRange(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
         *(int*)((nint)s + 4) = *(int*)s;
         // The sorted flags at offsets 40 and 41 come from the source here rather than being
         // cleared, because the items are an exact copy.
@@ -519,9 +520,9 @@ internal partial class Module1 {
 
     internal static unsafe void ClearResultsStore(FoX.Care2.ResultsStore* r) {
         Std.ResItem64Vector* s = (Std.ResItem64Vector*)((nint)r + 4);
-        // The old items go through awx first, then end is set to begin so the count becomes zero.
+        // The old items go through DestroyRange first, then end is set to begin so the count becomes zero.
         // Both sorted flags are cleared, because an empty store has no order to keep.
-        awx(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
+        DestroyRange(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
         *(int*)((nint)s + 4) = *(int*)s;
         *(sbyte*)((nint)r + 40) = 0;
         *(sbyte*)((nint)r + 41) = 0;
@@ -551,7 +552,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ReleaseResultsStore(FoX.Care2.ResultsStore* r) {
-        ckp(r);
+        DestroyResultsStore(r);
     }
 
     internal static unsafe Std.ResItem64Vector* GetResultsStoreItems(FoX.Care2.ResultsStore* r) {
@@ -563,7 +564,7 @@ internal partial class Module1 {
         Std.ResItem64Vector* s = (Std.ResItem64Vector*)ss;
         // This follows the same clear-then-copy order as CopyResultsStore. Unlike that copy, the
         // sorted flags end up cleared, because the incoming vector carries no order guarantee.
-        awx(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
+        DestroyRange(*(int*)s, *(int*)((nint)s + 4), (Std.ResItem64Allocator*)s);
         *(int*)((nint)s + 4) = *(int*)s;
         Assign((Std.ResItem64Vector*)ss, vResults);
         *(sbyte*)((nint)r + 40) = 0;
@@ -644,8 +645,8 @@ internal partial class Module1 {
     }
 
     internal static unsafe FoX.Care2.FullResItem* ResetFullResItem(FoX.Care2.FullResItem* r) {
-        // ckq gets zeros, matching the zeroed index word at offset 0.
-        ckq(0, 0);
+        // NoOpRecordWordIndexCheck gets zeros, matching the zeroed index word at offset 0.
+        NoOpRecordWordIndexCheck(0, 0);
         *(int*)r = 0;
         *(short*)((nint)r + 8) = 0;
         *(short*)((nint)r + 10) = 0;

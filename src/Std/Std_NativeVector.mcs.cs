@@ -12,13 +12,13 @@ namespace Std
 		[SpecialName]
 		public unsafe static void CopyVectorFrom(NativeVector* A_0, NativeVector* A_1)
 		{
-			Module1.bzz(A_0, A_1);
+			Module1.CopyConstruct(A_0, A_1);
 		}
 
 		[SpecialName]
 		public unsafe static void DestroyVector(NativeVector* A_0)
 		{
-			Module1.bxc(A_0);
+			Module1.Tidy(A_0);
 		}
 	}
 }

@@ -69,7 +69,7 @@ public unsafe class NativeTests
 	public void CopyVectorFrom_LargeVectorGets32ByteAlignedBlockAboveItsHeapAddress()
 	{
 		NativeVector a = default, b = default;
-		Ids(&a, 600); // 4800 bytes: from 4096 up blocks go through bqa
+		Ids(&a, 600); // 4800 bytes: from 4096 up blocks go through AllocateLargeAligned
 		NativeVector.CopyVectorFrom(&b, &a);
 		int p = W(&b, 0);
 		Assert.Equal(0, p & 31);
@@ -80,12 +80,12 @@ public unsafe class NativeTests
 	}
 
 	[Fact]
-	public void Bpm_KeepsUpTo7CharsInline_8AndMoreInOwnHeapBufferOfExactCapacity()
+	public void StringCopyConstruct_KeepsUpTo7CharsInline_8AndMoreInOwnHeapBufferOfExactCapacity()
 	{
 		BcItem* s = Str("1234567"), l = Str("12345678");
 		BcItem* t = (BcItem*)@new(24u), u = (BcItem*)@new(24u);
-		cqk(t, s);
-		cqk(u, l);
+		CopyConstruct(t, s);
+		CopyConstruct(u, l);
 		Assert.True(GetStringData(t) == (char*)t);
 		Assert.Equal("1234567", Read(t));
 		Assert.Equal(0, GetStringData(t)[7]);
@@ -96,12 +96,12 @@ public unsafe class NativeTests
 	}
 
 	[Fact]
-	public void Bpm_ShorterStringReusesHeapBuffer_ReleaseStringLeavesEmptyInline()
+	public void StringAssign_ShorterStringReusesHeapBuffer_ReleaseStringLeavesEmptyInline()
 	{
 		var t = (BcItem*)@new(24u);
-		cqk(t, Str("a-long-record-name"));
+		CopyConstruct(t, Str("a-long-record-name"));
 		char* buffer = GetStringData(t);
-		bpm(t, Str("xy"));
+		Assign(t, Str("xy"));
 		Assert.True(GetStringData(t) == buffer);
 		Assert.Equal("xy", Read(t));
 		Assert.Equal(0, buffer[2]);
