@@ -153,43 +153,43 @@ internal unsafe partial class Module1
 		SetStringLength(self, 0u);
 	}
 
-	internal static BcRange** GetFirstPointerSlot(qi* self)
+	internal static BcRange** GetLastPointerSlot(NativeLineListCore* self)
 	{
 		return (BcRange**)((byte*)self + 4);
 	}
 
-	internal static qj* CastQiToQj(qi* self)
+	internal static RecordAllocator* CastNativeLineListCoreToRecordAllocator(NativeLineListCore* self)
 	{
-		return (qj*)self;
+		return (RecordAllocator*)self;
 	}
 
-	internal static eDatabaseFieldType** GetFieldSlotAtOffset4(qk* self)
+	internal static eDatabaseFieldType** GetFieldSlotAtOffset4(NativeTypeListCore* self)
 	{
 		return (eDatabaseFieldType**)((byte*)self + 4);
 	}
 
-	internal static eDatabaseFieldType** GetFieldSlotAtOffset0(qk* self)
+	internal static eDatabaseFieldType** GetFieldSlotAtOffset0(NativeTypeListCore* self)
 	{
 		return (eDatabaseFieldType**)self;
 	}
 
-	internal static ql* CastQkToQl(qk* self)
+	internal static FieldTypeAllocator* CastNativeTypeListCoreToFieldTypeAllocator(NativeTypeListCore* self)
 	{
-		return (ql*)self;
+		return (FieldTypeAllocator*)self;
 	}
 
-	internal static void NoOpQkRelease(qk* self)
+	internal static void NoOpNativeTypeListCoreRelease(NativeTypeListCore* self)
 	{
 	}
 
-	internal static oo* CopyAllocatorState(oo* self, oo* allocator)
+	internal static UlongAllocator* CopyAllocatorState(UlongAllocator* self, UlongAllocator* allocator)
 	{
 		return self;
 	}
 
-	internal static oo* CastOlToOo(ol* self)
+	internal static UlongAllocator* CastNativeVectorCoreToUlongAllocator(NativeVectorCore* self)
 	{
-		return (oo*)self;
+		return (UlongAllocator*)self;
 	}
 
 	internal static void NoOpRecordRangeClear(NativeLineList* self, BcRange* first, BcRange* last)
@@ -262,7 +262,7 @@ internal unsafe partial class Module1
 
 		// Begin and last both start at the new block, and the end of storage is set to begin plus
 		// count*8. For example, a capacity of 4 puts the end of storage 32 bytes past begin.
-		ulong* ptr = AllocateUlongStorage((oo*)self, _Newcapacity);
+		ulong* ptr = AllocateUlongStorage((UlongAllocator*)self, _Newcapacity);
 		*(int*)self = (int)ptr;
 		*(int*)((byte*)self + 4) = (int)ptr;
 		*(int*)((byte*)self + 8) = (int)_Newcapacity * 8 + (int)ptr;
@@ -298,49 +298,49 @@ internal unsafe partial class Module1
 		return (byte)result != 0;
 	}
 
-	internal static qj* CastQnToQj(qn* self)
+	internal static RecordAllocator* CastRecordBuilderCoreToRecordAllocator(RecordBuilderCore* self)
 	{
-		return (qj*)self;
+		return (RecordAllocator*)self;
 	}
 
-	internal static BcRange** GetEndPointerSlot(qi* self)
+	internal static BcRange** GetEndPointerSlot(NativeLineListCore* self)
 	{
 		return (BcRange**)((byte*)self + 8);
 	}
 
-	internal static BcRange** GetBeginPointerSlot(qi* self)
+	internal static BcRange** GetLastPointerSlotAtOffset4(NativeLineListCore* self)
 	{
 		return (BcRange**)((byte*)self + 4);
 	}
 
-	internal static qo* CastQiToQo(qi* self)
+	internal static NativeLineListData* CastNativeLineListCoreToData(NativeLineListCore* self)
 	{
-		return (qo*)self;
+		return (NativeLineListData*)self;
 	}
 
-	internal static ql* CastQpToQl(qp* self)
+	internal static FieldTypeAllocator* CastFieldTypeBuilderCoreToFieldTypeAllocator(FieldTypeBuilderCore* self)
 	{
-		return (ql*)self;
+		return (FieldTypeAllocator*)self;
 	}
 
-	internal static eDatabaseFieldType** GetLastFieldSlot(qk* self)
+	internal static eDatabaseFieldType** GetEndFieldSlot(NativeTypeListCore* self)
 	{
 		return (eDatabaseFieldType**)((byte*)self + 8);
 	}
 
-	internal static eDatabaseFieldType** GetMiddleFieldSlot(qk* self)
+	internal static eDatabaseFieldType** GetLastFieldSlot(NativeTypeListCore* self)
 	{
 		return (eDatabaseFieldType**)((byte*)self + 4);
 	}
 
-	internal static qq* CastQkToQq(qk* self)
+	internal static NativeTypeListData* CastNativeTypeListCoreToData(NativeTypeListCore* self)
 	{
-		return (qq*)self;
+		return (NativeTypeListData*)self;
 	}
 
-	internal static oo* CastOpToOo(op* self)
+	internal static UlongAllocator* CastUlongBuilderCoreToUlongAllocator(UlongBuilderCore* self)
 	{
-		return (oo*)self;
+		return (UlongAllocator*)self;
 	}
 
 	internal static uint FieldMaxCapacity(NativeVector* self)
@@ -348,7 +348,7 @@ internal unsafe partial class Module1
 		return 536870911u;
 	}
 
-	internal static ulong* AllocateUlongStorage(oo* self, uint _Count)
+	internal static ulong* AllocateUlongStorage(UlongAllocator* self, uint _Count)
 	{
 		uint byteCount = _Count << 3;
 		if (536870911 < _Count)
@@ -373,44 +373,44 @@ internal unsafe partial class Module1
 		return (ulong*)ptr;
 	}
 
-	internal static EdgeItem** GetEdgeBeginSlot(cu* self)
+	internal static EdgeItem** GetEdgeLastSlot(EdgeItemVectorCore* self)
 	{
 		return (EdgeItem**)((byte*)self + 4);
 	}
 
-	internal static qo* CastQnToQo(qn* self)
+	internal static NativeLineListData* CastRecordBuilderCoreToNativeLineListData(RecordBuilderCore* self)
 	{
-		return (qo*)self;
+		return (NativeLineListData*)self;
 	}
 
-	internal static qo* CastQiToQoAlt(qi* self)
+	internal static NativeLineListData* CastNativeLineListCoreToDataAlt(NativeLineListCore* self)
 	{
-		return (qo*)self;
+		return (NativeLineListData*)self;
 	}
 
-	internal static qq* CastQpToQq(qp* self)
+	internal static NativeTypeListData* CastFieldTypeBuilderCoreToNativeTypeListData(FieldTypeBuilderCore* self)
 	{
-		return (qq*)self;
+		return (NativeTypeListData*)self;
 	}
 
-	internal static qq* CastQkToQqAlt(qk* self)
+	internal static NativeTypeListData* CastNativeTypeListCoreToDataAlt(NativeTypeListCore* self)
 	{
-		return (qq*)self;
+		return (NativeTypeListData*)self;
 	}
 
-	internal static uint UlongMaxCapacity(oo* allocator)
+	internal static uint UlongMaxCapacity(UlongAllocator* allocator)
 	{
 		return 536870911u;
 	}
 
-	internal static qo* CastQnToQoAlt(qn* self)
+	internal static NativeLineListData* CastRecordBuilderCoreToNativeLineListDataAlt(RecordBuilderCore* self)
 	{
-		return (qo*)self;
+		return (NativeLineListData*)self;
 	}
 
-	internal static qq* CastQpToQqAlt(qp* self)
+	internal static NativeTypeListData* CastFieldTypeBuilderCoreToNativeTypeListDataAlt(FieldTypeBuilderCore* self)
 	{
-		return (qq*)self;
+		return (NativeTypeListData*)self;
 	}
 
 	internal static BcRange* IdentityRecord(BcRange* _Arg)
@@ -423,7 +423,7 @@ internal unsafe partial class Module1
 		return _Ptr;
 	}
 
-	internal static void ConstructRecordAt(qj* allocator, BcRange* _Ptr, BcRange* source)
+	internal static void ConstructRecordAt(RecordAllocator* allocator, BcRange* _Ptr, BcRange* source)
 	{
 		CopyConstruct(_Ptr, source);
 	}
@@ -443,12 +443,12 @@ internal unsafe partial class Module1
 		return _Ptr;
 	}
 
-	internal static void AssignFieldTypeAt(ql* allocator, eDatabaseFieldType* _Ptr, eDatabaseFieldType* source)
+	internal static void AssignFieldTypeAt(FieldTypeAllocator* allocator, eDatabaseFieldType* _Ptr, eDatabaseFieldType* source)
 	{
 		*(int*)_Ptr = *(int*)source;
 	}
 
-	internal static ol* ResetAllocatorHeader(ol* self, oo* _Al)
+	internal static NativeVectorCore* ResetAllocatorHeader(NativeVectorCore* self, UlongAllocator* _Al)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -458,7 +458,7 @@ internal unsafe partial class Module1
 
 	internal static ulong* CopyUlongRangeWithAlloc(NativeVector* self, ulong* _First, ulong* _Last, ulong* _Dest)
 	{
-		return CopyUlongRange(_First, _Last, _Dest, (oo*)self);
+		return CopyUlongRange(_First, _Last, _Dest, (UlongAllocator*)self);
 	}
 
 	internal static EdgeItem* IdentityEdgeItem2(EdgeItem* _Arg)
@@ -471,11 +471,11 @@ internal unsafe partial class Module1
 		CopyConstruct(_Ptr, source);
 	}
 
-	internal static void NoOpFieldRangeDestroy(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, ql* _Al)
+	internal static void NoOpFieldRangeDestroy(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, FieldTypeAllocator* _Al)
 	{
 	}
 
-	internal static dk* InitEmptyDkHeader(dk* self, _Zero_then_variadic_args_t tag)
+	internal static WideStringBuilderCore* InitEmptyWideStringBuilderCore(WideStringBuilderCore* self, _Zero_then_variadic_args_t tag)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -483,7 +483,7 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static BcRange** CastQiToBo(qi* self)
+	internal static BcRange** GetFirstPointerSlot(NativeLineListCore* self)
 	{
 		return (BcRange**)self;
 	}
@@ -534,12 +534,12 @@ internal unsafe partial class Module1
 
 	internal static void MoveRecordRange(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest)
 	{
-		UninitializedMove(_First, _Last, _Dest, (qj*)self);
+		UninitializedMove(_First, _Last, _Dest, (RecordAllocator*)self);
 	}
 
 	internal static BcRange* MoveRecordRangeReturn(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest)
 	{
-		return UninitializedMove(_First, _Last, _Dest, (qj*)self);
+		return UninitializedMove(_First, _Last, _Dest, (RecordAllocator*)self);
 	}
 
 	/// <summary>
@@ -556,7 +556,7 @@ internal unsafe partial class Module1
 		return (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 12);
 	}
 
-	internal static BcRange* AllocateRecordBlock(qj* self, uint _Count)
+	internal static BcRange* AllocateRecordBlock(RecordAllocator* self, uint _Count)
 	{
 		uint byteCount = _Count * 12;
 		if (357913941 < _Count)
@@ -610,12 +610,12 @@ internal unsafe partial class Module1
 
 	internal static void MoveFieldRange(NativeTypeList* self, eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest)
 	{
-		MoveFieldBlock(_First, _Last, _Dest, (ql*)self);
+		MoveFieldBlock(_First, _Last, _Dest, (FieldTypeAllocator*)self);
 	}
 
 	internal static eDatabaseFieldType* MoveFieldRangeReturn(NativeTypeList* self, eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest)
 	{
-		return MoveFieldBlock(_First, _Last, _Dest, (ql*)self);
+		return MoveFieldBlock(_First, _Last, _Dest, (FieldTypeAllocator*)self);
 	}
 
 	internal static uint MaxFieldCount(NativeTypeList* self)
@@ -632,7 +632,7 @@ internal unsafe partial class Module1
 	/// Field counts over 1073741823 saturate the byte size to uint.MaxValue. Otherwise 1024 fields
 	/// is 4096 bytes and goes through AllocateLargeAligned.
 	/// </summary>
-	internal static eDatabaseFieldType* AllocateFieldBlock(ql* self, uint _Count)
+	internal static eDatabaseFieldType* AllocateFieldBlock(FieldTypeAllocator* self, uint _Count)
 	{
 		uint byteCount = _Count << 2;
 		if (1073741823 < _Count)
@@ -657,7 +657,7 @@ internal unsafe partial class Module1
 		return (eDatabaseFieldType*)ptr;
 	}
 
-	internal static dl* ZeroInitDlHeader(dl* self)
+	internal static WideStringVectorData* ZeroInitWideStringVectorData(WideStringVectorData* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -742,53 +742,53 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static uint MaxRecordCountQj(qj* allocator)
+	internal static uint MaxRecordCount(RecordAllocator* allocator)
 	{
 		return 357913941u;
 	}
 
-	internal static BcRange** GetEndPointerAtOffset8(qi* self)
+	internal static BcRange** GetEndPointerAtOffset8(NativeLineListCore* self)
 	{
 		return (BcRange**)((byte*)self + 8);
 	}
 
-	internal static BcRange** CastQiToBoSlot(qi* self)
+	internal static BcRange** GetFirstPointerSlotAtOffset0(NativeLineListCore* self)
 	{
 		return (BcRange**)self;
 	}
 
-	internal static qj* CastQiToQjAlt(qi* self)
+	internal static RecordAllocator* CastNativeLineListCoreToRecordAllocatorAlt(NativeLineListCore* self)
 	{
-		return (qj*)self;
+		return (RecordAllocator*)self;
 	}
 
-	internal static void NoOpQiRelease(qi* self)
+	internal static void NoOpNativeLineListCoreRelease(NativeLineListCore* self)
 	{
 	}
 
-	internal static uint MaxFieldCountQl(ql* allocator)
+	internal static uint MaxFieldCount(FieldTypeAllocator* allocator)
 	{
 		return 1073741823u;
 	}
 
-	internal static eDatabaseFieldType** GetFieldSlotAtOffset8(qk* self)
+	internal static eDatabaseFieldType** GetFieldSlotAtOffset8(NativeTypeListCore* self)
 	{
 		return (eDatabaseFieldType**)((byte*)self + 8);
 	}
 
-	internal static eDatabaseFieldType** CastQkToFieldSlot(qk* self)
+	internal static eDatabaseFieldType** GetFirstFieldSlot(NativeTypeListCore* self)
 	{
 		return (eDatabaseFieldType**)self;
 	}
 
-	internal static ql* CastQkToQlAlt(qk* self)
+	internal static FieldTypeAllocator* CastNativeTypeListCoreToFieldTypeAllocatorAlt(NativeTypeListCore* self)
 	{
-		return (ql*)self;
+		return (FieldTypeAllocator*)self;
 	}
 
 	internal static void MoveRecordRangeTagged(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest, AllocatorTag tag)
 	{
-		UninitializedMove(_First, _Last, _Dest, (qj*)self);
+		UninitializedMove(_First, _Last, _Dest, (RecordAllocator*)self);
 	}
 
 	/// <summary>
@@ -802,7 +802,7 @@ internal unsafe partial class Module1
 
 	internal static void MoveFieldRangeTagged(NativeTypeList* self, eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest, AllocatorTag tag)
 	{
-		MoveFieldBlock(_First, _Last, _Dest, (ql*)self);
+		MoveFieldBlock(_First, _Last, _Dest, (FieldTypeAllocator*)self);
 	}
 
 	/// <summary>
@@ -818,12 +818,12 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static uint MaxEdgeCountCv(EdgeAllocator* allocator)
+	internal static uint MaxEdgeCount(EdgeAllocator* allocator)
 	{
 		return 153391689u;
 	}
 
-	internal static EdgeAllocator* CastCuToCv(cu* self)
+	internal static EdgeAllocator* CastEdgeItemVectorCoreToEdgeAllocator(EdgeItemVectorCore* self)
 	{
 		return (EdgeAllocator*)self;
 	}
@@ -833,27 +833,27 @@ internal unsafe partial class Module1
 		MoveEdgeBlock(_First, _Last, _Dest, (EdgeAllocator*)self);
 	}
 
-	internal static qj* CastQnToQjAlt(qn* self)
+	internal static RecordAllocator* CastRecordBuilderCoreToRecordAllocatorAlt(RecordBuilderCore* self)
 	{
-		return (qj*)self;
+		return (RecordAllocator*)self;
 	}
 
-	internal static ql* CastQpToQlAlt(qp* self)
+	internal static FieldTypeAllocator* CastFieldTypeBuilderCoreToFieldTypeAllocatorAlt(FieldTypeBuilderCore* self)
 	{
-		return (ql*)self;
+		return (FieldTypeAllocator*)self;
 	}
 
-	internal static EdgeAllocator* CastDxToCv(dx* self)
+	internal static EdgeAllocator* CastEdgeItemBuilderCoreToEdgeAllocator(EdgeItemBuilderCore* self)
 	{
 		return (EdgeAllocator*)self;
 	}
 
-	internal static oo* IdentityAllocator(oo* _Arg)
+	internal static UlongAllocator* IdentityAllocator(UlongAllocator* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal static op* ConstructOpFromOne(op* self, _One_then_variadic_args_t tag, oo* _Val1)
+	internal static UlongBuilderCore* ConstructUlongBuilderCoreFromOne(UlongBuilderCore* self, _One_then_variadic_args_t tag, UlongAllocator* _Val1)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -866,7 +866,7 @@ internal unsafe partial class Module1
 	/// return value is the end of the destination; for example, 3 ulongs move 24 bytes and return
 	/// _Dest+24.
 	/// </summary>
-	internal static ulong* CopyUlongRange(ulong* _First, ulong* _Last, ulong* _Dest, oo* _Al)
+	internal static ulong* CopyUlongRange(ulong* _First, ulong* _Last, ulong* _Dest, UlongAllocator* _Al)
 	{
 		uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
@@ -878,11 +878,11 @@ internal unsafe partial class Module1
 		return *(int*)_Last - *(int*)_First >> 3;
 	}
 
-	internal static void NoOpFieldRangeTagged(eDatabaseFieldType* first, eDatabaseFieldType* last, ql* allocator, AllocatorTag tag)
+	internal static void NoOpFieldRangeTagged(eDatabaseFieldType* first, eDatabaseFieldType* last, FieldTypeAllocator* allocator, AllocatorTag tag)
 	{
 	}
 
-	internal static void DestroyRecordRangeAlt(BcRange* _First, BcRange* _Last, qj* _Al)
+	internal static void DestroyRecordRangeAlt(BcRange* _First, BcRange* _Last, RecordAllocator* _Al)
 	{
 		BcRange* ptr = _First;
 		if (ptr != _Last)
@@ -905,7 +905,7 @@ internal unsafe partial class Module1
 	/// memmove keeps overlapping shifts within one field array correct. The return value is the
 	/// destination end, the same as in CopyUlongRange.
 	/// </summary>
-	internal static eDatabaseFieldType* MoveFieldBlock(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest, ql* _Al)
+	internal static eDatabaseFieldType* MoveFieldBlock(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest, FieldTypeAllocator* _Al)
 	{
 		uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
@@ -940,7 +940,7 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static om* ResetOmHeader(om* self)
+	internal static NativeVectorData* ResetNativeVectorData(NativeVectorData* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -968,7 +968,7 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static ulong* CopyUlongRangeTagged(ulong* _First, ulong* _Last, ulong* _Dest, oo* allocator, _Really_trivial_ptr_iterator_tag iteratorTag, AllocatorTag tag)
+	internal static ulong* CopyUlongRangeTagged(ulong* _First, ulong* _Last, ulong* _Dest, UlongAllocator* allocator, _Really_trivial_ptr_iterator_tag iteratorTag, AllocatorTag tag)
 	{
 		uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
@@ -980,7 +980,7 @@ internal unsafe partial class Module1
 		*(int*)_It = (int)_UIt;
 	}
 
-	internal static void DestroyRecordRangeTagged(BcRange* _First, BcRange* _Last, qj* _Al, CopyTag tag)
+	internal static void DestroyRecordRangeTagged(BcRange* _First, BcRange* _Last, RecordAllocator* _Al, CopyTag tag)
 	{
 		if (_First != _Last)
 		{
@@ -1033,7 +1033,7 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static eDatabaseFieldType* MoveFieldRangeTaggedAlt(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest, ql* allocator, _Really_trivial_ptr_iterator_tag iteratorTag, AllocatorTag tag)
+	internal static eDatabaseFieldType* MoveFieldRangeTaggedAlt(eDatabaseFieldType* _First, eDatabaseFieldType* _Last, eDatabaseFieldType* _Dest, FieldTypeAllocator* allocator, _Really_trivial_ptr_iterator_tag iteratorTag, AllocatorTag tag)
 	{
 		uint byteCount = (uint)(int)((byte*)_Last - (byte*)_First);
 		memmove(_Dest, _First, byteCount);
@@ -1070,7 +1070,7 @@ internal unsafe partial class Module1
 		return _Arg;
 	}
 
-	internal static dk* ConstructDkFromOne(dk* self, _One_then_variadic_args_t tag, BcAllocator* _Val1)
+	internal static WideStringBuilderCore* ConstructWideStringBuilderCoreFromOne(WideStringBuilderCore* self, _One_then_variadic_args_t tag, BcAllocator* _Val1)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -1081,7 +1081,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Moving begin to end marks every constructed edge item as kept.
 	/// </summary>
-	internal static EdgeItem* ResetQtToEnd(qt* self)
+	internal static EdgeItem* ResetEdgeItemPairToEnd(EdgeItemPair* self)
 	{
 		int end = *(int*)((byte*)self + 4);
 		*(int*)self = end;
@@ -1091,7 +1091,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The loop only walks the range from begin to end; nothing is destroyed for any item.
 	/// </summary>
-	internal static void DestroyQtRange(qt* self)
+	internal static void DestroyEdgeItemPair(EdgeItemPair* self)
 	{
 		EdgeItem* ptr;
 		EdgeItem* ptr2 = (EdgeItem*)*(int*)((byte*)self + 4);
@@ -1104,7 +1104,7 @@ internal unsafe partial class Module1
 	/// The range starts empty (begin == end == _Dest) and records its allocator at offset 8. Items
 	/// constructed later extend the end.
 	/// </summary>
-	internal static qt* InitQtRange(qt* self, EdgeItem* _Dest, EdgeAllocator* _Al_)
+	internal static EdgeItemPair* InitEdgeItemPair(EdgeItemPair* self, EdgeItem* _Dest, EdgeAllocator* _Al_)
 	{
 		*(int*)self = (int)_Dest;
 		*(int*)((byte*)self + 4) = (int)_Dest;
@@ -1113,10 +1113,10 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Moving begin to end commits the constructed records. After that, DestroyQuRange has nothing
+	/// Moving begin to end commits the constructed records. After that, DestroyRecordPair has nothing
 	/// left between begin and end to destroy.
 	/// </summary>
-	internal static BcRange* ResetQuToEnd(qu* self)
+	internal static BcRange* ResetRecordPairToEnd(RecordPair* self)
 	{
 		int end = *(int*)((byte*)self + 4);
 		*(int*)self = end;
@@ -1125,9 +1125,9 @@ internal unsafe partial class Module1
 
 	/// <summary>
 	/// Destroys only the records built between begin and end, for example after a failure part way
-	/// through. It does nothing once ResetQuToEnd has run.
+	/// through. It does nothing once ResetRecordPairToEnd has run.
 	/// </summary>
-	internal static void DestroyQuRange(qu* self)
+	internal static void DestroyRecordPair(RecordPair* self)
 	{
 		BcRange* ptr;
 		BcRange* ptr2 = (BcRange*)*(int*)((byte*)self + 4);
@@ -1140,7 +1140,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The range starts empty at _Dest; each append moves the end 12 bytes forward.
 	/// </summary>
-	internal static qu* InitQuRange(qu* self, BcRange* _Dest, qj* _Al_)
+	internal static RecordPair* InitRecordPair(RecordPair* self, BcRange* _Dest, RecordAllocator* _Al_)
 	{
 		*(int*)self = (int)_Dest;
 		*(int*)((byte*)self + 4) = (int)_Dest;
@@ -1165,7 +1165,7 @@ internal unsafe partial class Module1
 		return (ulong*)((byte*)_Dest + byteCount);
 	}
 
-	internal static void DestroyRecordAt(qj* allocator, BcRange* _Ptr)
+	internal static void DestroyRecordAt(RecordAllocator* allocator, BcRange* _Ptr)
 	{
 		Tidy(_Ptr);
 	}
@@ -1174,7 +1174,7 @@ internal unsafe partial class Module1
 	/// The record is moved into the slot first, and the end advances only after that, so the range
 	/// never covers an unbuilt record.
 	/// </summary>
-	internal static void AppendRecordFromPtr(qu* self, BcRange* source)
+	internal static void AppendRecordFromPtr(RecordPair* self, BcRange* source)
 	{
 		MoveRecordFromRight((BcRange*)*(int*)((byte*)self + 4), source);
 		*(int*)((byte*)self + 4) += 12;
@@ -1187,13 +1187,13 @@ internal unsafe partial class Module1
 		return (eDatabaseFieldType*)((byte*)_Dest + byteCount);
 	}
 
-	internal static void AppendEdgeItemFromQt(qt* self, EdgeItem* source)
+	internal static void AppendEdgeItemFromPtr(EdgeItemPair* self, EdgeItem* source)
 	{
 		CopyConstruct((EdgeItem*)*(int*)((byte*)self + 4), source);
 		*(int*)((byte*)self + 4) += 28;
 	}
 
-	internal static void AppendEdgeItemFromQtAlt(qt* self, EdgeItem* source)
+	internal static void AppendEdgeItemFromPtrAlt(EdgeItemPair* self, EdgeItem* source)
 	{
 		CopyConstruct((EdgeItem*)*(int*)((byte*)self + 4), source);
 		*(int*)((byte*)self + 4) += 28;
@@ -1218,7 +1218,7 @@ internal unsafe partial class Module1
 		return _Arg;
 	}
 
-	internal static void ConstructRecordAtAlt(qj* allocator, BcRange* _Ptr, BcRange* source)
+	internal static void ConstructRecordAtAlt(RecordAllocator* allocator, BcRange* _Ptr, BcRange* source)
 	{
 		MoveRecordFromRight(_Ptr, source);
 	}

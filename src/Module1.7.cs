@@ -411,7 +411,7 @@ internal partial class Module1
 		MoveEdgeBlockReturningEnd(_First, _Last, _Dest, _Al);
 	}
 
-	internal unsafe static BcRange* UninitializedMove(BcRange* _First, BcRange* _Last, BcRange* _Dest, qj* _Al)
+	internal unsafe static BcRange* UninitializedMove(BcRange* _First, BcRange* _Last, BcRange* _Dest, RecordAllocator* _Al)
 	{
 		for (; _First != _Last; _First = (BcRange*)((byte*)_First + 12))
 		{

@@ -52,7 +52,7 @@ internal partial class Module1
 		if (RecordCountAlt(v) - size >= count)
 			return;
 		uint capacity = GrowRecordCapacity(v, size + count);
-		BcRange* block = AllocateRecordBlock((qj*)v, capacity);
+		BcRange* block = AllocateRecordBlock((RecordAllocator*)v, capacity);
 		MoveRecordRange(v, (BcRange*)*(int*)v, (BcRange*)*(int*)((byte*)v + 4), block);
 		Tidy((void*)v);
 		*(int*)v = (int)block;
@@ -66,7 +66,7 @@ internal partial class Module1
 		if (FieldCountAlt(v) - size >= count)
 			return;
 		uint capacity = GrowFieldCapacity(v, size + count);
-		eDatabaseFieldType* block = AllocateFieldBlock((ql*)v, capacity);
+		eDatabaseFieldType* block = AllocateFieldBlock((FieldTypeAllocator*)v, capacity);
 		MoveFieldRange(v, (eDatabaseFieldType*)*(int*)v, (eDatabaseFieldType*)*(int*)((byte*)v + 4), block);
 		Tidy((void*)v);
 		*(int*)v = (int)block;
@@ -183,7 +183,7 @@ internal partial class Module1
 			BcRange line = default(BcRange);
 			foreach (string field in fields)
 				PushString(&line, field);
-			AppendRecordFromPtr((qu*)vFirstLines, &line);
+			AppendRecordFromPtr((RecordPair*)vFirstLines, &line);
 		}
 	}
 

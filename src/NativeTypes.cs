@@ -2,91 +2,91 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct cu
+internal struct EdgeItemVectorCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct dk
+internal struct WideStringBuilderCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct dl
+internal struct WideStringVectorData
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct dx
+internal struct EdgeItemBuilderCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct ol
+internal struct NativeVectorCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct om
+internal struct NativeVectorData
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct oo
+internal struct UlongAllocator
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct op
+internal struct UlongBuilderCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct qi
+internal struct NativeLineListCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct qj
+internal struct RecordAllocator
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct qk
+internal struct NativeTypeListCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct ql
+internal struct FieldTypeAllocator
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct qn
+internal struct RecordBuilderCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct qo
+internal struct NativeLineListData
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct qp
+internal struct FieldTypeBuilderCore
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-internal struct qq
+internal struct NativeTypeListData
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct qt
+internal struct EdgeItemPair
 {
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct qu
+internal struct RecordPair
 {
 }
