@@ -690,18 +690,18 @@ partial class Module1
         return self;
     }
 
-    internal static unsafe BcItem* At(BcRange* self, uint _Pos)
+    internal static unsafe WideString* At(WideStringVector* self, uint _Pos)
     {
-        return (BcItem*)((int)(_Pos * 24u) + *(int*)self);
+        return (WideString*)((int)(_Pos * 24u) + *(int*)self);
     }
 
-    internal static unsafe uint Size(BcRange* self)
+    internal static unsafe uint Size(WideStringVector* self)
     {
         // Elements are 24 bytes, so a span of 48 bytes gives 2.
         return (uint)((*(int*)((nuint)self + 4) - *(int*)self) / 24);
     }
 
-    internal static unsafe BcRange* Assign(BcRange* self, BcRange* _Right)
+    internal static unsafe WideStringVector* Assign(WideStringVector* self, WideStringVector* _Right)
     {
         if ((nint)self != (nint)_Right)
         {
@@ -711,12 +711,12 @@ partial class Module1
         return self;
     }
 
-    internal static unsafe void PushBack(BcRange* self, BcItem* _Val)
+    internal static unsafe void PushBack(WideStringVector* self, WideString* _Val)
     {
         EmplaceBack(self, _Val);
     }
 
-    internal static unsafe void EmplaceBack(BcRange* self, BcItem* value)
+    internal static unsafe void EmplaceBack(WideStringVector* self, WideString* value)
     {
         uint last = (uint)(*(int*)((nuint)self + 4));
         // When last equals end the storage is full and must grow before the 24-byte element fits.
@@ -733,9 +733,9 @@ partial class Module1
 
     /// <summary>
     /// As with the ResItem64 overload, there is no capacity check, so the caller must guarantee
-    /// room for another 24-byte BcItem.
+    /// room for another 24-byte WideString.
     /// </summary>
-    internal static unsafe void AppendUnchecked(BcRange* self, BcItem* value)
+    internal static unsafe void AppendUnchecked(WideStringVector* self, WideString* value)
     {
         ConstructAt(*(int*)((nuint)self + 4), value);
         *(int*)((nuint)self + 4) = *(int*)((nuint)self + 4) + 24;
@@ -836,41 +836,41 @@ partial class Module1
     {
     }
 
-    internal static unsafe BcItem** LastPointer(CandidatePointerVector* self)
+    internal static unsafe WideString** LastPointer(WideStringVectorCore* self)
     {
-        return (BcItem**)((nuint)self + 4);
+        return (WideString**)((nuint)self + 4);
     }
 
-    internal static unsafe BcItem** LastPointerConst(CandidatePointerVector* self)
+    internal static unsafe WideString** LastPointerConst(WideStringVectorCore* self)
     {
-        return (BcItem**)((nuint)self + 4);
+        return (WideString**)((nuint)self + 4);
     }
 
-    internal static unsafe BcItem** FirstPointer(CandidatePointerVector* self)
+    internal static unsafe WideString** FirstPointer(WideStringVectorCore* self)
     {
-        return (BcItem**)self;
+        return (WideString**)self;
     }
 
-    internal static unsafe BcItem** FirstPointerConst(CandidatePointerVector* self)
+    internal static unsafe WideString** FirstPointerConst(WideStringVectorCore* self)
     {
-        return (BcItem**)self;
+        return (WideString**)self;
     }
 
-    internal static unsafe BcAllocator* GetAllocator(CandidatePointerVector* self)
+    internal static unsafe WideStringAllocator* GetAllocator(WideStringVectorCore* self)
     {
-        return (BcAllocator*)self;
+        return (WideStringAllocator*)self;
     }
 
-    internal static unsafe BcAllocator* GetAllocatorConst(CandidatePointerVector* self)
+    internal static unsafe WideStringAllocator* GetAllocatorConst(WideStringVectorCore* self)
     {
-        return (BcAllocator*)self;
+        return (WideStringAllocator*)self;
     }
 
-    internal static unsafe void Initialize(CandidatePointerVector* self)
+    internal static unsafe void Initialize(WideStringVectorCore* self)
     {
     }
 
-    internal static unsafe void InitAllocator(CandidatePointerVector* self, BcAllocator* _Al)
+    internal static unsafe void InitAllocator(WideStringVectorCore* self, WideStringAllocator* _Al)
     {
     }
 

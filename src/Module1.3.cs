@@ -75,7 +75,7 @@ internal partial class Module1
 		return MemMoveTextItemRange(first, last, dest, (TextItemAllocator*)vector);
 	}
 
-	internal static unsafe BcRange* IdentitySizedItemVector(BcRange* value)
+	internal static unsafe WideStringVector* IdentityWideStringVector(WideStringVector* value)
 	{
 		return value;
 	}
@@ -83,26 +83,26 @@ internal partial class Module1
 	/// <summary>
 	/// Forwards to ConstructRange with a default forward-iterator tag.
 	/// </summary>
-	internal static unsafe void ConstructSizedItemRange(BcRange* vector, BcItem* first, BcItem* last)
+	internal static unsafe void ConstructWideStringRange(WideStringVector* vector, WideString* first, WideString* last)
 	{
 		forward_iterator_tag tag = default(forward_iterator_tag);
 		ConstructRange(vector, first, last, tag);
 	}
 
-	internal static unsafe BcItem* IdentitySizedItemArg(BcItem* arg)
+	internal static unsafe WideString* IdentityWideStringArg(WideString* arg)
 	{
 		return arg;
 	}
 
-	internal static unsafe BcItem* IdentitySizedItemPtr(BcItem* ptr)
+	internal static unsafe WideString* IdentityWideStringPtr(WideString* ptr)
 	{
 		return ptr;
 	}
 
 	/// <summary>
-	/// The element copy is delegated to CopyConstruct, so sized items are not copied word by word here.
+	/// The element copy is delegated to CopyConstruct, so wide strings are not copied word by word here.
 	/// </summary>
-	internal static unsafe void AssignSizedItemPtr(BcAllocator* allocator, BcItem* target, BcItem* source)
+	internal static unsafe void AssignWideStringPtr(WideStringAllocator* allocator, WideString* target, WideString* source)
 	{
 		CopyConstruct(target, source);
 	}
@@ -123,7 +123,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void SwapSizedItemAllocators(BcAllocator* left, BcAllocator* right)
+	internal static unsafe void SwapWideStringAllocators(WideStringAllocator* left, WideStringAllocator* right)
 	{
 	}
 
@@ -457,9 +457,9 @@ internal partial class Module1
 		return allocator;
 	}
 
-	internal static unsafe uint GetSizedItemGrowCapacity(BcRange* vector, uint newSize)
+	internal static unsafe uint GetWideStringGrowCapacity(WideStringVector* vector, uint newSize)
 	{
-		// Sized items are 24 bytes, so the divide is by 24. 178956970 is the largest count whose
+		// Wide strings are 24 bytes, so the divide is by 24. 178956970 is the largest count whose
 		// byte size, times 24, still fits in a uint.
 		uint capacity = (uint)((((int*)vector)[2] - ((int*)vector)[0]) / 24);
 		uint half = capacity >> 1;
@@ -472,22 +472,22 @@ internal partial class Module1
 		return grown >= newSize ? grown : newSize;
 	}
 
-	internal static unsafe void MoveSizedItemRange(BcRange* vector, BcItem* first, BcItem* last, BcItem* dest)
+	internal static unsafe void MoveWideStringRange(WideStringVector* vector, WideString* first, WideString* last, WideString* dest)
 	{
-		UninitializedMove(first, last, dest, (BcAllocator*)vector);
+		UninitializedMove(first, last, dest, (WideStringAllocator*)vector);
 	}
 
-	internal static unsafe BcItem* MoveSizedItemRangeReturningEnd(BcRange* vector, BcItem* first, BcItem* last, BcItem* dest)
+	internal static unsafe WideString* MoveWideStringRangeReturningEnd(WideStringVector* vector, WideString* first, WideString* last, WideString* dest)
 	{
-		return UninitializedMove(first, last, dest, (BcAllocator*)vector);
+		return UninitializedMove(first, last, dest, (WideStringAllocator*)vector);
 	}
 
-	internal static unsafe uint GetSizedItemMaxSize(BcRange* vector)
+	internal static unsafe uint GetWideStringMaxSize(WideStringVector* vector)
 	{
 		return 178956970u;
 	}
 
-	internal static unsafe BcItem* AllocateSizedItems(BcAllocator* allocator, uint count)
+	internal static unsafe WideString* AllocateWideStrings(WideStringAllocator* allocator, uint count)
 	{
 		// The multiply can wrap when count is too large. The branch below replaces the wrapped
 		// value before it is used.
@@ -502,15 +502,15 @@ internal partial class Module1
 		{
 			if (size != 0u)
 			{
-				return (BcItem*)@new(size);
+				return (WideString*)@new(size);
 			}
 			// A zero count allocates nothing and returns null.
 			return null;
 		}
-		return (BcItem*)AllocateLargeAligned(size);
+		return (WideString*)AllocateLargeAligned(size);
 	}
 
-	internal static unsafe uint GetSizedItemAllocatorMaxSize(BcAllocator* allocator)
+	internal static unsafe uint GetWideStringAllocatorMaxSize(WideStringAllocator* allocator)
 	{
 		return 178956970u;
 	}
@@ -535,9 +535,9 @@ internal partial class Module1
 		MoveTextItemRangeAlt(first, last, dest, (TextItemAllocator*)vector);
 	}
 
-	internal static unsafe void MoveSizedItemRangeTagged(BcRange* vector, BcItem* first, BcItem* last, BcItem* dest, AllocatorTag tag)
+	internal static unsafe void MoveWideStringRangeTagged(WideStringVector* vector, WideString* first, WideString* last, WideString* dest, AllocatorTag tag)
 	{
-		UninitializedMove(first, last, dest, (BcAllocator*)vector);
+		UninitializedMove(first, last, dest, (WideStringAllocator*)vector);
 	}
 
 	internal static unsafe ArgHolder* CastBufferHolderBaseToVectorBase(BufferHolderBase* holder)
@@ -762,11 +762,11 @@ internal partial class Module1
 		return (int)*last - (int)*first >> 2;
 	}
 
-	internal static unsafe void DestroySizedItemPointerRange(BcItem** first, BcItem** last)
+	internal static unsafe void DestroyWideStringPointerRange(WideString** first, WideString** last)
 	{
 	}
 
-	internal static unsafe BcItem* IdentitySizedItemPointer(BcItem* ptr)
+	internal static unsafe WideString* IdentityWideStringPointer(WideString* ptr)
 	{
 		return ptr;
 	}
@@ -787,7 +787,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void SwapSizedItemAllocatorsTagged(BcAllocator* left, BcAllocator* right, CopyTag tag)
+	internal static unsafe void SwapWideStringAllocatorsTagged(WideStringAllocator* left, WideStringAllocator* right, CopyTag tag)
 	{
 	}
 
@@ -902,13 +902,13 @@ internal partial class Module1
 		return (TextItem**)((byte*)dest + byteCount);
 	}
 
-	internal static unsafe int CountSizedItemPointers(BcItem** first, BcItem** last)
+	internal static unsafe int CountWideStringPointers(WideString** first, WideString** last)
 	{
-		// The byte distance divided by 24 gives the count of sized items.
+		// The byte distance divided by 24 gives the count of wide strings.
 		return ((int)*last - (int)*first) / 24;
 	}
 
-	internal static uint GetSizedItemAllocationSize(uint count)
+	internal static uint GetWideStringAllocationSize(uint count)
 	{
 		// The multiplier is 24 per element. Counts above 178956970 give uint.MaxValue instead of a
 		// wrapped size.
@@ -1161,7 +1161,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ReserveSizedItemVector(BcRange* vector, uint newCapacity)
+	internal static unsafe bool ReserveWideStringVector(WideStringVector* vector, uint newCapacity)
 	{
 		((int*)vector)[0] = 0;
 		((int*)vector)[1] = 0;
@@ -1175,7 +1175,7 @@ internal partial class Module1
 		{
 			ayu();
 		}
-		BcItem* buffer = AllocateSizedItems((BcAllocator*)vector, newCapacity);
+		WideString* buffer = AllocateWideStrings((WideStringAllocator*)vector, newCapacity);
 		((int*)vector)[0] = (int)buffer;
 		((int*)vector)[1] = (int)buffer;
 		((int*)vector)[2] = (int)newCapacity * 24 + (int)buffer;

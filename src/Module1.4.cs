@@ -624,42 +624,42 @@ internal partial class Module1
       *_It = _UIt;
     }
 
-    internal unsafe static void SwapBcPtrs(
-      Std.BcItem** A_0,
-      Std.BcItem** A_1,
+    internal unsafe static void SwapWideStringPtrs(
+      Std.WideString** A_0,
+      Std.WideString** A_1,
       Std.CopyTag A_2)
     {
     }
 
-    internal unsafe static int CountBc(Std.BcItem* _First, Std.BcItem* _Last)
+    internal unsafe static int CountWideStrings(Std.WideString* _First, Std.WideString* _Last)
     {
-      // BcItem elements are 24 bytes apart, so a 72-byte span holds 3.
+      // WideString elements are 24 bytes apart, so a 72-byte span holds 3.
       return (int)(((byte*)_Last - (byte*)_First) / 24);
     }
 
-    internal unsafe static Std.BcItem* CopyBc(
-      Std.BcRange* r,
-      Std.BcItem* _First,
-      Std.BcItem* _Last,
-      Std.BcItem* _Dest)
+    internal unsafe static Std.WideString* CopyWideStrings(
+      Std.WideStringVector* r,
+      Std.WideString* _First,
+      Std.WideString* _Last,
+      Std.WideString* _Dest)
     {
-      return UninitializedCopy(_First, _Last, _Dest, (Std.BcAllocator*)r);
+      return UninitializedCopy(_First, _Last, _Dest, (Std.WideStringAllocator*)r);
     }
 
-    internal unsafe static Std.BcItem* OffsetBc(Std.BcItem* __unnamed000, int _Off)
+    internal unsafe static Std.WideString* OffsetWideString(Std.WideString* __unnamed000, int _Off)
     {
-      return (Std.BcItem*)((byte*)__unnamed000 + _Off * 24);
+      return (Std.WideString*)((byte*)__unnamed000 + _Off * 24);
     }
 
     /// <summary>
     /// Copies forward with Assign. A destination overlapping after the source is not supported.
     /// </summary>
-    internal unsafe static Std.BcItem* CopyForwardBc(
-      Std.BcItem* _First,
-      Std.BcItem* _Last,
-      Std.BcItem* _Dest)
+    internal unsafe static Std.WideString* CopyForwardWideString(
+      Std.WideString* _First,
+      Std.WideString* _Last,
+      Std.WideString* _Dest)
     {
-      Std.BcItem* _Next;
+      Std.WideString* _Next;
       var _Cur = _Dest;
       _Next = _First;
       if (_First != _Last)
@@ -667,8 +667,8 @@ internal partial class Module1
         do
         {
           Assign(_Cur, _Next);
-          _Cur = (Std.BcItem*)((byte*)_Cur + 24);
-          _Next = (Std.BcItem*)((byte*)_Next + 24);
+          _Cur = (Std.WideString*)((byte*)_Cur + 24);
+          _Next = (Std.WideString*)((byte*)_Next + 24);
         }
         while (_Next != _Last);
       }
@@ -730,20 +730,20 @@ internal partial class Module1
       return (TextItem**)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static int CountBcIterators(
-      Std.BcItem** _First,
-      Std.BcItem** _Last,
+    internal unsafe static int CountWideStringIterators(
+      Std.WideString** _First,
+      Std.WideString** _Last,
       Std.random_access_iterator_tag __unnamed002)
     {
       return (int)((byte*)(*_Last) - (byte*)(*_First)) / 24;
     }
 
-    internal unsafe static Std.BcItem* PassBc(Std.BcItem* _Src, int __unnamed001)
+    internal unsafe static Std.WideString* PassWideString(Std.WideString* _Src, int __unnamed001)
     {
       return _Src;
     }
 
-    internal unsafe static void SetBcIterator(Std.BcItem** _It, Std.BcItem* _UIt)
+    internal unsafe static void SetWideStringIterator(Std.WideString** _It, Std.WideString* _UIt)
     {
       *_It = _UIt;
     }
@@ -847,10 +847,10 @@ internal partial class Module1
     /// Moves the start up to the end, so later cleanup covers nothing, and returns the end. This is
     /// called once the built elements are handed over.
     /// </summary>
-    internal unsafe static Std.BcItem* AdvanceBcRange(Std.BcIterPair* r)
+    internal unsafe static Std.WideString* AdvanceWideStringRange(Std.WideStringPair* r)
     {
-      var _Ret = ((Std.BcItem**)r)[1];
-      ((Std.BcItem**)r)[0] = _Ret;
+      var _Ret = ((Std.WideString**)r)[1];
+      ((Std.WideString**)r)[0] = _Ret;
       return _Ret;
     }
 
@@ -858,14 +858,14 @@ internal partial class Module1
     /// A range record holds three slots: [0] is the start, [1] is the current end, and [2] is the
     /// allocator. It begins empty, with start equal to end at _Dest.
     /// </summary>
-    internal unsafe static Std.BcIterPair* InitBcRange(
-      Std.BcIterPair* r,
-      Std.BcItem* _Dest,
-      Std.BcAllocator* _Al_)
+    internal unsafe static Std.WideStringPair* InitWideStringRange(
+      Std.WideStringPair* r,
+      Std.WideString* _Dest,
+      Std.WideStringAllocator* _Al_)
     {
-      ((Std.BcItem**)r)[0] = _Dest;
-      ((Std.BcItem**)r)[1] = _Dest;
-      ((Std.BcAllocator**)r)[2] = _Al_;
+      ((Std.WideString**)r)[0] = _Dest;
+      ((Std.WideString**)r)[1] = _Dest;
+      ((Std.WideStringAllocator**)r)[2] = _Al_;
       return r;
     }
 

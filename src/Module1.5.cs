@@ -130,12 +130,12 @@ internal unsafe partial class Module1
 		*(int*)((byte*)self + 4) += 28;
 	}
 
-	internal static void DestroyRecordEntry(BcRange* self)
+	internal static void DestroyRecordEntry(WideStringVector* self)
 	{
 		Tidy(self);
 	}
 
-	internal static BcRange* ZeroVectorHeader(BcRange* self)
+	internal static WideStringVector* ZeroVectorHeader(WideStringVector* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -143,19 +143,19 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static uint ReadTrailingCount(BcItem* self)
+	internal static uint ReadTrailingCount(WideString* self)
 	{
 		return (uint)*(int*)((byte*)self + 16);
 	}
 
-	internal static void ResetTrailingCount(BcItem* self)
+	internal static void ResetTrailingCount(WideString* self)
 	{
 		SetStringLength(self, 0u);
 	}
 
-	internal static BcRange** GetLastPointerSlot(NativeLineListCore* self)
+	internal static WideStringVector** GetLastPointerSlot(NativeLineListCore* self)
 	{
-		return (BcRange**)((byte*)self + 4);
+		return (WideStringVector**)((byte*)self + 4);
 	}
 
 	internal static RecordAllocator* CastNativeLineListCoreToRecordAllocator(NativeLineListCore* self)
@@ -192,7 +192,7 @@ internal unsafe partial class Module1
 		return (UlongAllocator*)self;
 	}
 
-	internal static void NoOpRecordRangeClear(NativeLineList* self, BcRange* first, BcRange* last)
+	internal static void NoOpRecordRangeClear(NativeLineList* self, WideStringVector* first, WideStringVector* last)
 	{
 	}
 
@@ -269,7 +269,7 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	internal static CandidatePointerVector* ResetStringHeader(CandidatePointerVector* self)
+	internal static WideStringVectorCore* ResetStringHeader(WideStringVectorCore* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -303,14 +303,14 @@ internal unsafe partial class Module1
 		return (RecordAllocator*)self;
 	}
 
-	internal static BcRange** GetEndPointerSlot(NativeLineListCore* self)
+	internal static WideStringVector** GetEndPointerSlot(NativeLineListCore* self)
 	{
-		return (BcRange**)((byte*)self + 8);
+		return (WideStringVector**)((byte*)self + 8);
 	}
 
-	internal static BcRange** GetLastPointerSlotAtOffset4(NativeLineListCore* self)
+	internal static WideStringVector** GetLastPointerSlotAtOffset4(NativeLineListCore* self)
 	{
-		return (BcRange**)((byte*)self + 4);
+		return (WideStringVector**)((byte*)self + 4);
 	}
 
 	internal static NativeLineListData* CastNativeLineListCoreToData(NativeLineListCore* self)
@@ -413,17 +413,17 @@ internal unsafe partial class Module1
 		return (NativeTypeListData*)self;
 	}
 
-	internal static BcRange* IdentityRecord(BcRange* _Arg)
+	internal static WideStringVector* IdentityRecord(WideStringVector* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal static BcRange* IdentityRecordPtr(BcRange* _Ptr)
+	internal static WideStringVector* IdentityRecordPtr(WideStringVector* _Ptr)
 	{
 		return _Ptr;
 	}
 
-	internal static void ConstructRecordAt(RecordAllocator* allocator, BcRange* _Ptr, BcRange* source)
+	internal static void ConstructRecordAt(RecordAllocator* allocator, WideStringVector* _Ptr, WideStringVector* source)
 	{
 		CopyConstruct(_Ptr, source);
 	}
@@ -483,9 +483,9 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static BcRange** GetFirstPointerSlot(NativeLineListCore* self)
+	internal static WideStringVector** GetFirstPointerSlot(NativeLineListCore* self)
 	{
-		return (BcRange**)self;
+		return (WideStringVector**)self;
 	}
 
 	/// <summary>
@@ -518,26 +518,26 @@ internal unsafe partial class Module1
 		return result;
 	}
 
-	internal static void DestroyRecordRange(NativeLineList* self, BcRange* _First, BcRange* _Last)
+	internal static void DestroyRecordRange(NativeLineList* self, WideStringVector* _First, WideStringVector* _Last)
 	{
-		BcRange* ptr = _First;
+		WideStringVector* ptr = _First;
 		if (ptr != _Last)
 		{
 			do
 			{
 				Tidy(ptr);
-				ptr = (BcRange*)((byte*)ptr + 12);
+				ptr = (WideStringVector*)((byte*)ptr + 12);
 			}
 			while (ptr != _Last);
 		}
 	}
 
-	internal static void MoveRecordRange(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest)
+	internal static void MoveRecordRange(NativeLineList* self, WideStringVector* _First, WideStringVector* _Last, WideStringVector* _Dest)
 	{
 		UninitializedMove(_First, _Last, _Dest, (RecordAllocator*)self);
 	}
 
-	internal static BcRange* MoveRecordRangeReturn(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest)
+	internal static WideStringVector* MoveRecordRangeReturn(NativeLineList* self, WideStringVector* _First, WideStringVector* _Last, WideStringVector* _Dest)
 	{
 		return UninitializedMove(_First, _Last, _Dest, (RecordAllocator*)self);
 	}
@@ -556,7 +556,7 @@ internal unsafe partial class Module1
 		return (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 12);
 	}
 
-	internal static BcRange* AllocateRecordBlock(RecordAllocator* self, uint _Count)
+	internal static WideStringVector* AllocateRecordBlock(RecordAllocator* self, uint _Count)
 	{
 		uint byteCount = _Count * 12;
 		if (357913941 < _Count)
@@ -578,7 +578,7 @@ internal unsafe partial class Module1
 			ptr = null;
 		}
 
-		return (BcRange*)ptr;
+		return (WideStringVector*)ptr;
 	}
 
 	/// <summary>
@@ -737,7 +737,7 @@ internal unsafe partial class Module1
 		return (EdgeItem*)ptr;
 	}
 
-	internal static BcAllocator* IdentityCgRef(BcAllocator* self)
+	internal static WideStringAllocator* IdentityWideStringAllocatorRef(WideStringAllocator* self)
 	{
 		return self;
 	}
@@ -747,14 +747,14 @@ internal unsafe partial class Module1
 		return 357913941u;
 	}
 
-	internal static BcRange** GetEndPointerAtOffset8(NativeLineListCore* self)
+	internal static WideStringVector** GetEndPointerAtOffset8(NativeLineListCore* self)
 	{
-		return (BcRange**)((byte*)self + 8);
+		return (WideStringVector**)((byte*)self + 8);
 	}
 
-	internal static BcRange** GetFirstPointerSlotAtOffset0(NativeLineListCore* self)
+	internal static WideStringVector** GetFirstPointerSlotAtOffset0(NativeLineListCore* self)
 	{
-		return (BcRange**)self;
+		return (WideStringVector**)self;
 	}
 
 	internal static RecordAllocator* CastNativeLineListCoreToRecordAllocatorAlt(NativeLineListCore* self)
@@ -786,7 +786,7 @@ internal unsafe partial class Module1
 		return (FieldTypeAllocator*)self;
 	}
 
-	internal static void MoveRecordRangeTagged(NativeLineList* self, BcRange* _First, BcRange* _Last, BcRange* _Dest, AllocatorTag tag)
+	internal static void MoveRecordRangeTagged(NativeLineList* self, WideStringVector* _First, WideStringVector* _Last, WideStringVector* _Dest, AllocatorTag tag)
 	{
 		UninitializedMove(_First, _Last, _Dest, (RecordAllocator*)self);
 	}
@@ -813,7 +813,7 @@ internal unsafe partial class Module1
 		return (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 2);
 	}
 
-	internal static BcAllocator* CopyCgAllocator(BcAllocator* self, BcAllocator* _Al)
+	internal static WideStringAllocator* CopyWideStringAllocator(WideStringAllocator* self, WideStringAllocator* _Al)
 	{
 		return self;
 	}
@@ -882,21 +882,21 @@ internal unsafe partial class Module1
 	{
 	}
 
-	internal static void DestroyRecordRangeAlt(BcRange* _First, BcRange* _Last, RecordAllocator* _Al)
+	internal static void DestroyRecordRangeAlt(WideStringVector* _First, WideStringVector* _Last, RecordAllocator* _Al)
 	{
-		BcRange* ptr = _First;
+		WideStringVector* ptr = _First;
 		if (ptr != _Last)
 		{
 			do
 			{
 				Tidy(ptr);
-				ptr = (BcRange*)((byte*)ptr + 12);
+				ptr = (WideStringVector*)((byte*)ptr + 12);
 			}
 			while (ptr != _Last);
 		}
 	}
 
-	internal static int RecordPtrCount(BcRange** _First, BcRange** _Last)
+	internal static int RecordPtrCount(WideStringVector** _First, WideStringVector** _Last)
 	{
 		return (*(int*)_Last - *(int*)_First) / 12;
 	}
@@ -932,7 +932,7 @@ internal unsafe partial class Module1
 		return 153391689 >= _Count ? byteCount : uint.MaxValue;
 	}
 
-	internal static CandidatePointerVector* ConstructCfFromCg(CandidatePointerVector* self, BcAllocator* _Al)
+	internal static WideStringVectorCore* ConstructWideStringVectorCoreFromAllocator(WideStringVectorCore* self, WideStringAllocator* _Al)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -980,35 +980,35 @@ internal unsafe partial class Module1
 		*(int*)_It = (int)_UIt;
 	}
 
-	internal static void DestroyRecordRangeTagged(BcRange* _First, BcRange* _Last, RecordAllocator* _Al, CopyTag tag)
+	internal static void DestroyRecordRangeTagged(WideStringVector* _First, WideStringVector* _Last, RecordAllocator* _Al, CopyTag tag)
 	{
 		if (_First != _Last)
 		{
 			do
 			{
 				Tidy(_First);
-				_First = (BcRange*)((byte*)_First + 12);
+				_First = (WideStringVector*)((byte*)_First + 12);
 			}
 			while (_First != _Last);
 		}
 	}
 
-	internal static BcRange* IdentityRecordPtrAlt(BcRange* _Ptr)
+	internal static WideStringVector* IdentityRecordPtrAlt(WideStringVector* _Ptr)
 	{
 		return _Ptr;
 	}
 
-	internal static int RecordPtrIteratorDistance(BcRange** _First, BcRange** _Last, random_access_iterator_tag tag)
+	internal static int RecordPtrIteratorDistance(WideStringVector** _First, WideStringVector** _Last, random_access_iterator_tag tag)
 	{
 		return (*(int*)_Last - *(int*)_First) / 12;
 	}
 
-	internal static BcRange* IdentityRecordSrc(BcRange* _Src, int offset)
+	internal static WideStringVector* IdentityRecordSrc(WideStringVector* _Src, int offset)
 	{
 		return _Src;
 	}
 
-	internal static void AssignRecordIterator(BcRange** _It, BcRange* _UIt)
+	internal static void AssignRecordIterator(WideStringVector** _It, WideStringVector* _UIt)
 	{
 		*(int*)_It = (int)_UIt;
 	}
@@ -1065,12 +1065,12 @@ internal unsafe partial class Module1
 		*(int*)_It = (int)_UIt;
 	}
 
-	internal static BcAllocator* IdentityCgValue(BcAllocator* _Arg)
+	internal static WideStringAllocator* IdentityWideStringAllocatorValue(WideStringAllocator* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal static WideStringBuilderCore* ConstructWideStringBuilderCoreFromOne(WideStringBuilderCore* self, _One_then_variadic_args_t tag, BcAllocator* _Val1)
+	internal static WideStringBuilderCore* ConstructWideStringBuilderCoreFromOne(WideStringBuilderCore* self, _One_then_variadic_args_t tag, WideStringAllocator* _Val1)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
@@ -1116,11 +1116,11 @@ internal unsafe partial class Module1
 	/// Moving begin to end commits the constructed records. After that, DestroyRecordPair has nothing
 	/// left between begin and end to destroy.
 	/// </summary>
-	internal static BcRange* ResetRecordPairToEnd(RecordPair* self)
+	internal static WideStringVector* ResetRecordPairToEnd(RecordPair* self)
 	{
 		int end = *(int*)((byte*)self + 4);
 		*(int*)self = end;
-		return (BcRange*)end;
+		return (WideStringVector*)end;
 	}
 
 	/// <summary>
@@ -1129,9 +1129,9 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void DestroyRecordPair(RecordPair* self)
 	{
-		BcRange* ptr;
-		BcRange* ptr2 = (BcRange*)*(int*)((byte*)self + 4);
-		for (ptr = (BcRange*)*(int*)self; ptr != ptr2; ptr = (BcRange*)((byte*)ptr + 12))
+		WideStringVector* ptr;
+		WideStringVector* ptr2 = (WideStringVector*)*(int*)((byte*)self + 4);
+		for (ptr = (WideStringVector*)*(int*)self; ptr != ptr2; ptr = (WideStringVector*)((byte*)ptr + 12))
 		{
 			Tidy(ptr);
 		}
@@ -1140,7 +1140,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The range starts empty at _Dest; each append moves the end 12 bytes forward.
 	/// </summary>
-	internal static RecordPair* InitRecordPair(RecordPair* self, BcRange* _Dest, RecordAllocator* _Al_)
+	internal static RecordPair* InitRecordPair(RecordPair* self, WideStringVector* _Dest, RecordAllocator* _Al_)
 	{
 		*(int*)self = (int)_Dest;
 		*(int*)((byte*)self + 4) = (int)_Dest;
@@ -1148,7 +1148,7 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static BcRange* IdentityRecordRef(BcRange* _Arg)
+	internal static WideStringVector* IdentityRecordRef(WideStringVector* _Arg)
 	{
 		return _Arg;
 	}
@@ -1165,7 +1165,7 @@ internal unsafe partial class Module1
 		return (ulong*)((byte*)_Dest + byteCount);
 	}
 
-	internal static void DestroyRecordAt(RecordAllocator* allocator, BcRange* _Ptr)
+	internal static void DestroyRecordAt(RecordAllocator* allocator, WideStringVector* _Ptr)
 	{
 		Tidy(_Ptr);
 	}
@@ -1174,9 +1174,9 @@ internal unsafe partial class Module1
 	/// The record is moved into the slot first, and the end advances only after that, so the range
 	/// never covers an unbuilt record.
 	/// </summary>
-	internal static void AppendRecordFromPtr(RecordPair* self, BcRange* source)
+	internal static void AppendRecordFromPtr(RecordPair* self, WideStringVector* source)
 	{
-		MoveRecordFromRight((BcRange*)*(int*)((byte*)self + 4), source);
+		MoveRecordFromRight((WideStringVector*)*(int*)((byte*)self + 4), source);
 		*(int*)((byte*)self + 4) += 12;
 	}
 
@@ -1202,7 +1202,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The record is always destroyed. Its 12-byte block is freed only when bit 0 of flags is set.
 	/// </summary>
-	internal static void* ReleaseRecordBlock(BcRange* self, uint flags)
+	internal static void* ReleaseRecordBlock(WideStringVector* self, uint flags)
 	{
 		Tidy(self);
 		if ((flags & 1) != 0)
@@ -1213,12 +1213,12 @@ internal unsafe partial class Module1
 		return (void*)self;
 	}
 
-	internal static BcRange* IdentityRecordArg(BcRange* _Arg)
+	internal static WideStringVector* IdentityRecordArg(WideStringVector* _Arg)
 	{
 		return _Arg;
 	}
 
-	internal static void ConstructRecordAtAlt(RecordAllocator* allocator, BcRange* _Ptr, BcRange* source)
+	internal static void ConstructRecordAtAlt(RecordAllocator* allocator, WideStringVector* _Ptr, WideStringVector* source)
 	{
 		MoveRecordFromRight(_Ptr, source);
 	}
@@ -1247,7 +1247,7 @@ internal unsafe partial class Module1
 	/// After the three words are taken, the source is zeroed so that a later Tidy on it cannot
 	/// release what the destination now owns.
 	/// </summary>
-	internal static BcRange* MoveRecordFromRight(BcRange* self, BcRange* _Right)
+	internal static WideStringVector* MoveRecordFromRight(WideStringVector* self, WideStringVector* _Right)
 	{
 		*(int*)self = *(int*)_Right;
 		*(int*)((byte*)self + 4) = *(int*)((byte*)_Right + 4);

@@ -8,7 +8,7 @@ internal partial class Module1
 	/// Assigns the wide string A_0 to r. When A_0 is longer than r's capacity, r moves to a new heap
 	/// buffer of exactly that capacity and its old heap buffer, if any, is freed.
 	/// </summary>
-	internal unsafe static void Assign(BcItem* r, BcItem* A_0)
+	internal unsafe static void Assign(WideString* r, WideString* A_0)
 	{
 		if (r == A_0)
 			return;
@@ -30,7 +30,7 @@ internal partial class Module1
 	/// Frees the heap buffer of the wide string, if it has one, and leaves it empty with the inline
 	/// capacity of 7.
 	/// </summary>
-	internal unsafe static void ReleaseString(BcItem* r)
+	internal unsafe static void ReleaseString(WideString* r)
 	{
 		uint capacity = (uint)*(int*)((byte*)r + 20);
 		if (8u <= capacity)
@@ -39,24 +39,24 @@ internal partial class Module1
 		SetStringLength(r, 0u);
 	}
 
-	internal unsafe static BcItem* UninitializedCopy(BcItem* _First, BcItem* _Last, BcItem* _Dest, BcAllocator* _Al)
+	internal unsafe static WideString* UninitializedCopy(WideString* _First, WideString* _Last, WideString* _Dest, WideStringAllocator* _Al)
 	{
-		for (; _First != _Last; _First = (BcItem*)((byte*)_First + 24))
+		for (; _First != _Last; _First = (WideString*)((byte*)_First + 24))
 		{
 			CopyConstruct(_Dest, _First);
-			_Dest = (BcItem*)((byte*)_Dest + 24);
+			_Dest = (WideString*)((byte*)_Dest + 24);
 		}
 		return _Dest;
 	}
 
 	internal unsafe static void DestroyStructuredError(StructuredException* r)
 	{
-		ReleaseString((BcItem*)((byte*)r + 12));
+		ReleaseString((WideString*)((byte*)r + 12));
 	}
 
 	internal unsafe static void DestroyWinOperationError(WinOperationException* r)
 	{
-		ReleaseString((BcItem*)((byte*)r + 12));
+		ReleaseString((WideString*)((byte*)r + 12));
 	}
 
 	/// <summary>

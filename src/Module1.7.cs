@@ -111,15 +111,15 @@ internal partial class Module1
 		Tidy((void*)self);
 	}
 
-	internal unsafe static void Tidy(BcRange* self)
+	internal unsafe static void Tidy(WideStringVector* self)
 	{
-		DestroyRange((BcItem*)*(int*)self, (BcItem*)*(int*)((byte*)self + 4), (BcAllocator*)self);
+		DestroyRange((WideString*)*(int*)self, (WideString*)*(int*)((byte*)self + 4), (WideStringAllocator*)self);
 		Tidy((void*)self);
 	}
 
-	internal unsafe static void DestroyRange(BcItem* _First, BcItem* _Last, BcAllocator* _Al)
+	internal unsafe static void DestroyRange(WideString* _First, WideString* _Last, WideStringAllocator* _Al)
 	{
-		for (; _First != _Last; _First = (BcItem*)((byte*)_First + 24))
+		for (; _First != _Last; _First = (WideString*)((byte*)_First + 24))
 		{
 			ReleaseString(_First);
 		}
@@ -213,18 +213,18 @@ internal partial class Module1
 		*(int*)((byte*)self + 4) = (int)CopyCd(self, (CdItem*)_First, (CdItem*)_Last, (CdItem*)*(int*)self);
 	}
 
-	internal unsafe static void AssignRange(BcRange* self, int _First, int _Last, forward_iterator_tag tag)
+	internal unsafe static void AssignRange(WideStringVector* self, int _First, int _Last, forward_iterator_tag tag)
 	{
 		uint newSize = (uint)((_Last - _First) / 24);
-		DestroyRange((BcItem*)*(int*)self, (BcItem*)*(int*)((byte*)self + 4), (BcAllocator*)self);
+		DestroyRange((WideString*)*(int*)self, (WideString*)*(int*)((byte*)self + 4), (WideStringAllocator*)self);
 		*(int*)((byte*)self + 4) = *(int*)self;
 		if (newSize > (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 24))
 		{
-			uint newCapacity = GetSizedItemGrowCapacity(self, newSize);
+			uint newCapacity = GetWideStringGrowCapacity(self, newSize);
 			Tidy((void*)self);
-			ReserveSizedItemVector(self, newCapacity);
+			ReserveWideStringVector(self, newCapacity);
 		}
-		*(int*)((byte*)self + 4) = (int)CopyBc(self, (BcItem*)_First, (BcItem*)_Last, (BcItem*)*(int*)self);
+		*(int*)((byte*)self + 4) = (int)CopyWideStrings(self, (WideString*)_First, (WideString*)_Last, (WideString*)*(int*)self);
 	}
 
 	/// <summary>
@@ -240,7 +240,7 @@ internal partial class Module1
 		AssignRange(vector, (int)first, (int)last, tag);
 	}
 
-	internal unsafe static void ConstructRange(BcRange* vector, BcItem* first, BcItem* last, forward_iterator_tag tag)
+	internal unsafe static void ConstructRange(WideStringVector* vector, WideString* first, WideString* last, forward_iterator_tag tag)
 	{
 		AssignRange(vector, (int)first, (int)last, tag);
 	}
@@ -258,15 +258,15 @@ internal partial class Module1
 		CopyResItem64((ResItem64*)_Where, value);
 	}
 
-	internal unsafe static void ConstructAt(long _Where, BcItem* value)
+	internal unsafe static void ConstructAt(long _Where, WideString* value)
 	{
-		CopyConstruct((BcItem*)_Where, value);
+		CopyConstruct((WideString*)_Where, value);
 	}
 
 	/// <summary>
 	/// The target is raw storage: it is made an empty string (capacity 7) before Assign assigns to it.
 	/// </summary>
-	internal unsafe static void CopyConstruct(BcItem* target, BcItem* source)
+	internal unsafe static void CopyConstruct(WideString* target, WideString* source)
 	{
 		*(int*)((byte*)target + 20) = 7;
 		SetStringLength(target, 0u);
@@ -304,14 +304,14 @@ internal partial class Module1
 	/// <summary>
 	/// Moves each string into raw storage, heap buffer and all, and leaves the source empty.
 	/// </summary>
-	internal unsafe static BcItem* UninitializedMove(BcItem* first, BcItem* last, BcItem* dest, BcAllocator* allocator)
+	internal unsafe static WideString* UninitializedMove(WideString* first, WideString* last, WideString* dest, WideStringAllocator* allocator)
 	{
-		for (; first != last; first = (BcItem*)((byte*)first + 24))
+		for (; first != last; first = (WideString*)((byte*)first + 24))
 		{
 			memmove(dest, first, 24u);
 			*(int*)((byte*)first + 20) = 7;
 			SetStringLength(first, 0u);
-			dest = (BcItem*)((byte*)dest + 24);
+			dest = (WideString*)((byte*)dest + 24);
 		}
 		return dest;
 	}
@@ -335,15 +335,15 @@ internal partial class Module1
 		*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 40;
 	}
 
-	internal unsafe static void EmplaceReallocate(BcRange* self, uint _Where, BcItem* value)
+	internal unsafe static void EmplaceReallocate(WideStringVector* self, uint _Where, WideString* value)
 	{
 		int offset = (int)_Where - *(int*)self;
 		uint newSize = Size(self) + 1;
-		uint newCapacity = GetSizedItemGrowCapacity(self, newSize);
-		int buffer = (int)AllocateSizedItems((BcAllocator*)self, newCapacity);
-		CopyConstruct((BcItem*)(buffer + offset), value);
-		MoveSizedItemRange(self, (BcItem*)*(int*)self, (BcItem*)_Where, (BcItem*)buffer);
-		MoveSizedItemRange(self, (BcItem*)_Where, (BcItem*)*(int*)((byte*)self + 4), (BcItem*)(buffer + offset + 24));
+		uint newCapacity = GetWideStringGrowCapacity(self, newSize);
+		int buffer = (int)AllocateWideStrings((WideStringAllocator*)self, newCapacity);
+		CopyConstruct((WideString*)(buffer + offset), value);
+		MoveWideStringRange(self, (WideString*)*(int*)self, (WideString*)_Where, (WideString*)buffer);
+		MoveWideStringRange(self, (WideString*)_Where, (WideString*)*(int*)((byte*)self + 4), (WideString*)(buffer + offset + 24));
 		Tidy(self);
 		*(int*)self = buffer;
 		*(int*)((byte*)self + 4) = buffer + (int)newSize * 24;
@@ -411,12 +411,12 @@ internal partial class Module1
 		MoveEdgeBlockReturningEnd(_First, _Last, _Dest, _Al);
 	}
 
-	internal unsafe static BcRange* UninitializedMove(BcRange* _First, BcRange* _Last, BcRange* _Dest, RecordAllocator* _Al)
+	internal unsafe static WideStringVector* UninitializedMove(WideStringVector* _First, WideStringVector* _Last, WideStringVector* _Dest, RecordAllocator* _Al)
 	{
-		for (; _First != _Last; _First = (BcRange*)((byte*)_First + 12))
+		for (; _First != _Last; _First = (WideStringVector*)((byte*)_First + 12))
 		{
 			MoveRecordFromRight(_Dest, _First);
-			_Dest = (BcRange*)((byte*)_Dest + 12);
+			_Dest = (WideStringVector*)((byte*)_Dest + 12);
 		}
 		return _Dest;
 	}
@@ -424,10 +424,10 @@ internal partial class Module1
 	/// <summary>
 	/// Copy construction of a record (a vector of wide strings) in raw storage.
 	/// </summary>
-	internal unsafe static void CopyConstruct(BcRange* _Ptr, BcRange* source)
+	internal unsafe static void CopyConstruct(WideStringVector* _Ptr, WideStringVector* source)
 	{
 		ZeroVectorHeader(_Ptr);
-		ConstructSizedItemRange(_Ptr, (BcItem*)*(int*)source, (BcItem*)*(int*)((byte*)source + 4));
+		ConstructWideStringRange(_Ptr, (WideString*)*(int*)source, (WideString*)*(int*)((byte*)source + 4));
 	}
 
 	/// <summary>

@@ -15,7 +15,7 @@ using Std;
 /// </summary>
 internal partial class Module1
 {
-	private unsafe static string ReadString(BcItem* s)
+	private unsafe static string ReadString(WideString* s)
 	{
 		return new string(GetStringData(s), 0, *(int*)((byte*)s + 16));
 	}
@@ -24,13 +24,13 @@ internal partial class Module1
 	/// Appends s to the vector of wide strings: an empty string is pushed, then filled in place, in
 	/// a heap buffer of exactly its length once it passes the inline capacity of 7, as Assign does.
 	/// </summary>
-	private unsafe static void PushString(BcRange* v, string s)
+	private unsafe static void PushString(WideStringVector* v, string s)
 	{
-		BcItem empty;
+		WideString empty;
 		*(int*)((byte*)&empty + 20) = 7;
 		SetStringLength(&empty, 0u);
 		PushBack(v, &empty);
-		BcItem* r = At(v, Size(v) - 1u);
+		WideString* r = At(v, Size(v) - 1u);
 		uint size = (uint)s.Length;
 		if (7u < size)
 		{
@@ -52,8 +52,8 @@ internal partial class Module1
 		if (RecordCountAlt(v) - size >= count)
 			return;
 		uint capacity = GrowRecordCapacity(v, size + count);
-		BcRange* block = AllocateRecordBlock((RecordAllocator*)v, capacity);
-		MoveRecordRange(v, (BcRange*)*(int*)v, (BcRange*)*(int*)((byte*)v + 4), block);
+		WideStringVector* block = AllocateRecordBlock((RecordAllocator*)v, capacity);
+		MoveRecordRange(v, (WideStringVector*)*(int*)v, (WideStringVector*)*(int*)((byte*)v + 4), block);
 		Tidy((void*)v);
 		*(int*)v = (int)block;
 		*(int*)((byte*)v + 4) = (int)block + (int)size * 12;
@@ -109,7 +109,7 @@ internal partial class Module1
 	/// CareQuery that the files read holds a string type, so the query goes as free text. The
 	/// priority has no counterpart in SearchQuery.
 	/// </summary>
-	internal unsafe static ResultsStore* SearchRecords(mxRemoteRecordSearch* r, BcItem* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
+	internal unsafe static ResultsStore* SearchRecords(mxRemoteRecordSearch* r, WideString* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
 	{
 		SearchQuery query = new SearchQuery();
 		query.QueryText = new string((char*)*(int*)((byte*)pQuery + 128), 0, (int)GetQueryLength(pQuery));
@@ -126,7 +126,7 @@ internal partial class Module1
 		return store;
 	}
 
-	internal unsafe static void RemoveRecord(mxRemoteRecordSearch* r, BcItem* sDatabaseName, BcItem* sRecord, ulong RecordID)
+	internal unsafe static void RemoveRecord(mxRemoteRecordSearch* r, WideString* sDatabaseName, WideString* sRecord, ulong RecordID)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).RemoveRecord(ReadString(sDatabaseName), ReadString(sRecord), RecordID);
 	}
@@ -134,12 +134,12 @@ internal partial class Module1
 	/// <summary>
 	/// The records the database holds now, counted off its lines.
 	/// </summary>
-	internal unsafe static uint GetRecordCount(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static uint GetRecordCount(mxRemoteRecordSearch* r, WideString* sDatabaseName)
 	{
 		return (uint)ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFirstLines(ReadString(sDatabaseName), int.MaxValue).Count;
 	}
 
-	internal unsafe static void GetFieldNames(mxRemoteRecordSearch* r, BcItem* sDatabaseName, BcRange* vFieldNames)
+	internal unsafe static void GetFieldNames(mxRemoteRecordSearch* r, WideString* sDatabaseName, WideStringVector* vFieldNames)
 	{
 		foreach (string name in ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFieldNames(ReadString(sDatabaseName)))
 			PushString(vFieldNames, name);
@@ -148,7 +148,7 @@ internal partial class Module1
 	/// <summary>
 	/// eDatabaseFieldType names no members; a field's type is its column mask, 1 for masked.
 	/// </summary>
-	internal unsafe static void GetFieldTypes(mxRemoteRecordSearch* r, BcItem* sDatabaseName, NativeTypeList* vFieldTypes)
+	internal unsafe static void GetFieldTypes(mxRemoteRecordSearch* r, WideString* sDatabaseName, NativeTypeList* vFieldTypes)
 	{
 		List<bool> masks = ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFieldTypes(ReadString(sDatabaseName));
 		ReserveFieldTypes(vFieldTypes, (uint)masks.Count);
@@ -159,13 +159,13 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static void GetDatabaseNames(mxRemoteRecordSearch* r, BcRange* vDatabaseNames)
+	internal unsafe static void GetDatabaseNames(mxRemoteRecordSearch* r, WideStringVector* vDatabaseNames)
 	{
 		foreach (string name in ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseNames())
 			PushString(vDatabaseNames, name);
 	}
 
-	internal unsafe static void GetDatabaseNames(mxRemoteRecordSearch* r, int nHostIndex, BcRange* vDatabaseNames)
+	internal unsafe static void GetDatabaseNames(mxRemoteRecordSearch* r, int nHostIndex, WideStringVector* vDatabaseNames)
 	{
 		foreach (string name in ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseNames(nHostIndex))
 			PushString(vDatabaseNames, name);
@@ -174,13 +174,13 @@ internal partial class Module1
 	/// <summary>
 	/// Each line is built as a vector of its field strings, then moved into the list.
 	/// </summary>
-	internal unsafe static void GetFirstLines(mxRemoteRecordSearch* r, NativeLineList* vFirstLines, BcItem* sDatabaseName, int nNumberOfLines)
+	internal unsafe static void GetFirstLines(mxRemoteRecordSearch* r, NativeLineList* vFirstLines, WideString* sDatabaseName, int nNumberOfLines)
 	{
 		List<List<string>> lines = ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetFirstLines(ReadString(sDatabaseName), nNumberOfLines);
 		ReserveLines(vFirstLines, (uint)lines.Count);
 		foreach (List<string> fields in lines)
 		{
-			BcRange line = default(BcRange);
+			WideStringVector line = default(WideStringVector);
 			foreach (string field in fields)
 				PushString(&line, field);
 			AppendRecordFromPtr((RecordPair*)vFirstLines, &line);
@@ -190,28 +190,28 @@ internal partial class Module1
 	/// <summary>
 	/// Every record number the database has given out, the removed records included.
 	/// </summary>
-	internal unsafe static uint GetRecordTotal(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static uint GetRecordTotal(mxRemoteRecordSearch* r, WideString* sDatabaseName)
 	{
 		return (uint)ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseProperties(ReadString(sDatabaseName)).RecordTotal;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HasDatabase(mxRemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static bool HasDatabase(mxRemoteRecordSearch* r, WideString* sDatabaseName)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetDatabaseNames().Contains(ReadString(sDatabaseName));
 	}
 
-	internal unsafe static void SetCredentials(mxRemoteRecordSearch* r, int index, BcItem* user, BcItem* password)
+	internal unsafe static void SetCredentials(mxRemoteRecordSearch* r, int index, WideString* user, WideString* password)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetHostCredentials(index, new NetworkCredential(ReadString(user), ReadString(password)));
 	}
 
-	internal unsafe static void SetHostCredentials(mxRemoteRecordSearch* r, int hostIndex, BcItem* user, BcItem* password)
+	internal unsafe static void SetHostCredentials(mxRemoteRecordSearch* r, int hostIndex, WideString* user, WideString* password)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetHostCredentials(hostIndex, new NetworkCredential(ReadString(user), ReadString(password)));
 	}
 
-	internal unsafe static void SetHostname(mxRemoteRecordSearch* r, int nIndex, BcItem* sHostname)
+	internal unsafe static void SetHostname(mxRemoteRecordSearch* r, int nIndex, WideString* sHostname)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetHostname(nIndex, ReadString(sHostname));
 	}
@@ -231,7 +231,7 @@ internal partial class Module1
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).GetHostCount();
 	}
 
-	internal unsafe static int AddHost(mxRemoteRecordSearch* r, BcItem* sHostname, int nPort, eDBExecutionMode eMode, BcItem* sInstance, BcItem* user, BcItem* password)
+	internal unsafe static int AddHost(mxRemoteRecordSearch* r, WideString* sHostname, int nPort, eDBExecutionMode eMode, WideString* sInstance, WideString* user, WideString* password)
 	{
 		return ReadRemoteSearchHandle((RemoteSearchHandle*)r).AddHost(ReadString(sHostname), nPort, eMode, ReadString(sInstance), new NetworkCredential(ReadString(user), ReadString(password)), ServerRole.Regular);
 	}
@@ -294,7 +294,7 @@ internal partial class Module1
 	/// Asks the hosts for their databases: reached when the name is among them, failed when it is
 	/// not or no host answers.
 	/// </summary>
-	internal unsafe static eProbeResult GetDatabaseProbeResult(mxRemoteRecordSearch* r, BcItem* sDBName)
+	internal unsafe static eProbeResult GetDatabaseProbeResult(mxRemoteRecordSearch* r, WideString* sDBName)
 	{
 		try
 		{
@@ -333,7 +333,7 @@ internal partial class Module1
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetDBMode(nIndex, eMode);
 	}
 
-	internal unsafe static void SetInstanceName(mxRemoteRecordSearch* r, int nIndex, BcItem* sInstanceName)
+	internal unsafe static void SetInstanceName(mxRemoteRecordSearch* r, int nIndex, WideString* sInstanceName)
 	{
 		ReadRemoteSearchHandle((RemoteSearchHandle*)r).SetInstanceName(nIndex, ReadString(sInstanceName));
 	}

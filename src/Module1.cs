@@ -19,8 +19,8 @@ internal partial class Module1 {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
         // The detail text at offset 12 is copied through Assign rather than bytewise, since it is a
-        // Std.BcItem and not a plain value.
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        // Std.WideString and not a plain value.
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         return r;
     }
 
@@ -38,7 +38,7 @@ internal partial class Module1 {
     internal static unsafe FoX.OutOfBoundsException* CopyOutOfBoundsError(FoX.OutOfBoundsException* r, FoX.OutOfBoundsException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         *(int*)((nint)r + 40) = *(int*)((nint)A_0 + 40);
         return r;
@@ -47,50 +47,50 @@ internal partial class Module1 {
     internal static unsafe FoX.XMLFormatException* CopyXmlFormatError(FoX.XMLFormatException* r, FoX.XMLFormatException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         // The second text detail sits at offset 36, directly after the base detail.
-        Assign((Std.BcItem*)((nint)r + 36), (Std.BcItem*)((nint)A_0 + 36));
+        Assign((Std.WideString*)((nint)r + 36), (Std.WideString*)((nint)A_0 + 36));
         return r;
     }
 
-    internal static unsafe Std.BcItem* GetFileIoDetail(FoX.FileIOException* r) {
-        return (Std.BcItem*)((nint)r + 40);
+    internal static unsafe Std.WideString* GetFileIoDetail(FoX.FileIOException* r) {
+        return (Std.WideString*)((nint)r + 40);
     }
 
     internal static unsafe FoX.FileIOException* CopyFileIoError(FoX.FileIOException* r, FoX.FileIOException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         // The extra detail sits at offset 40, after the int at offset 36.
-        Assign((Std.BcItem*)((nint)r + 40), (Std.BcItem*)((nint)A_0 + 40));
+        Assign((Std.WideString*)((nint)r + 40), (Std.WideString*)((nint)A_0 + 40));
         return r;
     }
 
-    internal static unsafe Std.BcItem* GetLockDetail(FoX.LockException* r) {
-        return (Std.BcItem*)((nint)r + 40);
+    internal static unsafe Std.WideString* GetLockDetail(FoX.LockException* r) {
+        return (Std.WideString*)((nint)r + 40);
     }
 
     internal static unsafe FoX.LockException* CopyLockError(FoX.LockException* r, FoX.LockException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
-        Assign((Std.BcItem*)((nint)r + 40), (Std.BcItem*)((nint)A_0 + 40));
+        Assign((Std.WideString*)((nint)r + 40), (Std.WideString*)((nint)A_0 + 40));
         return r;
     }
 
     internal static unsafe FoX.UserCanceledException* CopyUserCanceledError(FoX.UserCanceledException* r, FoX.UserCanceledException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         return r;
     }
 
     internal static unsafe FoX.StructuredException* CopyStructuredError(FoX.StructuredException* r, FoX.StructuredException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         return r;
     }
@@ -108,7 +108,7 @@ internal partial class Module1 {
     internal static unsafe FoX.WinOperationException* CopyWinOperationError(FoX.WinOperationException* r, FoX.WinOperationException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         return r;
     }
@@ -126,7 +126,7 @@ internal partial class Module1 {
     internal static unsafe FoX.Care2.CareException* CopyCareError(FoX.Care2.CareException* r, FoX.Care2.CareException* A_0) {
         *(int*)((nint)r + 4) = *(int*)((nint)A_0 + 4);
         *(int*)((nint)r + 8) = *(int*)((nint)A_0 + 8);
-        Assign((Std.BcItem*)((nint)r + 12), (Std.BcItem*)((nint)A_0 + 12));
+        Assign((Std.WideString*)((nint)r + 12), (Std.WideString*)((nint)A_0 + 12));
         *(int*)((nint)r + 36) = *(int*)((nint)A_0 + 36);
         return r;
     }

@@ -18,7 +18,7 @@ internal partial class Module1
 	/// Moves the three 4-byte words from the source range into the target, then zeroes the source
 	/// so only the target owns the buffer; the allocator tag is unused.
 	/// </summary>
-	internal unsafe static void MoveBuffer(BcRange* r, BcRange* _Right, AllocatorTag allocatorTag)
+	internal unsafe static void MoveBuffer(WideStringVector* r, WideStringVector* _Right, AllocatorTag allocatorTag)
 	{
 		*(int*)r = *(int*)_Right;
 		*(int*)((byte*)r + 4) = *(int*)((byte*)_Right + 4);
@@ -28,11 +28,11 @@ internal partial class Module1
 		*(int*)((byte*)_Right + 8) = 0;
 	}
 
-	internal unsafe static void ReleaseEmptyState(CandidatePointerVector* r, CandidatePointerVector* _Right)
+	internal unsafe static void ReleaseEmptyState(WideStringVectorCore* r, WideStringVectorCore* _Right)
 	{
 	}
 
-	internal unsafe static BcAllocator* Identity(BcAllocator* _Arg)
+	internal unsafe static WideStringAllocator* Identity(WideStringAllocator* _Arg)
 	{
 		return _Arg;
 	}
@@ -41,7 +41,7 @@ internal partial class Module1
 	/// Writes the new length at offset 16 and a terminating zero char right after the last
 	/// character, in the inline buffer or the heap one.
 	/// </summary>
-	internal unsafe static void SetStringLength(BcItem* r, uint _Newsize)
+	internal unsafe static void SetStringLength(WideString* r, uint _Newsize)
 	{
 		*(int*)((byte*)r + 16) = (int)_Newsize;
 		char* ptr = (char*)r;
@@ -54,7 +54,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsStringEmpty(BcItem* r)
+	internal unsafe static bool IsStringEmpty(WideString* r)
 	{
 		// Empty means a stored length of zero, whatever the capacity.
 		return *(int*)((byte*)r + 16) == 0;
@@ -64,7 +64,7 @@ internal partial class Module1
 	/// Returns the inline buffer or the heap pointer by the same capacity rule used in
 	/// SetStringLength.
 	/// </summary>
-	internal unsafe static char* GetStringData(BcItem* r)
+	internal unsafe static char* GetStringData(WideString* r)
 	{
 		char* ptr = (char*)r;
 		if (8u <= (uint)(*(int*)((byte*)r + 20)))
@@ -139,69 +139,69 @@ internal partial class Module1
 	/// Every wrapper below forwards to the inner object at offset 8, which must still be set; after
 	/// DestroyRecordSearch it is zero.
 	/// </summary>
-	internal unsafe static ResultsStore* SearchRecords(RemoteRecordSearch* r, BcItem* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
+	internal unsafe static ResultsStore* SearchRecords(RemoteRecordSearch* r, WideString* sDatabaseName, CareQuery* pQuery, [MarshalAs(UnmanagedType.U1)] bool bHighPrioritySearch)
 	{
 		ResultsStore* result = SearchRecords((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, pQuery, bHighPrioritySearch);
 		return result;
 	}
 
-	internal unsafe static void RemoveRecord(RemoteRecordSearch* r, BcItem* sDatabaseName, BcItem* sRecord, ulong RecordID)
+	internal unsafe static void RemoveRecord(RemoteRecordSearch* r, WideString* sDatabaseName, WideString* sRecord, ulong RecordID)
 	{
 		RemoveRecord((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, sRecord, RecordID);
 	}
 
-	internal unsafe static uint GetRecordCount(RemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static uint GetRecordCount(RemoteRecordSearch* r, WideString* sDatabaseName)
 	{
 		return GetRecordCount((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
 	}
 
-	internal unsafe static void GetFieldNames(RemoteRecordSearch* r, BcItem* sDatabaseName, BcRange* vFieldNames)
+	internal unsafe static void GetFieldNames(RemoteRecordSearch* r, WideString* sDatabaseName, WideStringVector* vFieldNames)
 	{
 		GetFieldNames((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, vFieldNames);
 	}
 
-	internal unsafe static void GetFieldTypes(RemoteRecordSearch* r, BcItem* sDatabaseName, NativeTypeList* vFieldTypes)
+	internal unsafe static void GetFieldTypes(RemoteRecordSearch* r, WideString* sDatabaseName, NativeTypeList* vFieldTypes)
 	{
 		GetFieldTypes((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName, vFieldTypes);
 	}
 
-	internal unsafe static void GetDatabaseNames(RemoteRecordSearch* r, BcRange* vDatabaseNames)
+	internal unsafe static void GetDatabaseNames(RemoteRecordSearch* r, WideStringVector* vDatabaseNames)
 	{
 		GetDatabaseNames((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), vDatabaseNames);
 	}
 
-	internal unsafe static void GetDatabaseNames(RemoteRecordSearch* r, int nHostIndex, BcRange* vDatabaseNames)
+	internal unsafe static void GetDatabaseNames(RemoteRecordSearch* r, int nHostIndex, WideStringVector* vDatabaseNames)
 	{
 		GetDatabaseNames((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex, vDatabaseNames);
 	}
 
-	internal unsafe static void GetFirstLines(RemoteRecordSearch* r, NativeLineList* vFirstLines, BcItem* sDatabaseName, int nNumberOfLines)
+	internal unsafe static void GetFirstLines(RemoteRecordSearch* r, NativeLineList* vFirstLines, WideString* sDatabaseName, int nNumberOfLines)
 	{
 		GetFirstLines((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), vFirstLines, sDatabaseName, nNumberOfLines);
 	}
 
-	internal unsafe static uint GetRecordTotal(RemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static uint GetRecordTotal(RemoteRecordSearch* r, WideString* sDatabaseName)
 	{
 		return GetRecordTotal((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HasDatabase(RemoteRecordSearch* r, BcItem* sDatabaseName)
+	internal unsafe static bool HasDatabase(RemoteRecordSearch* r, WideString* sDatabaseName)
 	{
 		return HasDatabase((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDatabaseName);
 	}
 
-	internal unsafe static void SetCredentials(RemoteRecordSearch* r, int index, BcItem* user, BcItem* password)
+	internal unsafe static void SetCredentials(RemoteRecordSearch* r, int index, WideString* user, WideString* password)
 	{
 		SetCredentials((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), index, user, password);
 	}
 
-	internal unsafe static void SetHostCredentials(RemoteRecordSearch* r, int hostIndex, BcItem* user, BcItem* password)
+	internal unsafe static void SetHostCredentials(RemoteRecordSearch* r, int hostIndex, WideString* user, WideString* password)
 	{
 		SetHostCredentials((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), hostIndex, user, password);
 	}
 
-	internal unsafe static void SetHostname(RemoteRecordSearch* r, int nIndex, BcItem* sHostname)
+	internal unsafe static void SetHostname(RemoteRecordSearch* r, int nIndex, WideString* sHostname)
 	{
 		SetHostname((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, sHostname);
 	}
@@ -221,7 +221,7 @@ internal partial class Module1
 		return GetHostCount((mxRemoteRecordSearch*)*(int*)((byte*)r + 8));
 	}
 
-	internal unsafe static int AddHost(RemoteRecordSearch* r, BcItem* sHostname, int nPort, eDBExecutionMode eMode, BcItem* sInstance, BcItem* user, BcItem* password)
+	internal unsafe static int AddHost(RemoteRecordSearch* r, WideString* sHostname, int nPort, eDBExecutionMode eMode, WideString* sInstance, WideString* user, WideString* password)
 	{
 		return AddHost((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sHostname, nPort, eMode, sInstance, user, password);
 	}
@@ -252,7 +252,7 @@ internal partial class Module1
 		return GetProbeResult((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nHostIndex);
 	}
 
-	internal unsafe static eProbeResult GetDatabaseProbeResult(RemoteRecordSearch* r, BcItem* sDBName)
+	internal unsafe static eProbeResult GetDatabaseProbeResult(RemoteRecordSearch* r, WideString* sDBName)
 	{
 		return GetDatabaseProbeResult((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), sDBName);
 	}
@@ -282,7 +282,7 @@ internal partial class Module1
 		SetDbExecutionMode((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, eMode);
 	}
 
-	internal unsafe static void SetInstanceName(RemoteRecordSearch* r, int nIndex, BcItem* sInstanceName)
+	internal unsafe static void SetInstanceName(RemoteRecordSearch* r, int nIndex, WideString* sInstanceName)
 	{
 		SetInstanceName((mxRemoteRecordSearch*)*(int*)((byte*)r + 8), nIndex, sInstanceName);
 	}
@@ -293,7 +293,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool StringEquals(BcItem* _Left, char* _Right)
+	internal unsafe static bool StringEquals(WideString* _Left, char* _Right)
 	{
 		return EqualsCString(_Left, _Right);
 	}
@@ -303,7 +303,7 @@ internal partial class Module1
 	/// characters are compared.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool EqualsCString(BcItem* r, char* _Ptr)
+	internal unsafe static bool EqualsCString(WideString* r, char* _Ptr)
 	{
 		char* ptr = _Ptr;
 		if (*(short*)_Ptr != 0)

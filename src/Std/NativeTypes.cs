@@ -19,23 +19,23 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-	internal struct BcAllocator
+	internal struct WideStringAllocator
 	{
 	}
 
 	/// <summary>Wide string: length at 16, capacity at 20; below capacity 8 the characters sit inline.</summary>
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 24)]
-	internal struct BcItem
+	internal struct WideString
 	{
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct BcIterPair
+	internal struct WideStringPair
 	{
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct BcRange
+	internal struct WideStringVector
 	{
 	}
 
@@ -80,7 +80,7 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct CandidatePointerVector
+	internal struct WideStringVectorCore
 	{
 	}
 

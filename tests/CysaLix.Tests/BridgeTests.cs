@@ -27,7 +27,7 @@ public unsafe class BridgeTests
 		Assert.Equal(0, AddHost(r, Str("localhost"), site.Start(), eDBExecutionMode.ANY, Str("Default"), Str(""), Str("")));
 		SetScriptExecutionMode(r, eScriptExecutionMode.SILENT);
 		Assert.Equal(eScriptExecutionMode.SILENT, search.GetScriptExecutionMode());
-		BcRange names = default, fields = default;
+		WideStringVector names = default, fields = default;
 		GetDatabaseNames(r, &names);
 		Assert.Equal(1u, Size(&names));
 		Assert.Equal(Site.Db, Read(At(&names, 0)));

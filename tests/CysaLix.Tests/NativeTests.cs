@@ -26,9 +26,9 @@ public unsafe class NativeTests
 	}
 
 	// A wide string in the library's layout (heap buffer from 8 chars up), to copy from.
-	internal static BcItem* Str(string s)
+	internal static WideString* Str(string s)
 	{
-		var r = (BcItem*)@new(24u);
+		var r = (WideString*)@new(24u);
 		uint n = (uint)s.Length;
 		*(int*)((byte*)r + 20) = n < 8 ? 7 : (int)n;
 		if (n >= 8)
@@ -39,7 +39,7 @@ public unsafe class NativeTests
 		return r;
 	}
 
-	internal static string Read(BcItem* r) => new string(GetStringData(r), 0, W(r, 16));
+	internal static string Read(WideString* r) => new string(GetStringData(r), 0, W(r, 16));
 
 	[Fact]
 	public void CopyVectorFrom_CopiesIdsIntoNewStorage_DestroyVectorZeroesWords()
@@ -82,8 +82,8 @@ public unsafe class NativeTests
 	[Fact]
 	public void StringCopyConstruct_KeepsUpTo7CharsInline_8AndMoreInOwnHeapBufferOfExactCapacity()
 	{
-		BcItem* s = Str("1234567"), l = Str("12345678");
-		BcItem* t = (BcItem*)@new(24u), u = (BcItem*)@new(24u);
+		WideString* s = Str("1234567"), l = Str("12345678");
+		WideString* t = (WideString*)@new(24u), u = (WideString*)@new(24u);
 		CopyConstruct(t, s);
 		CopyConstruct(u, l);
 		Assert.True(GetStringData(t) == (char*)t);
@@ -98,7 +98,7 @@ public unsafe class NativeTests
 	[Fact]
 	public void StringAssign_ShorterStringReusesHeapBuffer_ReleaseStringLeavesEmptyInline()
 	{
-		var t = (BcItem*)@new(24u);
+		var t = (WideString*)@new(24u);
 		CopyConstruct(t, Str("a-long-record-name"));
 		char* buffer = GetStringData(t);
 		Assign(t, Str("xy"));
