@@ -375,12 +375,12 @@ partial class Module1
         return self;
     }
 
-    internal static unsafe eStrType* At(EStrRange* self, uint _Pos)
+    internal static unsafe eStrType* At(StringTypeVector* self, uint _Pos)
     {
         return (eStrType*)((int)(_Pos * 4u) + *(int*)self);
     }
 
-    internal static unsafe EStrRange* Assign(EStrRange* self, EStrRange* _Right)
+    internal static unsafe StringTypeVector* Assign(StringTypeVector* self, StringTypeVector* _Right)
     {
         if ((nint)self != (nint)_Right)
         {
@@ -411,7 +411,7 @@ partial class Module1
         return self;
     }
 
-    internal static unsafe CdRange* Assign(CdRange* self, CdRange* _Right)
+    internal static unsafe ResItemVectorList* Assign(ResItemVectorList* self, ResItemVectorList* _Right)
     {
         if ((nint)self != (nint)_Right)
         {
@@ -503,13 +503,13 @@ partial class Module1
     /// <summary>
     /// Only the last pointer is stored, and no container link is set.
     /// </summary>
-    internal static unsafe AvItem* End(ResItem64Vector* self, AvItem* iterator)
+    internal static unsafe ResItem64VectorIterator* End(ResItem64Vector* self, ResItem64VectorIterator* iterator)
     {
         *(int*)iterator = *(int*)((nuint)self + 4);
         return iterator;
     }
 
-    internal static unsafe AvItem* Begin(ResItem64Vector* self, AvItem* iterator)
+    internal static unsafe ResItem64VectorIterator* Begin(ResItem64Vector* self, ResItem64VectorIterator* iterator)
     {
         *(int*)iterator = *(int*)self;
         return iterator;
@@ -784,12 +784,12 @@ partial class Module1
         return (eStrType**)self;
     }
 
-    internal static unsafe EStrAllocator* GetAllocator(StringTypePointerVector* self)
+    internal static unsafe StringTypeAllocator* GetAllocator(StringTypePointerVector* self)
     {
-        return (EStrAllocator*)self;
+        return (StringTypeAllocator*)self;
     }
 
-    internal static unsafe void InitAllocator(StringTypePointerVector* self, EStrAllocator* _Al)
+    internal static unsafe void InitAllocator(StringTypePointerVector* self, StringTypeAllocator* _Al)
     {
     }
 
@@ -817,22 +817,22 @@ partial class Module1
     {
     }
 
-    internal static unsafe CdItem** LastPointer(DeletedPointerVector* self)
+    internal static unsafe ResItemVector** LastPointer(ResItemVectorListCore* self)
     {
-        return (CdItem**)((nuint)self + 4);
+        return (ResItemVector**)((nuint)self + 4);
     }
 
-    internal static unsafe CdItem** FirstPointer(DeletedPointerVector* self)
+    internal static unsafe ResItemVector** FirstPointer(ResItemVectorListCore* self)
     {
-        return (CdItem**)self;
+        return (ResItemVector**)self;
     }
 
-    internal static unsafe CdAllocator* GetAllocator(DeletedPointerVector* self)
+    internal static unsafe ResItemVectorAllocator* GetAllocator(ResItemVectorListCore* self)
     {
-        return (CdAllocator*)self;
+        return (ResItemVectorAllocator*)self;
     }
 
-    internal static unsafe void InitAllocator(DeletedPointerVector* self, CdAllocator* _Al)
+    internal static unsafe void InitAllocator(ResItemVectorListCore* self, ResItemVectorAllocator* _Al)
     {
     }
 
@@ -1056,7 +1056,7 @@ partial class Module1
         *(int*)((nuint)_Right + 8) = 0;
     }
 
-    internal static unsafe AvItem* InitIterator(AvItem* self, ResItem64* _Parg, _Container_base0* _Pvector)
+    internal static unsafe ResItem64VectorIterator* InitIterator(ResItem64VectorIterator* self, ResItem64* _Parg, _Container_base0* _Pvector)
     {
         *(int*)self = (int)_Parg;
         return self;

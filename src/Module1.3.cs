@@ -111,7 +111,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void SwapEStrAllocators(EStrAllocator* left, EStrAllocator* right)
+	internal static unsafe void SwapStringTypeAllocators(StringTypeAllocator* left, StringTypeAllocator* right)
 	{
 	}
 
@@ -119,7 +119,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void SwapCdAllocators(CdAllocator* left, CdAllocator* right)
+	internal static unsafe void SwapResItemVectorAllocators(ResItemVectorAllocator* left, ResItemVectorAllocator* right)
 	{
 	}
 
@@ -186,7 +186,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void DestroyEStrRange(eStrType* first, eStrType* last, EStrAllocator* allocator)
+	internal static unsafe void DestroyStringTypeRange(eStrType* first, eStrType* last, StringTypeAllocator* allocator)
 	{
 	}
 
@@ -198,15 +198,15 @@ internal partial class Module1
 	/// Calls Release on each 12-byte item in order. An empty range calls nothing. The range length must
 	/// be a multiple of 12 for the loop to reach last.
 	/// </summary>
-	internal static unsafe void DestroyCdRange(CdItem* first, CdItem* last, CdAllocator* allocator)
+	internal static unsafe void DestroyResItemVectorRange(ResItemVector* first, ResItemVector* last, ResItemVectorAllocator* allocator)
 	{
-		CdItem* current = first;
+		ResItemVector* current = first;
 		if (current != last)
 		{
 			do
 			{
 				Release(current);
-				current = (CdItem*)((byte*)current + 12);
+				current = (ResItemVector*)((byte*)current + 12);
 			}
 			while (current != last);
 		}
@@ -326,13 +326,13 @@ internal partial class Module1
 		return allocator;
 	}
 
-	internal static unsafe ResItem64* GetResItem64FromIterator(AvItem* iterator)
+	internal static unsafe ResItem64* GetResItem64FromIterator(ResItem64VectorIterator* iterator)
 	{
 		// The iterator's first word holds the element address.
 		return (ResItem64*)*(int*)iterator;
 	}
 
-	internal static unsafe AvItem* OffsetResItem64Iterator(ResItem64Range* range, AvItem* result, uint offset)
+	internal static unsafe ResItem64VectorIterator* OffsetResItem64Iterator(ResItem64Range* range, ResItem64VectorIterator* result, uint offset)
 	{
 		*(int*)result = (int)offset * 40 + *(int*)range;
 		return result;
@@ -555,7 +555,7 @@ internal partial class Module1
 		*right = held;
 	}
 
-	internal static unsafe void DestroyResItem64Iterators(AvItem* first, AvItem* last)
+	internal static unsafe void DestroyResItem64Iterators(ResItem64VectorIterator* first, ResItem64VectorIterator* last)
 	{
 	}
 
@@ -568,11 +568,11 @@ internal partial class Module1
 		return ptr;
 	}
 
-	internal static unsafe void DestroyEStrPointerRange(eStrType** first, eStrType** last)
+	internal static unsafe void DestroyStringTypePointerRange(eStrType** first, eStrType** last)
 	{
 	}
 
-	internal static unsafe eStrType* IdentityEStrPointer(eStrType* ptr)
+	internal static unsafe eStrType* IdentityStringTypePointer(eStrType* ptr)
 	{
 		return ptr;
 	}
@@ -582,11 +582,11 @@ internal partial class Module1
 		return ptr;
 	}
 
-	internal static unsafe void DestroyCdPointerRange(CdItem** first, CdItem** last)
+	internal static unsafe void DestroyResItemVectorPointerRange(ResItemVector** first, ResItemVector** last)
 	{
 	}
 
-	internal static unsafe CdItem* IdentityCdPointer(CdItem* ptr)
+	internal static unsafe ResItemVector* IdentityResItemVectorPointer(ResItemVector* ptr)
 	{
 		return ptr;
 	}
@@ -775,7 +775,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void SwapEStrAllocatorsTagged(EStrAllocator* left, EStrAllocator* right, CopyTag tag)
+	internal static unsafe void SwapStringTypeAllocatorsTagged(StringTypeAllocator* left, StringTypeAllocator* right, CopyTag tag)
 	{
 	}
 
@@ -783,7 +783,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void SwapCdAllocatorsTagged(CdAllocator* left, CdAllocator* right, CopyTag tag)
+	internal static unsafe void SwapResItemVectorAllocatorsTagged(ResItemVectorAllocator* left, ResItemVectorAllocator* right, CopyTag tag)
 	{
 	}
 
@@ -815,7 +815,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static unsafe void DestroyEStrRangeTagged(eStrType* first, eStrType* last, EStrAllocator* allocator, AllocatorTag tag)
+	internal static unsafe void DestroyStringTypeRangeTagged(eStrType* first, eStrType* last, StringTypeAllocator* allocator, AllocatorTag tag)
 	{
 	}
 
@@ -825,16 +825,16 @@ internal partial class Module1
 
 	/// <summary>
 	/// Walks first forward itself, so the caller's copy of first is not affected. The 12-byte
-	/// stride matches DestroyCdRange.
+	/// stride matches DestroyResItemVectorRange.
 	/// </summary>
-	internal static unsafe void DestroyCdRangeTagged(CdItem* first, CdItem* last, CdAllocator* allocator, CopyTag tag)
+	internal static unsafe void DestroyResItemVectorRangeTagged(ResItemVector* first, ResItemVector* last, ResItemVectorAllocator* allocator, CopyTag tag)
 	{
 		if (first != last)
 		{
 			do
 			{
 				Release(first);
-				first = (CdItem*)((byte*)first + 12);
+				first = (ResItemVector*)((byte*)first + 12);
 			}
 			while (first != last);
 		}
@@ -940,10 +940,10 @@ internal partial class Module1
 			return false;
 		}
 		// 1073741823 is the largest count of 4-byte floats whose byte size fits in 32 bits. Larger
-		// requests call bce before allocating.
+		// requests call XlengthFloat before allocating.
 		if (newCapacity > 1073741823u)
 		{
-			bce();
+			XlengthFloat();
 		}
 		float* buffer = AllocateFloatBuffer((FloatAllocator*)vector, newCapacity);
 		((int*)vector)[0] = (int)buffer;
@@ -975,7 +975,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ReserveEStrVector(EStrRange* vector, uint newCapacity)
+	internal static unsafe bool ReserveStringTypeVector(StringTypeVector* vector, uint newCapacity)
 	{
 		((int*)vector)[0] = 0;
 		((int*)vector)[1] = 0;
@@ -985,19 +985,19 @@ internal partial class Module1
 			return false;
 		}
 		// Elements here are 4 bytes, so the limit matches the float vector. Larger requests call
-		// bcj.
+		// XlengthStringType.
 		if (newCapacity > 1073741823u)
 		{
-			bcj();
+			XlengthStringType();
 		}
-		eStrType* buffer = AllocateEStrBuffer((EStrAllocator*)vector, newCapacity);
+		eStrType* buffer = AllocateStringTypeBuffer((StringTypeAllocator*)vector, newCapacity);
 		((int*)vector)[0] = (int)buffer;
 		((int*)vector)[1] = (int)buffer;
 		((int*)vector)[2] = (int)newCapacity * 4 + (int)buffer;
 		return true;
 	}
 
-	internal static unsafe uint GetEStrVectorGrowCapacity(EStrRange* vector, uint newSize)
+	internal static unsafe uint GetStringTypeVectorGrowCapacity(StringTypeVector* vector, uint newSize)
 	{
 		uint capacity = (uint)(((int*)vector)[2] - ((int*)vector)[0] >> 2);
 		uint half = capacity >> 1;
@@ -1009,12 +1009,12 @@ internal partial class Module1
 		return grown >= newSize ? grown : newSize;
 	}
 
-	internal static unsafe uint GetEStrVectorMaxSize(EStrRange* vector)
+	internal static unsafe uint GetStringTypeVectorMaxSize(StringTypeVector* vector)
 	{
 		return 1073741823u;
 	}
 
-	internal static unsafe uint GetEStrVectorSize(EStrRange* vector)
+	internal static unsafe uint GetStringTypeVectorSize(StringTypeVector* vector)
 	{
 		return (uint)(((int*)vector)[1] - ((int*)vector)[0] >> 2);
 	}
@@ -1029,10 +1029,10 @@ internal partial class Module1
 		{
 			return false;
 		}
-		// With 2-byte elements the limit is 2147483647. Larger requests call bco.
+		// With 2-byte elements the limit is 2147483647. Larger requests call XlengthUShort.
 		if (newCapacity > 2147483647u)
 		{
-			bco();
+			XlengthUShort();
 		}
 		ushort* buffer = AllocateWideCharBuffer((UShortAllocator*)vector, newCapacity);
 		((int*)vector)[0] = (int)buffer;
@@ -1060,7 +1060,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool ReserveCdVector(CdRange* vector, uint newCapacity)
+	internal static unsafe bool ReserveResItemVectorList(ResItemVectorList* vector, uint newCapacity)
 	{
 		((int*)vector)[0] = 0;
 		((int*)vector)[1] = 0;
@@ -1069,22 +1069,22 @@ internal partial class Module1
 		{
 			return false;
 		}
-		// Cd items are 12 bytes, and 357913941 is the largest count of 12-byte items whose byte
-		// size fits in 32 bits. Larger requests call bcs.
+		// ResItem vectors are 12 bytes, and 357913941 is the largest count of 12-byte items whose byte
+		// size fits in 32 bits. Larger requests call XlengthResItemVectorList.
 		if (newCapacity > 357913941u)
 		{
-			bcs();
+			XlengthResItemVectorList();
 		}
-		CdItem* buffer = AllocateCdBuffer((CdAllocator*)vector, newCapacity);
+		ResItemVector* buffer = AllocateResItemVectorBuffer((ResItemVectorAllocator*)vector, newCapacity);
 		((int*)vector)[0] = (int)buffer;
 		((int*)vector)[1] = (int)buffer;
 		((int*)vector)[2] = (int)newCapacity * 12 + (int)buffer;
 		return true;
 	}
 
-	internal static unsafe uint GetCdVectorGrowCapacity(CdRange* vector, uint newSize)
+	internal static unsafe uint GetResItemVectorListGrowCapacity(ResItemVectorList* vector, uint newSize)
 	{
-		// Divides by 12 because Cd items are 12 bytes wide.
+		// Divides by 12 because ResItem vectors are 12 bytes wide.
 		uint capacity = (uint)((((int*)vector)[2] - ((int*)vector)[0]) / 12);
 		uint half = capacity >> 1;
 		if (capacity > 357913941u - half)
@@ -1095,12 +1095,12 @@ internal partial class Module1
 		return grown >= newSize ? grown : newSize;
 	}
 
-	internal static unsafe uint GetCdVectorMaxSize(CdRange* vector)
+	internal static unsafe uint GetResItemVectorListMaxSize(ResItemVectorList* vector)
 	{
 		return 357913941u;
 	}
 
-	internal static unsafe uint GetCdVectorSize(CdRange* vector)
+	internal static unsafe uint GetResItemVectorListSize(ResItemVectorList* vector)
 	{
 		// Size uses the second word (end of data), not the third. For example, a 36-byte span
 		// gives 3 items.
@@ -1136,7 +1136,7 @@ internal partial class Module1
 
 	internal static unsafe uint GetSearchResultGrowCapacity(FullResultItemVector* vector, uint newSize)
 	{
-		// Search result entries are 12 bytes, with the same limit as Cd items.
+		// Search result entries are 12 bytes, with the same limit as ResItem vectors.
 		uint capacity = (uint)((((int*)vector)[2] - ((int*)vector)[0]) / 12);
 		uint half = capacity >> 1;
 		if (capacity > 357913941u - half)
@@ -1170,10 +1170,10 @@ internal partial class Module1
 		{
 			return false;
 		}
-		// Counts above 178956970 call ayu before allocating.
+		// Counts above 178956970 call XlengthWideString before allocating.
 		if (newCapacity > 178956970u)
 		{
-			ayu();
+			XlengthWideString();
 		}
 		WideString* buffer = AllocateWideStrings((WideStringAllocator*)vector, newCapacity);
 		((int*)vector)[0] = (int)buffer;

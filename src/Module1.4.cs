@@ -22,14 +22,14 @@ internal partial class Module1
     /// <summary>
     /// Largest count whose four-byte size still fits in a uint: 1073741823 * 4 = 4294967292.
     /// </summary>
-    internal unsafe static uint FloatMaxCount(
-      Std.EStrAllocator* A_0)
+    internal unsafe static uint StringTypeMaxCount(
+      Std.StringTypeAllocator* A_0)
     {
       return 1073741823;
     }
 
-    internal unsafe static eStrType* AllocateEStrBuffer(
-      Std.EStrAllocator* A_0,
+    internal unsafe static eStrType* AllocateStringTypeBuffer(
+      Std.StringTypeAllocator* A_0,
       uint _Count)
     {
       // Each eStrType element takes four bytes here, so 3 elements need 12 bytes.
@@ -61,33 +61,33 @@ internal partial class Module1
       return (ushort*)_AllocPtr;
     }
 
-    internal unsafe static uint CdMaxCount(
-      Std.CdAllocator* A_0)
+    internal unsafe static uint ResItemVectorMaxCount(
+      Std.ResItemVectorAllocator* A_0)
     {
       // 357913941 * 12 = 4294967292 is the largest multiple of 12 that fits in a uint.
       return 357913941;
     }
 
-    internal unsafe static Std.CdItem* AllocateCdBuffer(
-      Std.CdAllocator* A_0,
+    internal unsafe static Std.ResItemVector* AllocateResItemVectorBuffer(
+      Std.ResItemVectorAllocator* A_0,
       uint _Count)
     {
-      // CdItem is taken as 12 bytes, so 5 items need 60 bytes. The multiply wraps past the limit
+      // ResItemVector is taken as 12 bytes, so 5 items need 60 bytes. The multiply wraps past the limit
       // checked on the next line.
       var _Bytes = _Count * 12;
-      // 0x55555555 equals 357913941, the same limit that CdMaxCount returns. Counts above it would
+      // 0x55555555 equals 357913941, the same limit that ResItemVectorMaxCount returns. Counts above it would
       // wrap the multiply, so they request uint.MaxValue bytes.
       void* _AllocPtr = _Count <= (uint)0x55555555 ? (_Bytes < 4096 ? _Bytes != 0 ? @new(_Bytes) : null : AllocateLargeAligned(_Bytes)) : AllocateLargeAligned(uint.MaxValue);
-      return (Std.CdItem*)_AllocPtr;
+      return (Std.ResItemVector*)_AllocPtr;
     }
 
-    internal unsafe static Std.BlockPointerAllocator* CastToDr(
-      Std.DqView* r)
+    internal unsafe static Std.BlockPointerAllocator* CastToBlockPointerAllocator(
+      Std.BlockBuilderCore* r)
     {
       return (Std.BlockPointerAllocator*)r;
     }
 
-    internal unsafe static Std.BlockPointer* AllocateDsBuffer(
+    internal unsafe static Std.BlockPointer* AllocateBlockPointerBuffer(
       Std.BlockAllocator* A_0,
       uint _Count)
     {
@@ -104,9 +104,9 @@ internal partial class Module1
       return _Arg;
     }
 
-    internal unsafe static void SwapAv(
-      Std.AvItem* A_0,
-      Std.AvItem* A_1,
+    internal unsafe static void SwapResItem64VectorIterators(
+      Std.ResItem64VectorIterator* A_0,
+      Std.ResItem64VectorIterator* A_1,
       Std.CopyTag A_2)
     {
     }
@@ -219,37 +219,37 @@ internal partial class Module1
       return (float*)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static void SwapEStrPtrs(
+    internal unsafe static void SwapStringTypePtrs(
       eStrType** A_0,
       eStrType** A_1,
       Std.CopyTag A_2)
     {
     }
 
-    internal unsafe static int CountEStr(
+    internal unsafe static int CountStringTypes(
       eStrType* _First,
       eStrType* _Last)
     {
       return (int)((byte*)_Last - (byte*)_First >> 2);
     }
 
-    internal unsafe static eStrType* CopyEStr(
-      Std.EStrRange* r,
+    internal unsafe static eStrType* CopyStringTypes(
+      Std.StringTypeVector* r,
       eStrType* _First,
       eStrType* _Last,
       eStrType* _Dest)
     {
-      return CopyEStrTo(_First, _Last, _Dest, (Std.EStrAllocator*)r);
+      return CopyStringTypesTo(_First, _Last, _Dest, (Std.StringTypeAllocator*)r);
     }
 
-    internal unsafe static eStrType* OffsetEStr(
+    internal unsafe static eStrType* OffsetStringType(
       eStrType* __unnamed000,
       int _Off)
     {
       return (eStrType*)((byte*)__unnamed000 + (_Off << 2));
     }
 
-    internal unsafe static eStrType* MoveEStr(
+    internal unsafe static eStrType* MoveStringTypes(
       eStrType* _First,
       eStrType* _Last,
       eStrType* _Dest)
@@ -290,42 +290,42 @@ internal partial class Module1
       return (ushort*)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static void SwapCdPtrs(
-      Std.CdItem** A_0,
-      Std.CdItem** A_1,
+    internal unsafe static void SwapResItemVectorPtrs(
+      Std.ResItemVector** A_0,
+      Std.ResItemVector** A_1,
       Std.CopyTag A_2)
     {
     }
 
-    internal unsafe static int CountCd(Std.CdItem* _First, Std.CdItem* _Last)
+    internal unsafe static int CountResItemVectors(Std.ResItemVector* _First, Std.ResItemVector* _Last)
     {
       return (int)(((byte*)_Last - (byte*)_First) / 12);
     }
 
-    internal unsafe static Std.CdItem* CopyCd(
-      Std.CdRange* r,
-      Std.CdItem* _First,
-      Std.CdItem* _Last,
-      Std.CdItem* _Dest)
+    internal unsafe static Std.ResItemVector* CopyResItemVectors(
+      Std.ResItemVectorList* r,
+      Std.ResItemVector* _First,
+      Std.ResItemVector* _Last,
+      Std.ResItemVector* _Dest)
     {
-      return UninitializedCopy(_First, _Last, _Dest, (Std.CdAllocator*)r);
+      return UninitializedCopy(_First, _Last, _Dest, (Std.ResItemVectorAllocator*)r);
     }
 
-    internal unsafe static Std.CdItem* OffsetCd(Std.CdItem* __unnamed000, int _Off)
+    internal unsafe static Std.ResItemVector* OffsetResItemVector(Std.ResItemVector* __unnamed000, int _Off)
     {
-      return (Std.CdItem*)((byte*)__unnamed000 + _Off * 12);
+      return (Std.ResItemVector*)((byte*)__unnamed000 + _Off * 12);
     }
 
     /// <summary>
     /// Copies forward with Assign in 12-byte steps and returns one past the last destination item
     /// written.
     /// </summary>
-    internal unsafe static Std.CdItem* CopyForwardCd(
-      Std.CdItem* _First,
-      Std.CdItem* _Last,
-      Std.CdItem* _Dest)
+    internal unsafe static Std.ResItemVector* CopyForwardResItemVector(
+      Std.ResItemVector* _First,
+      Std.ResItemVector* _Last,
+      Std.ResItemVector* _Dest)
     {
-      Std.CdItem* _Next;
+      Std.ResItemVector* _Next;
       var _Cur = _Dest;
       _Next = _First;
       if (_First != _Last)
@@ -333,8 +333,8 @@ internal partial class Module1
         do
         {
           Assign(_Cur, _Next);
-          _Cur = (Std.CdItem*)((byte*)_Cur + 12);
-          _Next = (Std.CdItem*)((byte*)_Next + 12);
+          _Cur = (Std.ResItemVector*)((byte*)_Cur + 12);
+          _Next = (Std.ResItemVector*)((byte*)_Next + 12);
         }
         while (_Next != _Last);
       }
@@ -676,13 +676,13 @@ internal partial class Module1
       return _Cur;
     }
 
-    internal unsafe static Std.CdItem* IdentityCd(
-      Std.CdItem* _Ptr)
+    internal unsafe static Std.ResItemVector* IdentityResItemVector(
+      Std.ResItemVector* _Ptr)
     {
       return _Ptr;
     }
 
-    internal unsafe static void DestroyCd(Std.CdAllocator* __unnamed000, Std.CdItem* _Ptr)
+    internal unsafe static void DestroyResItemVector(Std.ResItemVectorAllocator* __unnamed000, Std.ResItemVector* _Ptr)
     {
       Release(_Ptr);
     }
@@ -769,7 +769,7 @@ internal partial class Module1
       return (int*)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static void CopyDsPtr(
+    internal unsafe static void CopyBlockPointerPtr(
       Std.BlockAllocator* __unnamed000,
       Std.BlockPointer** _Ptr,
       Std.BlockPointer** r)
@@ -777,7 +777,7 @@ internal partial class Module1
       *_Ptr = *r;
     }
 
-    internal static uint MaxDsCount(uint _Count)
+    internal static uint GetBlockPointerAllocationSize(uint _Count)
     {
       var value = _Count * 32;
       // The product was computed before the check and may have wrapped. It is returned only when
@@ -789,7 +789,7 @@ internal partial class Module1
     /// Runs Release on the item first, then frees the 12 bytes only when bit 0 of A_0 is set. Without
     /// that bit the storage stays with the caller. The pointer is returned either way.
     /// </summary>
-    internal unsafe static void* DeleteCd(Std.CdItem* r, uint A_0)
+    internal unsafe static void* DeleteResItemVector(Std.ResItemVector* r, uint A_0)
     {
       Release(r);
       if ((1u & A_0) != 0)
@@ -879,12 +879,12 @@ internal partial class Module1
     /// <summary>
     /// Releases every element still between the start and the end, using the stored allocator.
     /// </summary>
-    internal unsafe static void ReleaseEoRange(Std.ResItem64Pair* r)
+    internal unsafe static void ReleaseResItem64Range(Std.ResItem64Pair* r)
     {
       DestroyRange(((ResItem64**)r)[0], ((ResItem64**)r)[1], ((Std.ResItem64Allocator**)r)[2]);
     }
 
-    internal unsafe static Std.ResItem64Pair* InitEoRange(Std.ResItem64Pair* r, ResItem64* _Dest, Std.ResItem64Allocator* _Al_)
+    internal unsafe static Std.ResItem64Pair* InitResItem64Range(Std.ResItem64Pair* r, ResItem64* _Dest, Std.ResItem64Allocator* _Al_)
     {
       ((ResItem64**)r)[0] = _Dest;
       ((ResItem64**)r)[1] = _Dest;
@@ -899,11 +899,11 @@ internal partial class Module1
       return _Ret;
     }
 
-    internal unsafe static void ReleaseEpRange(Std.FullResPair* r)
+    internal unsafe static void ReleaseFullResRange(Std.FullResPair* r)
     {
     }
 
-    internal unsafe static Std.FullResPair* InitEpRange(
+    internal unsafe static Std.FullResPair* InitFullResRange(
       Std.FullResPair* r,
       FullResItem* _Dest,
       Std.FullResAllocator* _Al_)
@@ -952,7 +952,7 @@ internal partial class Module1
       return r;
     }
 
-    internal unsafe static void ReleaseCd(Std.CdItem* r)
+    internal unsafe static void ReleaseResItemVector(Std.ResItemVector* r)
     {
       Release(r);
     }
@@ -961,31 +961,31 @@ internal partial class Module1
     /// The end slot sits at byte offset 8, after the start slot at 0 and the middle slot at 4.
     /// ResItemLastPtr reads the same offset.
     /// </summary>
-    internal unsafe static ResItem** ResItemEndPtr(Std.ResItemVector* r)
+    internal unsafe static ResItem** ResItemEndPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)((byte*)r + 8);
     }
 
-    internal unsafe static ResItem** ResItemMidPtr(Std.ResItemVector* r)
+    internal unsafe static ResItem** ResItemMidPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)((byte*)r + 4);
     }
 
-    internal unsafe static ResItem** ResItemStartPtr(Std.ResItemVector* r)
+    internal unsafe static ResItem** ResItemStartPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)r;
     }
 
-    internal unsafe static Std.ResItemBase* CastToEs(Std.ResItemVector* r)
+    internal unsafe static Std.ResItemBase* CastToResItemBase(Std.ResItemVectorCore* r)
     {
       return (Std.ResItemBase*)r;
     }
 
-    internal unsafe static void NoOpEr(Std.ResItemVector* r)
+    internal unsafe static void NoOpResItemVectorCore(Std.ResItemVectorCore* r)
     {
     }
 
-    internal unsafe static void NoOpCdRange(Std.CdItem* r, ResItem* _First, ResItem* _Last)
+    internal unsafe static void NoOpResItemVectorRange(Std.ResItemVector* r, ResItem* _First, ResItem* _Last)
     {
     }
 
@@ -993,42 +993,42 @@ internal partial class Module1
     /// The third slot is subtracted from the first and shifted by three, which counts in 8-byte
     /// units: 48 bytes gives 6.
     /// </summary>
-    internal unsafe static uint CountCdItems(Std.CdItem* r)
+    internal unsafe static uint GetResItemVectorCapacity(Std.ResItemVector* r)
     {
       return (uint)((int)(((byte**)r)[2] - ((byte**)r)[0]) >> 3);
     }
 
-    internal unsafe static Std.ResItemBase* CastToEsFromEt(Std.ResItemVectorAlt* r)
+    internal unsafe static Std.ResItemBase* CastToResItemBase(Std.ResItemBuilderCore* r)
     {
       return (Std.ResItemBase*)r;
     }
 
-    internal unsafe static ResItem** ResItemLastPtr(Std.ResItemVector* r)
+    internal unsafe static ResItem** ResItemLastPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)((byte*)r + 8);
     }
 
-    internal unsafe static ResItem** ResItemFirstPtr(Std.ResItemVector* r)
+    internal unsafe static ResItem** ResItemFirstPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)r;
     }
 
-    internal unsafe static Std.ResItemView* CastToEu(Std.ResItemVector* r)
+    internal unsafe static Std.ResItemView* CastToResItemView(Std.ResItemVectorCore* r)
     {
       return (Std.ResItemView*)r;
     }
 
-    internal unsafe static Std.ResItemView* CastToEuFromEt(Std.ResItemVectorAlt* r)
+    internal unsafe static Std.ResItemView* CastToResItemView(Std.ResItemBuilderCore* r)
     {
       return (Std.ResItemView*)r;
     }
 
-    internal unsafe static Std.ResItemView* CastToEuFromEr(Std.ResItemVector* r)
+    internal unsafe static Std.ResItemView* CastToResItemViewAlt(Std.ResItemVectorCore* r)
     {
       return (Std.ResItemView*)r;
     }
 
-    internal unsafe static Std.ResItemView* CastToEuAlt(Std.ResItemVectorAlt* r)
+    internal unsafe static Std.ResItemView* CastToResItemViewAlt(Std.ResItemBuilderCore* r)
     {
       return (Std.ResItemView*)r;
     }
@@ -1146,7 +1146,7 @@ internal partial class Module1
       return (float*)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static int CountEStrIterators(
+    internal unsafe static int CountStringTypeIterators(
       eStrType* _First,
       eStrType* _Last,
       Std.random_access_iterator_tag __unnamed002)
@@ -1154,28 +1154,28 @@ internal partial class Module1
       return (int)((byte*)_Last - (byte*)_First >> 2);
     }
 
-    internal unsafe static eStrType* CopyEStrTo(
+    internal unsafe static eStrType* CopyStringTypesTo(
       eStrType* _First,
       eStrType* _Last,
       eStrType* _Dest,
-      Std.EStrAllocator* _Al)
+      Std.StringTypeAllocator* _Al)
     {
       var _Num = (uint)(int)((byte*)_Last - (byte*)_First);
       memmove(_Dest, _First, _Num);
       return (eStrType*)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static int CountEStrPtrs(eStrType** _First, eStrType** _Last)
+    internal unsafe static int CountStringTypePtrs(eStrType** _First, eStrType** _Last)
     {
       return (int)((byte*)(*_Last) - (byte*)(*_First)) / 4;
     }
 
-    internal unsafe static void AdvanceEStrPtr(eStrType** _Where, int _Off)
+    internal unsafe static void AdvanceStringTypePtr(eStrType** _Where, int _Off)
     {
       *_Where = (eStrType*)((byte*)(*_Where) + (_Off << 2));
     }
 
-    internal unsafe static Std._Really_trivial_ptr_iterator_tag* EStrIteratorTag(
+    internal unsafe static Std._Really_trivial_ptr_iterator_tag* StringTypeIteratorTag(
       Std._Really_trivial_ptr_iterator_tag* r,
       eStrType** A_0,
       eStrType** A_1)
@@ -1183,7 +1183,7 @@ internal partial class Module1
       return r;
     }
 
-    internal unsafe static eStrType* CopyEStrTrivial(
+    internal unsafe static eStrType* CopyStringTypesTrivial(
       eStrType* _First,
       eStrType* _Last,
       eStrType* _Dest,
@@ -1243,15 +1243,15 @@ internal partial class Module1
       return (ushort*)((byte*)_Dest + _Num);
     }
 
-    internal unsafe static int CountCdIterators(
-      Std.CdItem* _First,
-      Std.CdItem* _Last,
+    internal unsafe static int CountResItemVectorIterators(
+      Std.ResItemVector* _First,
+      Std.ResItemVector* _Last,
       Std.random_access_iterator_tag __unnamed002)
     {
       return (int)(((byte*)_Last - (byte*)_First) / 12);
     }
 
-    internal unsafe static int CountCdPtrs(Std.CdItem** _First, Std.CdItem** _Last)
+    internal unsafe static int CountResItemVectorPtrs(Std.ResItemVector** _First, Std.ResItemVector** _Last)
     {
       return (int)(((byte*)(*_Last) - (byte*)(*_First)) / 12);
     }
@@ -1259,19 +1259,19 @@ internal partial class Module1
     /// <summary>
     /// Each step covers 12 bytes, so _Off = 2 moves 24 bytes.
     /// </summary>
-    internal unsafe static void AdvanceCdPtr(Std.CdItem** _Where, int _Off)
+    internal unsafe static void AdvanceResItemVectorPtr(Std.ResItemVector** _Where, int _Off)
     {
-      *_Where = (Std.CdItem*)((byte*)(*_Where) + _Off * 12);
+      *_Where = (Std.ResItemVector*)((byte*)(*_Where) + _Off * 12);
     }
 
     /// <summary>
     /// Copies item by item with Assign, front to back, and returns one past the last destination item
     /// written.
     /// </summary>
-    internal unsafe static Std.CdItem* CopyCdTrivial(
-      Std.CdItem* _First,
-      Std.CdItem* _Last,
-      Std.CdItem* _Dest,
+    internal unsafe static Std.ResItemVector* CopyResItemVectorsGeneral(
+      Std.ResItemVector* _First,
+      Std.ResItemVector* _Last,
+      Std.ResItemVector* _Dest,
       Std._General_ptr_iterator_tag __unnamed003)
     {
       if (_First != _Last)
@@ -1279,8 +1279,8 @@ internal partial class Module1
         do
         {
           Assign(_Dest, _First);
-          _Dest = (Std.CdItem*)((byte*)_Dest + 12);
-          _First = (Std.CdItem*)((byte*)_First + 12);
+          _Dest = (Std.ResItemVector*)((byte*)_Dest + 12);
+          _First = (Std.ResItemVector*)((byte*)_First + 12);
         }
         while (_First != _Last);
       }
@@ -1300,7 +1300,7 @@ internal partial class Module1
       ((MaestroSearchResult**)r)[1] = (MaestroSearchResult*)((byte*)((MaestroSearchResult**)r)[1] + 12);
     }
 
-    internal unsafe static Std.ArgHolder* IdentityEg(Std.ArgHolder* _Arg)
+    internal unsafe static Std.ArgHolder* IdentityArgHolder(Std.ArgHolder* _Arg)
     {
       return _Arg;
     }

@@ -257,7 +257,7 @@ internal unsafe partial class Module1
 		// 536870911 is the largest count of 8-byte elements whose byte size fits in a uint.
 		if (_Newcapacity > 536870911)
 		{
-			cbm();
+			XlengthUlong();
 		}
 
 		// Begin and last both start at the new block, and the end of storage is set to begin plus

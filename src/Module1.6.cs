@@ -145,9 +145,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// A CdItem is a vector of 8-byte ResItem, laid out as a NativeVector.
+	/// A ResItemVector is a vector of 8-byte ResItem, laid out as a NativeVector.
 	/// </summary>
-	internal unsafe static void Assign(CdItem* r, CdItem* A_0)
+	internal unsafe static void Assign(ResItemVector* r, ResItemVector* A_0)
 	{
 		if (r == A_0)
 			return;
@@ -155,12 +155,12 @@ internal partial class Module1
 		CopyConstruct((NativeVector*)r, (NativeVector*)A_0);
 	}
 
-	internal unsafe static CdItem* UninitializedCopy(CdItem* _First, CdItem* _Last, CdItem* _Dest, CdAllocator* _Al)
+	internal unsafe static ResItemVector* UninitializedCopy(ResItemVector* _First, ResItemVector* _Last, ResItemVector* _Dest, ResItemVectorAllocator* _Al)
 	{
-		for (; _First != _Last; _First = (CdItem*)((byte*)_First + 12))
+		for (; _First != _Last; _First = (ResItemVector*)((byte*)_First + 12))
 		{
 			CopyConstruct((NativeVector*)_Dest, (NativeVector*)_First);
-			_Dest = (CdItem*)((byte*)_Dest + 12);
+			_Dest = (ResItemVector*)((byte*)_Dest + 12);
 		}
 		return _Dest;
 	}

@@ -46,32 +46,32 @@ internal partial class Module1
 		throw new InvalidOperationException("vector too long");
 	}
 
-	internal unsafe static void ayu()
+	internal unsafe static void XlengthWideString()
 	{
 		throw new InvalidOperationException("vector too long");
 	}
 
-	internal unsafe static void bce()
+	internal unsafe static void XlengthFloat()
 	{
 		throw new InvalidOperationException("vector too long");
 	}
 
-	internal unsafe static void bcj()
+	internal unsafe static void XlengthStringType()
 	{
 		throw new InvalidOperationException("vector too long");
 	}
 
-	internal unsafe static void bco()
+	internal unsafe static void XlengthUShort()
 	{
 		throw new InvalidOperationException("vector too long");
 	}
 
-	internal unsafe static void bcs()
+	internal unsafe static void XlengthResItemVectorList()
 	{
 		throw new InvalidOperationException("vector too long");
 	}
 
-	internal unsafe static void cbm()
+	internal unsafe static void XlengthUlong()
 	{
 		throw new InvalidOperationException("vector too long");
 	}
@@ -106,7 +106,7 @@ internal partial class Module1
 		Tidy((void*)self);
 	}
 
-	internal unsafe static void Release(CdItem* self)
+	internal unsafe static void Release(ResItemVector* self)
 	{
 		Tidy((void*)self);
 	}
@@ -155,7 +155,7 @@ internal partial class Module1
 		AssignTrivialRange(self, _First, _Last, 4u);
 	}
 
-	internal unsafe static void AssignRange(EStrRange* self, int _First, int _Last, forward_iterator_tag tag)
+	internal unsafe static void AssignRange(StringTypeVector* self, int _First, int _Last, forward_iterator_tag tag)
 	{
 		AssignTrivialRange(self, _First, _Last, 4u);
 	}
@@ -199,18 +199,18 @@ internal partial class Module1
 		*(int*)((byte*)self + 4) = (int)UninitializedCopy((ResItem64*)_First, (ResItem64*)_Last, (ResItem64*)*(int*)self, (ResItem64Allocator*)self);
 	}
 
-	internal unsafe static void AssignRange(CdRange* self, int _First, int _Last, forward_iterator_tag tag)
+	internal unsafe static void AssignRange(ResItemVectorList* self, int _First, int _Last, forward_iterator_tag tag)
 	{
 		uint newSize = (uint)((_Last - _First) / 12);
-		DestroyCdRange((CdItem*)*(int*)self, (CdItem*)*(int*)((byte*)self + 4), (CdAllocator*)self);
+		DestroyResItemVectorRange((ResItemVector*)*(int*)self, (ResItemVector*)*(int*)((byte*)self + 4), (ResItemVectorAllocator*)self);
 		*(int*)((byte*)self + 4) = *(int*)self;
 		if (newSize > (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 12))
 		{
-			uint newCapacity = GetCdVectorGrowCapacity(self, newSize);
+			uint newCapacity = GetResItemVectorListGrowCapacity(self, newSize);
 			Tidy((void*)self);
-			ReserveCdVector(self, newCapacity);
+			ReserveResItemVectorList(self, newCapacity);
 		}
-		*(int*)((byte*)self + 4) = (int)CopyCd(self, (CdItem*)_First, (CdItem*)_Last, (CdItem*)*(int*)self);
+		*(int*)((byte*)self + 4) = (int)CopyResItemVectors(self, (ResItemVector*)_First, (ResItemVector*)_Last, (ResItemVector*)*(int*)self);
 	}
 
 	internal unsafe static void AssignRange(WideStringVector* self, int _First, int _Last, forward_iterator_tag tag)
@@ -436,7 +436,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static BlockPointer* AllocateHeadNode(BufferHolder* holder)
 	{
-		BlockPointer* node = AllocateDsBuffer((BlockAllocator*)holder, 1u);
+		BlockPointer* node = AllocateBlockPointerBuffer((BlockAllocator*)holder, 1u);
 		*(int*)node = (int)node;
 		*(int*)((byte*)node + 4) = (int)node;
 		*(int*)((byte*)node + 8) = (int)node;

@@ -14,7 +14,7 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 4)]
-	internal struct AvItem
+	internal struct ResItem64VectorIterator
 	{
 	}
 
@@ -85,18 +85,18 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-	internal struct CdAllocator
+	internal struct ResItemVectorAllocator
 	{
 	}
 
 	/// <summary>A vector of 8-byte ResItem: three words.</summary>
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct CdItem
+	internal struct ResItemVector
 	{
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct CdRange
+	internal struct ResItemVectorList
 	{
 	}
 
@@ -111,12 +111,12 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
-	internal struct DeletedPointerVector
+	internal struct ResItemVectorListCore
 	{
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-	internal struct DqView
+	internal struct BlockBuilderCore
 	{
 	}
 
@@ -131,12 +131,12 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-	internal struct EStrAllocator
+	internal struct StringTypeAllocator
 	{
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct EStrRange
+	internal struct StringTypeVector
 	{
 	}
 
@@ -316,12 +316,12 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct ResItemVector
+	internal struct ResItemVectorCore
 	{
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 1)]
-	internal struct ResItemVectorAlt
+	internal struct ResItemBuilderCore
 	{
 	}
 
