@@ -440,7 +440,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static int KeepAliveCookie(void* cookie)
+	internal unsafe static int DoNothing(void* cookie)
 	{
 		GC.KeepAlive(int.MaxValue);
 		return 0;
@@ -451,9 +451,9 @@ internal partial class Module1
 	internal static bool IsSafeToUseNativeState()
 	{
 		bool result;
-		// True when the first phase ran without zr set, or the second ran without zy set while
-		// native startup is still uninitialized.
-		if ((ciu() && !zr) || (civ() && !zy && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized))
+		// True while process initialization runs before the exit list is ready, or while native
+		// startup runs before it is done and its state is still uninitialized.
+		if ((IsInitializingProcess() && !processExitListReady) || (IsStartingNative() && !nativeStartupDone && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized))
 		{
 			result = true;
 		}
@@ -467,49 +467,49 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool IsInitialized()
 	{
-		return zp;
+		return loaded;
 	}
 
-	internal static void ResetInitCounter()
+	internal static void ResetFinishedLoadCount()
 	{
-		zt = 0;
+		finishedLoadCount = 0;
 	}
 
-	internal static void ResetExitGuard()
+	internal static void ResetUnloadStarted()
 	{
-		zn = 0;
+		unloadStarted = 0;
 	}
 
-	internal static void ClearLoadFlag()
+	internal static void ClearLoading()
 	{
-		zw = false;
+		loading = false;
 	}
 
 	internal static void ResetLoadProgress()
 	{
-		zx = default(Progress);
+		loadProgress = default(Progress);
 	}
 
-	internal static void ResetUnloadProgress()
+	internal static void ResetProcessUninitProgress()
 	{
-		zu = default(Progress);
+		processUninitProgress = default(Progress);
 	}
 
-	internal static void ResetLoaderProgress()
+	internal static void ResetProcessInitProgress()
 	{
-		zl = default(Progress);
+		processInitProgress = default(Progress);
 	}
 
-	internal static void ResetOwnerProgress()
+	internal static void ResetNativeStartupProgress()
 	{
-		zo = default(Progress);
+		nativeStartupProgress = default(Progress);
 	}
 
 	[SecuritySafeCritical]
-	internal unsafe static void ReportDefaultAppDomainFailure(LanguageSupport* r)
+	internal unsafe static void InitializeDefaultAppDomain(LanguageSupport* r)
 	{
 		SetErrorMessage((NativeHandleHolder*)r, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		ciy();
+		InitializeProcess();
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
@@ -528,17 +528,18 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static int OnProcessExit(void* cookie)
 	{
-		// zr and zy are cleared only after the exit callback runs; the C runtime is shut down only
-		// if zv was set, and then startup state goes back to uninitialized.
+		// processExitListReady and nativeStartupDone are cleared only after the exit callback runs;
+		// the C runtime is shut down only if ownsNativeStartup was set, and then startup state goes
+		// back to uninitialized.
 		_exit_callback();
-		zr = false;
-		if (zv)
+		processExitListReady = false;
+		if (ownsNativeStartup)
 		{
 			_cexit();
 			__scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-			zv = false;
+			ownsNativeStartup = false;
 		}
-		zy = false;
+		nativeStartupDone = false;
 		return 0;
 	}
 
@@ -546,14 +547,14 @@ internal partial class Module1
 	internal static void OnDomainUnload(object A_0, EventArgs A_1)
 	{
 		// The exchange lets only the first unload after initialization run the callbacks; the last
-		// module, whose decrement reaches zero, also calls cjp.
-		if (zt != 0 && Interlocked.Exchange(ref zn, 1) == 0)
+		// module, whose decrement reaches zero, also calls UninitializeProcess.
+		if (finishedLoadCount != 0 && Interlocked.Exchange(ref unloadStarted, 1) == 0)
 		{
-			int num = Interlocked.Decrement(ref zs);
+			int num = Interlocked.Decrement(ref domainCount);
 			RunAppExitCallback();
 			if (num == 0)
 			{
-				cjp();
+				UninitializeProcess();
 			}
 		}
 	}
@@ -563,11 +564,11 @@ internal partial class Module1
 	{
 		try
 		{
-			int num = Interlocked.Decrement(ref zs);
+			int num = Interlocked.Decrement(ref domainCount);
 			RunAppExitCallback();
 			if (num == 0)
 			{
-				cjp();
+				UninitializeProcess();
 			}
 		}
 		catch (Exception ex)
@@ -611,10 +612,10 @@ internal partial class Module1
 			{
 				// Incremented in a finally inside a constrained region, so a thread abort cannot
 				// separate the increment from setting the flag.
-				Interlocked.Increment(ref zs);
+				Interlocked.Increment(ref domainCount);
 				flag = true;
 			}
-			cjm(r);
+			LoadModule(r);
 		}
 		catch (Exception ex)
 		{
@@ -673,29 +674,29 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
-	internal unsafe static ValueType GetStoredValue()
+	internal unsafe static ValueType GetLockHandle()
 	{
-		if (aak != null)
+		if (lockHandle != null)
 		{
-			IntPtr intPtrValue = new IntPtr(aak);
+			IntPtr intPtrValue = new IntPtr(lockHandle);
 			return (ValueType)GCHandle.FromIntPtr(intPtrValue);
 		}
 		return null;
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
-	internal unsafe static void SetStoredValue(object value)
+	internal unsafe static void SetLockObject(object value)
 	{
-		aak = 0;
-		ckb(value);
+		lockHandle = 0;
+		AllocateLockHandle(value);
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool HasHandle()
+	internal static bool HasLockObject()
 	{
 		int result;
-		if (ckc() == null)
+		if (GetLockObject() == null)
 			result = 0;
 		else
 			result = 1;
@@ -706,35 +707,35 @@ internal partial class Module1
 	internal static void IncrementLockCount()
 	{
 		// The first user creates the lock object and restarts the count; the last
-		// DecrementLockCount releases it via ckd.
-		if (!HasHandle())
+		// DecrementLockCount releases it via FreeLockHandle.
+		if (!HasLockObject())
 		{
-			SetStoredValue(new object());
-			aal = 0;
+			SetLockObject(new object());
+			lockCount = 0;
 		}
-		aal++;
+		lockCount++;
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
 	internal static void DecrementLockCount()
 	{
-		aal--;
-		if (aal == 0)
+		lockCount--;
+		if (lockCount == 0)
 		{
-			ckd();
+			FreeLockHandle();
 		}
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
 	internal static void EnterLock()
 	{
-		Monitor.Enter(ckc());
+		Monitor.Enter(GetLockObject());
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
 	internal static void ExitLock()
 	{
-		Monitor.Exit(ckc());
+		Monitor.Exit(GetLockObject());
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
@@ -742,7 +743,7 @@ internal partial class Module1
 	internal static bool TryEnterLock()
 	{
 		bool result = false;
-		if (HasHandle())
+		if (HasLockObject())
 		{
 			EnterLock();
 			result = true;
@@ -755,7 +756,7 @@ internal partial class Module1
 	internal static bool TryExitLock()
 	{
 		bool result = false;
-		if (HasHandle())
+		if (HasLockObject())
 		{
 			ExitLock();
 			result = true;
@@ -768,7 +769,7 @@ internal partial class Module1
 	internal static bool BeginCriticalSection()
 	{
 		IncrementLockCount();
-		return HasHandle();
+		return HasLockObject();
 	}
 
 	[DebuggerStepThrough, SecurityCritical]
@@ -867,9 +868,9 @@ internal partial class Module1
 			// Starts with 128 bytes, room for 32 entries of 4 bytes; begin and end are equal, so
 			// the list is empty.
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			aai = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-			aam = aai;
-			aaj = 32u;
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size_m = 32u;
 			result = 1;
 		}
 		return result;

@@ -1,8 +1,8 @@
 // Stands in for the mixed assembly's exit machinery: EncodePointer and DecodePointer, the
-// process (aai, aam, aaj) and app-domain (__onexit*_app_domain) lists of functions registered to
+// process (__onexit*_m) and app-domain (__onexit*_app_domain) lists of functions registered to
 // run at exit, _exit_callback, _app_exit_callback and _cexit, the lock object behind their
-// critical section (aak, aal, ckb, ckc, ckd), and the C++ helpers __ehvec_dtor and
-// __ExceptionPtrCopy / __ExceptionPtrDestroy.
+// critical section, and the C++ helpers __ehvec_dtor and __ExceptionPtrCopy /
+// __ExceptionPtrDestroy.
 using System;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
@@ -14,11 +14,11 @@ internal partial class Module1
 
 	// The list fields are void*: Mono 6.8 fails to load a type or signature that holds a pointer
 	// to a function pointer (delegate*<void>*).
-	internal unsafe static void* aai;
+	internal unsafe static void* __onexitbegin_m;
 
-	internal unsafe static void* aam;
+	internal unsafe static void* __onexitend_m;
 
-	internal static uint aaj;
+	internal static uint __exit_list_size_m;
 
 	internal unsafe static void* __onexitbegin_app_domain;
 
@@ -27,9 +27,9 @@ internal partial class Module1
 	internal static uint __exit_list_size_app_domain;
 
 	// GCHandle of the lock object, kept in 4 bytes like the other handles here.
-	internal static int aak;
+	internal static int lockHandle;
 
-	internal static int aal;
+	internal static int lockCount;
 
 	internal unsafe static void* EncodePointer(void* ptr)
 	{
@@ -44,7 +44,7 @@ internal partial class Module1
 	[SecurityCritical]
 	internal unsafe static void _exit_callback()
 	{
-		RunExitList(ref aai, ref aam);
+		RunExitList(ref __onexitbegin_m, ref __onexitend_m);
 	}
 
 	[SecurityCritical]
@@ -86,24 +86,24 @@ internal partial class Module1
 	}
 
 	[SecurityCritical]
-	internal static void ckb(object value)
+	internal static void AllocateLockHandle(object value)
 	{
-		aak = (int)GCHandle.ToIntPtr(GCHandle.Alloc(value));
+		lockHandle = (int)GCHandle.ToIntPtr(GCHandle.Alloc(value));
 	}
 
 	[SecurityCritical]
-	internal static object ckc()
+	internal static object GetLockObject()
 	{
-		if (aak == 0)
+		if (lockHandle == 0)
 			return null;
-		return GCHandle.FromIntPtr(new IntPtr(aak)).Target;
+		return GCHandle.FromIntPtr(new IntPtr(lockHandle)).Target;
 	}
 
 	[SecurityCritical]
-	internal static void ckd()
+	internal static void FreeLockHandle()
 	{
-		GCHandle.FromIntPtr(new IntPtr(aak)).Free();
-		aak = 0;
+		GCHandle.FromIntPtr(new IntPtr(lockHandle)).Free();
+		lockHandle = 0;
 	}
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success), SecurityCritical]

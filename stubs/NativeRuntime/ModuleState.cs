@@ -1,7 +1,7 @@
 // Stands in for the startup and shutdown state of the mixed assembly: the native startup state
 // (__scrt_*), the progress of each stage, the flags and counters that Module1's load and unload
-// code reads (zl .. zy), and the stages themselves: ciy (process-wide), cjm (this domain's load)
-// and cjp (process-wide teardown).
+// code reads, and the stages themselves: InitializeProcess (process-wide), LoadModule (this
+// domain's load) and UninitializeProcess (process-wide teardown).
 using System.Runtime.InteropServices;
 using System.Security;
 using AppDomainSupport;
@@ -26,93 +26,92 @@ internal partial class Module1
 
 	internal static __scrt_native_startup_state __scrt_current_native_startup_state;
 
-	// zl: the process-wide stage, zo: native startup within it, zx: this domain's load, zu: the
-	// final teardown.
-	internal static Progress zl;
+	// The process-wide stage, native startup within it, this domain's load and the final teardown.
+	internal static Progress processInitProgress;
 
-	internal static Progress zo;
+	internal static Progress nativeStartupProgress;
 
-	internal static Progress zx;
+	internal static Progress loadProgress;
 
-	internal static Progress zu;
+	internal static Progress processUninitProgress;
 
-	// zs: domains loaded, zt: loads finished, zn: set by the first unload.
-	internal static int zs;
+	// unloadStarted is set by the first unload.
+	internal static int domainCount;
 
-	internal static int zt;
+	internal static int finishedLoadCount;
 
-	internal static int zn;
+	internal static int unloadStarted;
 
-	// zp: loaded, zw: a load under way, zr: the process exit list is set up, zy: native startup
-	// done, zv: done by this module, which then shuts the C runtime down.
-	internal static bool zp;
+	// ownsNativeStartup: native startup was done by this module, which then shuts the C runtime
+	// down.
+	internal static bool loaded;
 
-	internal static bool zw;
+	internal static bool loading;
 
-	internal static bool zr;
+	internal static bool processExitListReady;
 
-	internal static bool zy;
+	internal static bool nativeStartupDone;
 
-	internal static bool zv;
+	internal static bool ownsNativeStartup;
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool ciu()
+	internal static bool IsInitializingProcess()
 	{
-		return zl == Progress.Started;
+		return processInitProgress == Progress.Started;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool civ()
+	internal static bool IsStartingNative()
 	{
-		return zo == Progress.Started;
+		return nativeStartupProgress == Progress.Started;
 	}
 
 	[SecurityCritical]
-	internal static void ciy()
+	internal static void InitializeProcess()
 	{
-		zl = Progress.Started;
-		if (!zr)
+		processInitProgress = Progress.Started;
+		if (!processExitListReady)
 		{
 			_initatexit_m();
-			zr = true;
+			processExitListReady = true;
 		}
-		if (!zy)
+		if (!nativeStartupDone)
 		{
-			zo = Progress.Started;
+			nativeStartupProgress = Progress.Started;
 			if (__scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
 			{
 				__scrt_current_native_startup_state = __scrt_native_startup_state.initialized;
-				zv = true;
+				ownsNativeStartup = true;
 			}
-			zy = true;
-			zo = Progress.Finished;
+			nativeStartupDone = true;
+			nativeStartupProgress = Progress.Finished;
 		}
-		zl = Progress.Finished;
+		processInitProgress = Progress.Finished;
 	}
 
 	/// <summary>
 	/// Each stage stores its failure message first, so a failure names the stage.
 	/// </summary>
 	[SecurityCritical]
-	internal unsafe static void cjm(LanguageSupport* r)
+	internal unsafe static void LoadModule(LanguageSupport* r)
 	{
-		zx = Progress.Started;
-		zw = true;
-		ReportDefaultAppDomainFailure(r);
+		loadProgress = Progress.Started;
+		loading = true;
+		InitializeDefaultAppDomain(r);
 		_initatexit_app_domain();
 		RegisterUnloadEvents(r);
-		zt++;
-		zp = true;
-		zw = false;
-		zx = Progress.Finished;
+		finishedLoadCount++;
+		loaded = true;
+		loading = false;
+		loadProgress = Progress.Finished;
 	}
 
 	[SecurityCritical]
-	internal unsafe static void cjp()
+	internal unsafe static void UninitializeProcess()
 	{
-		zu = Progress.Started;
+		processUninitProgress = Progress.Started;
 		OnProcessExit(null);
-		zp = false;
-		zu = Progress.Finished;
+		loaded = false;
+		processUninitProgress = Progress.Finished;
 	}
 }
