@@ -6,7 +6,7 @@ using Std;
 
 partial class Module1
 {
-    internal static unsafe char GetTaker2Char(Taker2Parameters* self)
+    internal static unsafe char GetTaker2CharD(Taker2Parameters* self)
     {
         // The 2-byte field at offset 36 is returned as a UTF-16 char.
         return (char)*(ushort*)((nuint)self + 36);
@@ -200,9 +200,9 @@ partial class Module1
     /// <summary>
     /// A .NET bool is written as one byte, and the getter treats any non-zero byte as true.
     /// </summary>
-    internal static unsafe void SetOptimizeForPrecision(QueryParameters* self, bool bOptimizeForRecision)
+    internal static unsafe void SetOptimizeForPrecision(QueryParameters* self, bool bOptimizeForPrecision)
     {
-        *(bool*)((nuint)self + 64) = bOptimizeForRecision;
+        *(bool*)((nuint)self + 64) = bOptimizeForPrecision;
     }
 
     internal static unsafe uint GetMaxIntermediateResults(QueryParameters* self)
@@ -656,7 +656,7 @@ partial class Module1
         return (byte)((*(int*)self == *(int*)((nuint)self + 4)) ? 1u : 0u) != 0;
     }
 
-    internal static unsafe TextItemPointerAllocator* InitIterator(TextItemPointerAllocator* self, TextItemPointerVector* _This)
+    internal static unsafe TextItemPointerVectorIterator* InitIterator(TextItemPointerVectorIterator* self, TextItemPointerVector* _This)
     {
         *(int*)self = (int)_This;
         return self;

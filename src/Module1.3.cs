@@ -230,7 +230,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static uint GetFloatAllocationSize(uint count)
+	internal static uint GetResultAllocationSize(uint count)
 	{
 		// The multiplier is 12, and 357913941 * 12 is the largest such product that fits in a
 		// uint. Above that limit, uint.MaxValue is returned instead of a wrapped product.
@@ -256,7 +256,7 @@ internal partial class Module1
 	{
 	}
 
-	internal static uint GetEdgeAllocationSize(uint count)
+	internal static uint GetResItem64AllocationSize(uint count)
 	{
 		// The multiplier is 40 per element, and 107374182 is the largest count whose product fits.
 		// Larger counts give uint.MaxValue.
@@ -520,7 +520,7 @@ internal partial class Module1
 		return (ArgHolder*)holder;
 	}
 
-	internal static unsafe void MoveResItem64RangeTagged(ResItem64Vector* vector, ResItem64* first, ResItem64* last, ResItem64* dest, CopyTag tag)
+	internal static unsafe void CopyResItem64RangeTagged(ResItem64Vector* vector, ResItem64* first, ResItem64* last, ResItem64* dest, CopyTag tag)
 	{
 		UninitializedCopy(first, last, dest, (ResItem64Allocator*)vector);
 	}
@@ -599,7 +599,7 @@ internal partial class Module1
 	/// <summary>
 	/// The allocator argument is not stored; only the three words are cleared.
 	/// </summary>
-	internal static unsafe OneArgIntBuilder* InitOneIntBuilderCore(OneArgIntBuilder* builder, _One_then_variadic_args_t tag, MaestroAllocator* allocator)
+	internal static unsafe MaestroBuilderCore* InitOneMaestroBuilderCore(MaestroBuilderCore* builder, _One_then_variadic_args_t tag, MaestroAllocator* allocator)
 	{
 		((int*)builder)[0] = 0;
 		((int*)builder)[1] = 0;
@@ -703,7 +703,7 @@ internal partial class Module1
 		return arg;
 	}
 
-	internal static unsafe IntBuilderCore* InitOneIntBuilderCoreAlt(IntBuilderCore* core, _One_then_variadic_args_t tag, IntAllocator* allocator)
+	internal static unsafe IntBuilderCore* InitOneIntBuilderCore(IntBuilderCore* core, _One_then_variadic_args_t tag, IntAllocator* allocator)
 	{
 		((int*)core)[0] = 0;
 		((int*)core)[1] = 0;
@@ -1115,7 +1115,7 @@ internal partial class Module1
 		return holder;
 	}
 
-	internal static unsafe BlockPointerAllocator* CastBufferHolderToResultType(BufferHolder* holder)
+	internal static unsafe BlockPointerAllocator* CastBufferHolderToBlockPointerAllocator(BufferHolder* holder)
 	{
 		return (BlockPointerAllocator*)holder;
 	}

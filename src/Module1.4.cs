@@ -869,7 +869,7 @@ internal partial class Module1
       return r;
     }
 
-    internal unsafe static ResItem64* BeginResItem64Range(Std.ResItem64Pair* r)
+    internal unsafe static ResItem64* CommitResItem64Range(Std.ResItem64Pair* r)
     {
       var _Ret = ((ResItem64**)r)[1];
       ((ResItem64**)r)[0] = _Ret;
@@ -892,7 +892,7 @@ internal partial class Module1
       return r;
     }
 
-    internal unsafe static FullResItem* BeginFullResRange(Std.FullResPair* r)
+    internal unsafe static FullResItem* CommitFullResRange(Std.FullResPair* r)
     {
       var _Ret = ((FullResItem**)r)[1];
       ((FullResItem**)r)[0] = _Ret;
@@ -914,7 +914,7 @@ internal partial class Module1
       return r;
     }
 
-    internal unsafe static MaestroSearchResult* BeginMaestroRange(Std.MaestroPair* r)
+    internal unsafe static MaestroSearchResult* CommitMaestroRange(Std.MaestroPair* r)
     {
       var _Ret = ((MaestroSearchResult**)r)[1];
       ((MaestroSearchResult**)r)[0] = _Ret;
@@ -922,7 +922,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Calls Release on each result from the start to the end in 12-byte steps. After BeginMaestroRange
+    /// Calls Release on each result from the start to the end in 12-byte steps. After CommitMaestroRange
     /// has run, start equals end and nothing is released.
     /// </summary>
     internal unsafe static void ClearMaestroRange(Std.MaestroPair* r)
@@ -958,15 +958,15 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The end slot sits at byte offset 8, after the start slot at 0 and the middle slot at 4.
-    /// ResItemLastPtr reads the same offset.
+    /// The end slot sits at byte offset 8, after the start slot at 0 and the last slot at 4.
+    /// ResItemEndPtrAtOffset8 reads the same offset.
     /// </summary>
     internal unsafe static ResItem** ResItemEndPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)((byte*)r + 8);
     }
 
-    internal unsafe static ResItem** ResItemMidPtr(Std.ResItemVectorCore* r)
+    internal unsafe static ResItem** ResItemLastPtr(Std.ResItemVectorCore* r)
     {
       return (ResItem**)((byte*)r + 4);
     }
@@ -1003,7 +1003,7 @@ internal partial class Module1
       return (Std.ResItemBase*)r;
     }
 
-    internal unsafe static ResItem** ResItemLastPtr(Std.ResItemVectorCore* r)
+    internal unsafe static ResItem** ResItemEndPtrAtOffset8(Std.ResItemVectorCore* r)
     {
       return (ResItem**)((byte*)r + 8);
     }

@@ -143,12 +143,12 @@ internal unsafe partial class Module1
 		return self;
 	}
 
-	internal static uint ReadTrailingCount(WideString* self)
+	internal static uint GetStringLength(WideString* self)
 	{
 		return (uint)*(int*)((byte*)self + 16);
 	}
 
-	internal static void ResetTrailingCount(WideString* self)
+	internal static void ResetStringLength(WideString* self)
 	{
 		SetStringLength(self, 0u);
 	}
@@ -197,7 +197,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool IsRecordListEmpty(NativeLineList* self)
+	internal static bool HasUnusedCapacity(NativeLineList* self)
 	{
 		int result;
 		// This returns true when the end of storage differs from the last element pointer, which
@@ -223,7 +223,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool IsFieldListEmpty(NativeTypeList* self)
+	internal static bool HasUnusedCapacity(NativeTypeList* self)
 	{
 		int result;
 		// This returns true when there is spare capacity (offset 8 differs from offset 4). The
@@ -282,7 +282,7 @@ internal unsafe partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool IsEdgeListEmpty(EdgeItemVector* self)
+	internal static bool HasUnusedCapacity(EdgeItemVector* self)
 	{
 		int result;
 		// This returns true when spare capacity remains (offset 8 differs from offset 4).
@@ -343,7 +343,7 @@ internal unsafe partial class Module1
 		return (UlongAllocator*)self;
 	}
 
-	internal static uint FieldMaxCapacity(NativeVector* self)
+	internal static uint NativeVectorMaxCapacity(NativeVector* self)
 	{
 		return 536870911u;
 	}
@@ -707,7 +707,7 @@ internal unsafe partial class Module1
 		return 153391689u;
 	}
 
-	internal static uint EdgeCount2(EdgeItemVector* self)
+	internal static uint EdgeCount(EdgeItemVector* self)
 	{
 		return (uint)((*(int*)((byte*)self + 4) - *(int*)self) / 28);
 	}
@@ -795,7 +795,7 @@ internal unsafe partial class Module1
 	/// This divides the end of storage (offset 8) by the record size, so it returns capacity, not
 	/// the number of records in use.
 	/// </summary>
-	internal static uint RecordCountAlt(NativeLineList* self)
+	internal static uint RecordCapacity(NativeLineList* self)
 	{
 		return (uint)((*(int*)((byte*)self + 8) - *(int*)self) / 12);
 	}
@@ -808,7 +808,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Offset 8 is used here, so the result is the field capacity, not the field count.
 	/// </summary>
-	internal static uint FieldCountAlt(NativeTypeList* self)
+	internal static uint FieldCapacity(NativeTypeList* self)
 	{
 		return (uint)(*(int*)((byte*)self + 8) - *(int*)self >> 2);
 	}
@@ -1218,7 +1218,7 @@ internal unsafe partial class Module1
 		return _Arg;
 	}
 
-	internal static void ConstructRecordAtAlt(RecordAllocator* allocator, WideStringVector* _Ptr, WideStringVector* source)
+	internal static void MoveConstructRecordAt(RecordAllocator* allocator, WideStringVector* _Ptr, WideStringVector* source)
 	{
 		MoveRecordFromRight(_Ptr, source);
 	}

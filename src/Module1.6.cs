@@ -99,7 +99,7 @@ internal partial class Module1
 	{
 		if (r == A_0)
 			return;
-		uint size = EdgeCount2(A_0);
+		uint size = EdgeCount(A_0);
 		if ((uint)((*(int*)((byte*)r + 8) - *(int*)r) / 28) < size)
 		{
 			Release(r);

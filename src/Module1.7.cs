@@ -78,12 +78,12 @@ internal partial class Module1
 
 	internal unsafe static MaestroSearchResult* AllocateMaestroResults(MaestroAllocator* allocator, uint _Count)
 	{
-		return (MaestroSearchResult*)Allocate(GetFloatAllocationSize(_Count));
+		return (MaestroSearchResult*)Allocate(GetResultAllocationSize(_Count));
 	}
 
 	internal unsafe static FullResItem* AllocateFullResItems(FullResAllocator* allocator, uint _Count)
 	{
-		return (FullResItem*)Allocate(GetFloatAllocationSize(_Count));
+		return (FullResItem*)Allocate(GetResultAllocationSize(_Count));
 	}
 
 	/// <summary>
@@ -192,7 +192,7 @@ internal partial class Module1
 		{
 			uint newCapacity = GetResItem64GrowCapacity(self, newSize);
 			Tidy((void*)self);
-			int buffer = (int)Allocate(GetEdgeAllocationSize(newCapacity));
+			int buffer = (int)Allocate(GetResItem64AllocationSize(newCapacity));
 			*(int*)self = buffer;
 			*(int*)((byte*)self + 8) = buffer + (int)newCapacity * 40;
 		}
@@ -325,7 +325,7 @@ internal partial class Module1
 		int offset = (int)_Where - *(int*)self;
 		uint newSize = Size(self) + 1;
 		uint newCapacity = GetResItem64GrowCapacity(self, newSize);
-		int buffer = (int)Allocate(GetEdgeAllocationSize(newCapacity));
+		int buffer = (int)Allocate(GetResItem64AllocationSize(newCapacity));
 		ConstructAt(buffer + offset, value);
 		MoveResItem64Range(self, (ResItem64*)*(int*)self, (ResItem64*)_Where, (ResItem64*)buffer);
 		MoveResItem64Range(self, (ResItem64*)_Where, (ResItem64*)*(int*)((byte*)self + 4), (ResItem64*)(buffer + offset + 40));
@@ -382,7 +382,7 @@ internal partial class Module1
 	internal unsafe static void EmplaceReallocate(EdgeItemVector* self, EdgeItem* _Where, EdgeItem* value)
 	{
 		int offset = (int)_Where - *(int*)self;
-		uint newSize = EdgeCount2(self) + 1;
+		uint newSize = EdgeCount(self) + 1;
 		uint newCapacity = GrowEdgeCapacity(self, newSize);
 		int buffer = (int)AllocateEdgeBlock((EdgeAllocator*)self, newCapacity);
 		CopyConstruct((EdgeItem*)(buffer + offset), value);

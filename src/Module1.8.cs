@@ -49,7 +49,7 @@ internal partial class Module1
 	private unsafe static void ReserveLines(NativeLineList* v, uint count)
 	{
 		uint size = RecordCount(v);
-		if (RecordCountAlt(v) - size >= count)
+		if (RecordCapacity(v) - size >= count)
 			return;
 		uint capacity = GrowRecordCapacity(v, size + count);
 		WideStringVector* block = AllocateRecordBlock((RecordAllocator*)v, capacity);
@@ -63,7 +63,7 @@ internal partial class Module1
 	private unsafe static void ReserveFieldTypes(NativeTypeList* v, uint count)
 	{
 		uint size = FieldCount(v);
-		if (FieldCountAlt(v) - size >= count)
+		if (FieldCapacity(v) - size >= count)
 			return;
 		uint capacity = GrowFieldCapacity(v, size + count);
 		eDatabaseFieldType* block = AllocateFieldBlock((FieldTypeAllocator*)v, capacity);

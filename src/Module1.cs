@@ -371,16 +371,16 @@ internal partial class Module1 {
     /// FlagA is at offset 25 and FlagB at offset 24, so their order in memory is the reverse of
     /// their names.
     /// </summary>
-    internal static unsafe void SetEdgeItemFlagA(FoX.Care2.EdgeItem* r, byte ff) {
-        *(byte*)((nint)r + 25) = ff;
+    internal static unsafe void SetEdgeItemFlagA(FoX.Care2.EdgeItem* r, byte flag) {
+        *(byte*)((nint)r + 25) = flag;
     }
 
     internal static unsafe byte GetEdgeItemFlagA(FoX.Care2.EdgeItem* r) {
         return *(byte*)((nint)r + 25);
     }
 
-    internal static unsafe void SetEdgeItemFlagB(FoX.Care2.EdgeItem* r, byte ff) {
-        *(byte*)((nint)r + 24) = ff;
+    internal static unsafe void SetEdgeItemFlagB(FoX.Care2.EdgeItem* r, byte flag) {
+        *(byte*)((nint)r + 24) = flag;
     }
 
     internal static unsafe byte GetEdgeItemFlagB(FoX.Care2.EdgeItem* r) {
@@ -475,22 +475,22 @@ internal partial class Module1 {
     }
 
     [SpecialName]
-    internal static unsafe FoX.Care2.MaestroSearchResult* AssignMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
+    internal static unsafe FoX.Care2.MaestroSearchResult* CopyConstructMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
         CopyConstruct((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
-    internal static unsafe FoX.Care2.MaestroSearchResult* CopyMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
+    internal static unsafe FoX.Care2.MaestroSearchResult* AssignMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
         Assign((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
-    internal static unsafe FoX.Care2.MaestroSearchResult* MoveMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
+    internal static unsafe FoX.Care2.MaestroSearchResult* MoveConstructMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
         MoveConstruct((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
 
-    internal static unsafe FoX.Care2.MaestroSearchResult* CloneMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
+    internal static unsafe FoX.Care2.MaestroSearchResult* MoveAssignMaestroSearchResult(FoX.Care2.MaestroSearchResult* r, FoX.Care2.MaestroSearchResult* A_0) {
         MoveAssign((Std.FullResultItemVector*)r, (Std.FullResultItemVector*)A_0);
         return r;
     }
@@ -657,7 +657,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseFullResItem(FoX.Care2.FullResItem* r) {
     }
 
-    internal static unsafe float GetFullResItemWeight(FoX.Care2.FullResItem* r) {
+    internal static unsafe float GetFullResItemScore(FoX.Care2.FullResItem* r) {
         // This reads the 16-bit score at offset 8 with the 1/50000 scale. GetFullResItemScoreRaw
         // returns the same bits unscaled.
         return (float)(((uint)(*(ushort*)((nint)r + 8))) * 2e-05);

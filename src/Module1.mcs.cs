@@ -646,11 +646,11 @@ internal partial class Module1
 	}
 
 	[SecurityCritical, DebuggerStepThrough]
-	internal unsafe static NativeHandleHolder* SetErrorMessage(NativeHandleHolder* r, string t)
+	internal unsafe static NativeHandleHolder* SetErrorMessage(NativeHandleHolder* r, string message)
 	{
 		IntPtr intPtrValue = new IntPtr(*(int*)r);
 		GCHandle gCHandle = (GCHandle)intPtrValue;
-		gCHandle.Target = t;
+		gCHandle.Target = message;
 		return r;
 	}
 

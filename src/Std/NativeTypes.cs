@@ -271,7 +271,7 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 12)]
-	internal struct OneArgIntBuilder
+	internal struct MaestroBuilderCore
 	{
 	}
 
@@ -346,7 +346,7 @@ namespace Std
 	}
 
 	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 4)]
-	internal struct TextItemPointerAllocator
+	internal struct TextItemPointerVectorIterator
 	{
 	}
 
