@@ -100,9 +100,9 @@ internal partial class Module1 {
         // also freed; with bit 0 clear, the caller keeps the storage.
         DestroyStructuredError(r);
         if ((A_0 & 1) != 0) {
-            delete((void*)r, 40u);
+            delete(r, 40u);
         }
-        return (void*)r;
+        return r;
     }
 
     internal static unsafe FoX.WinOperationException* CopyWinOperationError(FoX.WinOperationException* r, FoX.WinOperationException* A_0) {
@@ -118,9 +118,9 @@ internal partial class Module1 {
         // also freed.
         DestroyWinOperationError(r);
         if ((A_0 & 1) != 0) {
-            delete((void*)r, 40u);
+            delete(r, 40u);
         }
-        return (void*)r;
+        return r;
     }
 
     internal static unsafe FoX.Care2.CareException* CopyCareError(FoX.Care2.CareException* r, FoX.Care2.CareException* A_0) {
@@ -173,9 +173,9 @@ internal partial class Module1 {
             *(int*)r = 0;
         }
         if ((A_0 & 1) != 0) {
-            delete((void*)r, 4u);
+            delete(r, 4u);
         }
-        return (void*)r;
+        return r;
     }
 
     internal static unsafe void SetRecordWordIndex(FoX.Care2.RWIndex_t* r, uint WordIndex, uint RecIndex) {

@@ -1207,7 +1207,7 @@ internal unsafe partial class Module1
 		Tidy(self);
 		if ((flags & 1) != 0)
 		{
-			delete((void*)self, 12u);
+			delete(self, 12u);
 		}
 
 		return (void*)self;

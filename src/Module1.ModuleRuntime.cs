@@ -89,7 +89,7 @@ internal partial class Module1
 		if (*(int*)r <= 0)
 		{
 			DestroyRecordSearch(r);
-			delete((void*)r, 16u);
+			delete(r, 16u);
 		}
 	}
 
@@ -101,8 +101,8 @@ internal partial class Module1
 	{
 		DestroyRecordSearch(r);
 		if ((A_0 & 1u) != 0u)
-			delete((void*)r, 16u);
-		return (void*)r;
+			delete(r, 16u);
+		return r;
 	}
 
 	/// <summary>
@@ -118,7 +118,7 @@ internal partial class Module1
 		{
 			ptr = (mxRemoteRecordSearch*)num;
 			DestroyRecordSearchCore(ptr);
-			delete((void*)ptr, 24u);
+			delete(ptr, 24u);
 			*(int*)((byte*)r + 8) = 0;
 		}
 		FreeLoggingSettingsHandle(*(int*)((byte*)r + 12));
@@ -131,8 +131,8 @@ internal partial class Module1
 	{
 		DestroyRecordSearchCore(r);
 		if ((A_0 & 1u) != 0u)
-			delete((void*)r, 24u);
-		return (void*)r;
+			delete(r, 24u);
+		return r;
 	}
 
 	/// <summary>

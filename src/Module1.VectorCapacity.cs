@@ -244,7 +244,7 @@ internal partial class Module1
 	internal static unsafe void DeallocateBlockPointer(BlockAllocator* allocator, BlockPointer* ptr)
 	{
 		// The block is released with an explicit size of 32 bytes.
-		delete((void*)ptr, 32u);
+		delete(ptr, 32u);
 	}
 
 	internal static unsafe BlockPointerAllocator* IdentityBlockPointerAllocator(BlockPointerAllocator* value)

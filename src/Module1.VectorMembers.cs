@@ -497,7 +497,7 @@ partial class Module1
     {
         // The vector is empty exactly when first equals last, which is also true for a vector that
         // has never been allocated, where both are zero.
-        return (byte)((*(int*)self == *(int*)((nuint)self + 4)) ? 1u : 0u) != 0;
+        return *(int*)self == *(int*)((nuint)self + 4);
     }
 
     /// <summary>
@@ -653,7 +653,7 @@ partial class Module1
 
     internal static unsafe bool IsEmpty(TextItemPointerVector* self)
     {
-        return (byte)((*(int*)self == *(int*)((nuint)self + 4)) ? 1u : 0u) != 0;
+        return *(int*)self == *(int*)((nuint)self + 4);
     }
 
     internal static unsafe TextItemPointerVectorIterator* InitIterator(TextItemPointerVectorIterator* self, TextItemPointerVector* _This)
