@@ -623,8 +623,8 @@ internal partial class Module1
 			{
 				HandleLoadFailure(r, ex);
 			}
-			// Rethrows with whatever message the last completed stage stored, so the error names
-			// the stage that failed.
+			// Rethrows with the message that the failing stage stored before it ran, so the error
+			// names the stage that failed.
 			ThrowModuleLoadException(GetErrorMessage((NativeHandleHolder*)r), ex);
 		}
 		catch
@@ -796,7 +796,7 @@ internal partial class Module1
 					delegate*<void>* ptr = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
 					delegate*<void>* ptr2 = (delegate*<void>*)DecodePointer(*__ponexitend_e);
 					int num = (int)((byte*)ptr2 - (byte*)ptr);
-					// Grows when the used slot count (bytes / 4) has reached capacity - 1. Growth
+					// Grows when the used slot count (bytes / 4) has reached capacity. Growth
 					// is the smaller of the current byte size and 2048 bytes; for 32 slots, 128 +
 					// 128 bytes and capacity 32 + 32.
 					if (*__pexit_list_size - 1u < (uint)num >> 2)
